@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CameraModeAndroidMessageReceiver : MonoBehaviour
+{
+    #region 変数
+
+    public CameraModeBG cameraModeBG;
+
+    #endregion
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MemoTab : MonoBehaviour
+{
+
+	public Toggle[] tabs;
+
+	public SkinColor[] textColors;
+
+	public void ChangeChecked()
+	{
+		for (int i = 0; i < tabs.Length; i++)
+		{
+			textColors[i].Change((SkinInfo.Types.Color)(tabs[i].isOn ? 0 : 2));
+		}
+	}
+}

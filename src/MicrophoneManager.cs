@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MicrophoneManager : MonoBehaviour {
+
+	public MicrophoneManager (){}
+}

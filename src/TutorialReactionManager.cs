@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TutorialReactionManager : ReactionManager
+{
+	protected override void UpdateCooltime()
+	{
+		// なんもしない
+	}
+}
