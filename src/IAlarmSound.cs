@@ -1,0 +1,10 @@
+/// <summary>
+/// アラーム音
+/// </summary>
+public interface IAlarmSound
+{
+	void Load(string path);
+	void Release();
+	void Play();
+	void Stop();
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// 端末のバッテリー
+/// </summary>
+public interface IBattery
+{
+	BatteryStatus GetBatteryStatus();
+	int GetBatteryLevel();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 端末のカレンダー
+/// </summary>
+public interface ICalendarManager
+{
+	void ShowCalendar();
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// 端末のカメラビュー
+/// </summary>
+public interface ICameraViewer
+{
+	void Show();
+	void Hide();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 顔検出
+/// </summary>
+public interface IFaceDetector
+{
+	void DetectFace(string filePath);
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// ロード処理のデータ
+/// </summary>
+public interface ILoadData
+{
+	System.Action LoadStart { get; }
+	LoadSystem.LoadJob Load { get; }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// シャッター音
+/// </summary>
+public interface IShutterSoundPlayer
+{
+	void PlayShutterSound();
+	void ReleaseResource();
+}

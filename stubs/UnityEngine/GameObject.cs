@@ -1,0 +1,180 @@
+// Stand-in for UnityEngine.GameObject: components, activity in the hierarchy, Find and tags.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeSelfValue = true;
+		internal SceneManagement.Scene sceneValue;
+		// Its contents are unknown (a scene root, a filled field, a prefab): GetComponent adds what it lacks.
+		internal bool placeholder;
+		// A prefab or other asset: never alive in a scene.
+		internal bool asset;
+
+		public string tag = "Untagged";
+		public int layer;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, true)
+		{
+			scene = SceneManagement.SceneManager.activeScene;
+			Player.Register(this);
+		}
+		public GameObject(string name, params Type[] components) : this(name)
+		{
+			foreach (var t in components) AddComponent(t);
+		}
+		internal GameObject(string name, bool silent)
+		{
+			this.name = name;
+			var rt = new RectTransform();
+			rt.gameObjectRef = this;
+			components.Add(rt);
+			if (!silent) Player.Register(this);
+		}
+
+		public Transform transform { get { return (Transform)components[0]; } }
+		public GameObject gameObject { get { return this; } }
+		public bool activeSelf { get { return activeSelfValue; } internal set { activeSelfValue = value; } }
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (destroyed || asset) return false;
+				for (var t = transform; t != null; t = t.parent)
+				{
+					if (!t.gameObject.activeSelfValue) return false;
+				}
+				return true;
+			}
+		}
+		public SceneManagement.Scene scene
+		{
+			get { return transform.parent != null ? transform.root.gameObject.sceneValue : sceneValue; }
+			internal set { sceneValue = value; }
+		}
+
+		public void SetActive(bool value)
+		{
+			if (activeSelfValue == value) return;
+			bool was = activeInHierarchy;
+			activeSelfValue = value;
+			Player.ActiveChanged(this, was);
+		}
+
+		public bool CompareTag(string t) { return tag == t; }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(Type type)
+		{
+			var c = AddComponentSilently(type);
+			Player.ComponentAdded(c);
+			return c;
+		}
+		internal Component AddComponentSilently(Type type)
+		{
+			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				if (req.m_Type0 != null && !req.m_Type0.IsAbstract && FindComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+			}
+			if (typeof(Transform).IsAssignableFrom(type)) return transform;
+			var c = (Component)Activator.CreateInstance(type, true);
+			c.gameObjectRef = this;
+			components.Add(c);
+			return c;
+		}
+
+		internal Component FindComponent(Type type)
+		{
+			foreach (var c in components)
+			{
+				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+			}
+			return null;
+		}
+
+		public Component GetComponent(Type type)
+		{
+			var c = FindComponent(type);
+			if (c == null && placeholder && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
+			{
+				c = AddComponent(type);
+			}
+			return c;
+		}
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public bool TryGetComponent<T>(out T component) { component = (T)(object)FindComponent(typeof(T)); return component != null; }
+		public T[] GetComponents<T>()
+		{
+			var list = new List<T>();
+			foreach (var c in components)
+			{
+				if (!c.destroyed && c is T t) list.Add(t);
+			}
+			return list.ToArray();
+		}
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			var all = GetComponentsInChildren<T>(includeInactive);
+			if (all.Length == 0 && placeholder && (includeInactive || activeInHierarchy)) return GetComponent<T>();
+			return all.Length > 0 ? all[0] : default(T);
+		}
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			var list = new List<T>();
+			Collect(transform, includeInactive, list);
+			return list.ToArray();
+		}
+		static void Collect<T>(Transform t, bool includeInactive, List<T> list)
+		{
+			if (!includeInactive && !t.gameObject.activeSelf) return;
+			list.AddRange(t.gameObject.GetComponents<T>());
+			foreach (var child in t.children) Collect(child, includeInactive, list);
+		}
+		public T GetComponentInParent<T>()
+		{
+			for (var t = transform; t != null; t = t.parent)
+			{
+				var c = t.gameObject.GetComponents<T>();
+				if (c.Length > 0) return c[0];
+			}
+			return default(T);
+		}
+
+		public static GameObject Find(string name)
+		{
+			foreach (var go in Player.LiveObjects<GameObject>(false))
+			{
+				if (go.transform.parent == null && go.name == name) return go;
+			}
+			foreach (var go in Player.LiveObjects<GameObject>(false))
+			{
+				if (go.name == name || go.transform.Path().EndsWith("/" + name.TrimStart('/'))) return go;
+			}
+			return null;
+		}
+		public static GameObject FindWithTag(string tag)
+		{
+			foreach (var go in Player.LiveObjects<GameObject>(false))
+			{
+				if (go.tag == tag) return go;
+			}
+			return null;
+		}
+		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			var list = new List<GameObject>();
+			foreach (var go in Player.LiveObjects<GameObject>(false))
+			{
+				if (go.tag == tag) list.Add(go);
+			}
+			return list.ToArray();
+		}
+	}
+}
