@@ -1,4 +1,4 @@
-using AlarmSettings;
+using static AlarmSettings;
 using System;
 using TMPro;
 using UnityEngine;

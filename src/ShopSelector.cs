@@ -1,4 +1,4 @@
-using ProductInfo.Table;
+using static ProductInfo.Table;
 using UnityEngine;
 
 public class ShopSelector : TabSelector

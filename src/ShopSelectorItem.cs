@@ -1,4 +1,4 @@
-using ProductInfo.Table;
+using static ProductInfo.Table;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using AlarmSettings;
+using static AlarmSettings;
 
 /// <summary>
 /// 状況アラーム：アイテム

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using CharaInfo.Talk;
+using static CharaInfo.Talk;
 using System.Collections.Generic;
 
 public class TutorialTalk : MonoBehaviour
