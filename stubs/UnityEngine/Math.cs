@@ -1,4 +1,4 @@
-// Stand-in for Unity's maths: Mathf, Random, vectors, Quaternion, Color and Rect.
+// Stand-in for Unity's maths: Mathf, Random, vectors, Quaternion, Color, ColorUtility, Rect and Ray.
 using System;
 
 namespace UnityEngine
@@ -149,5 +149,20 @@ namespace UnityEngine
 		public float xMax { get { return x + width; } }
 		public float yMax { get { return y + height; } }
 		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
+	}
+
+	public static class ColorUtility
+	{
+		public static string ToHtmlStringRGB(Color color)
+		{
+			return Byte(color.r) + Byte(color.g) + Byte(color.b);
+		}
+		static string Byte(float f) { return Mathf.RoundToInt(Mathf.Clamp01(f) * 255f).ToString("X2"); }
+	}
+
+	public struct Ray
+	{
+		public Vector3 origin, direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 }

@@ -68,6 +68,7 @@ namespace UnityEngine
 			{
 				if (destroys[i].Value <= Time.time) { var o = destroys[i].Key; destroys.RemoveAt(i--); DestroyNow(o); }
 			}
+			Input.EndFrame();
 		}
 
 		/// <summary>Runs frames for the given seconds of the stand-in clock.</summary>
@@ -101,6 +102,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.Reset();
 			Resources.Reset();
 			Application.Reset();
+			Input.Reset();
 			ResetStatics();
 		}
 

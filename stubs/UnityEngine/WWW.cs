@@ -1,0 +1,27 @@
+// Stand-in for UnityEngine.WWW, for local files only: "file://" URLs and plain paths are read at once (isDone at once);
+// anything else (no network) gives no bytes. A sound file gives a blank AudioClip.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public class WWW : IDisposable
+	{
+		readonly string path;
+		byte[] data;
+
+		public WWW(string url)
+		{
+			if (url.StartsWith("file://")) path = url.Substring("file://".Length);
+			else if (!url.Contains("://")) path = url;
+			data = path != null && File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
+		}
+
+		public bool isDone { get { return true; } }
+		public byte[] bytes { get { return data; } }
+
+		public AudioClip GetAudioClip() { return new AudioClip { name = Path.GetFileNameWithoutExtension(path ?? "") }; }
+
+		public void Dispose() { data = new byte[0]; }
+	}
+}
