@@ -101,6 +101,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.Reset();
 			Resources.Reset();
 			Application.Reset();
+			AndroidPhone.Reset();
 			ResetStatics();
 		}
 
