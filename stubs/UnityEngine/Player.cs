@@ -103,6 +103,7 @@ namespace UnityEngine
 			Resources.Reset();
 			Application.Reset();
 			Input.Reset();
+			AndroidPhone.Reset();
 			ResetStatics();
 		}
 
