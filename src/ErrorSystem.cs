@@ -13,11 +13,13 @@ public class ErrorSystem : MonoBehaviour
 
     void OnEnable()
     {
+        Application.logMessageReceived += HandleException;
     }
 
 
     void OnDisable()
     {
+        Application.logMessageReceived -= HandleException;
     }
 
 

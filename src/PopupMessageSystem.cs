@@ -11,7 +11,7 @@ public class PopupMessageSystem : Singleton<PopupMessageSystem>
         popupMessanger = new AndroidPopupMessanger();
     }
 
-    public void PopupMessage(string title, string message)
+    public void PopupMessage(string title, string message = "")
     {
         if (popupMessanger != null)
         {

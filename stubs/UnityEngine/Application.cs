@@ -7,6 +7,7 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum RuntimePlatform { WindowsEditor = 7, Android = 11 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
@@ -31,6 +32,8 @@ namespace UnityEngine
 		}
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int targetFrameRate = -1;
+		/// <summary>The app runs on the stand-in phone.</summary>
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
 		public static void Quit()
 		{

@@ -22,7 +22,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float aspect { get { return (float)Canvas.ScreenWidth / Canvas.ScreenHeight; } }
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }

@@ -5,11 +5,9 @@ namespace UnityEngine
 	public sealed class Canvas : Behaviour
 	{
 		// The phone's screen. Screen (written elsewhere) was not in this worktree: these stand for Screen.width/height.
-		internal static int ScreenWidth { get { return 1080; } }
-		internal static int ScreenHeight { get { return 1920; } }
 
 		float scale = 1f;
-		public Rect pixelRect { get { return new Rect(0f, 0f, ScreenWidth, ScreenHeight); } }
+		public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
 		public float scaleFactor { get { return scale; } set { scale = value; } }
 	}
 

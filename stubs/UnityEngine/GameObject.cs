@@ -78,7 +78,7 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				if (req.m_Type0 != null && !req.m_Type0.IsAbstract && FindComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+				if (req.m_Type0 != null && FindComponent(req.m_Type0) == null && Player.Concrete(req.m_Type0) != null) AddComponent(Player.Concrete(req.m_Type0));
 			}
 			if (typeof(Transform).IsAssignableFrom(type)) return transform;
 			var c = (Component)Activator.CreateInstance(type, true);
@@ -99,9 +99,9 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			var c = FindComponent(type);
-			if (c == null && placeholder && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
+			if (c == null && placeholder && !destroyed && typeof(Component).IsAssignableFrom(type) && Player.Concrete(type) != null)
 			{
-				c = AddComponent(type);
+				c = AddComponent(Player.Concrete(type));
 			}
 			return c;
 		}

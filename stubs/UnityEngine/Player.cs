@@ -96,7 +96,7 @@ namespace UnityEngine
 		/// <summary>Forgets every object, scene and clock value: a fresh start for the next test.</summary>
 		public static void Reset()
 		{
-			foreach (var go in objects.ToArray()) go.destroyed = true;
+			foreach (var go in objects.ToArray()) foreach (var c in go.components) c.destroyed = go.destroyed = true;
 			objects.Clear(); awoken.Clear(); started.Clear(); starting.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
 			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0f; Time.frameCount = 0; Time.timeScale = 1f;
 			SceneManagement.SceneManager.Reset();
@@ -367,6 +367,16 @@ namespace UnityEngine
 
 		// ---- scene content ----
 
+		// A field, requirement or placeholder asking for an abstract component (Graphic, TMP_Text) gets the first
+		// concrete kind of it by name (Image, TextMeshProUGUI), as the scene would have held one.
+		internal static Type Concrete(Type type)
+		{
+			if (!type.IsAbstract || type.IsInterface) return type.IsInterface ? null : type;
+			var kinds = Array.FindAll(type.Assembly.GetTypes(), t => !t.IsAbstract && type.IsAssignableFrom(t));
+			Array.Sort(kinds, (a, b) => string.CompareOrdinal(a.Name, b.Name));
+			return kinds.Length > 0 ? kinds[0] : null;
+		}
+
 		internal static bool IsSerialized(FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsLiteral) return false;
@@ -394,7 +404,6 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				if (type.IsAbstract) return null;
 				if (type.Assembly == App)
 				{
 					foreach (var existing in LiveObjects<Component>(true))
@@ -405,7 +414,8 @@ namespace UnityEngine
 				var go = new GameObject(fieldName) { placeholder = true };
 				go.transform.SetParent(owner.transform, false);
 				if (type == typeof(GameObject)) return go;
-				return typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
+				if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
+				return Concrete(type) == null ? null : go.AddComponent(Concrete(type));
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return Resources.LoadTable(type);
 			if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract) return Resources.Blank(type, fieldName);

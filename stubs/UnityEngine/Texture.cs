@@ -7,7 +7,7 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Point, Bilinear }
 
 	public class Texture : Object
 	{

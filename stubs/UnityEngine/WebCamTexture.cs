@@ -1,10 +1,7 @@
 // Stand-in for UnityEngine.WebCamTexture and WebCamDevice (the phone's cameras are the devices the host sets; none by
-// default), and the texture enums FilterMode and TextureFormat.
+// default).
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear }
-	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
-
 	public struct WebCamDevice
 	{
 		public string name;

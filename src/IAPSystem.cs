@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 課金システム.
+/// ストア（アプリ内課金）はここには無いので、その代わりとして常に未購入で応えます:
+/// 商品は無く、購入も復元も失敗します.
+/// </summary>
+public class IAPSystem : SingletonMono<IAPSystem>
+{
+	private List<string> boughtIds = new List<string>();
+	private Action<bool> buyEndCallback;
+
+	public bool IsInitialized { get; private set; }
+	public bool IsInitializing { get; private set; }
+	public bool IsPurchasing { get; private set; }
+	public bool CanRestore { get { return IsInitialized; } }
+
+	/// <summary>
+	/// 購入済みの商品
+	/// </summary>
+	public IEnumerable<string> BoughtIds { get { return boughtIds; } }
+
+	public void Initialize(Action<bool> cb)
+	{
+		IsInitialized = true;
+		if (cb != null)
+		{
+			cb(true);
+		}
+	}
+
+	public bool CheckProduct(string storeId)
+	{
+		return boughtIds.Contains(storeId);
+	}
+
+	/// <summary>
+	/// 価格の表示.ストアに商品が無いので空
+	/// </summary>
+	public string GetPriceString(string storeId)
+	{
+		return string.Empty;
+	}
+
+	public void AddBuyEndCallback(Action<bool> cb)
+	{
+		buyEndCallback += cb;
+	}
+
+	/// <summary>
+	/// 購入.ストアが無いので失敗します
+	/// </summary>
+	public void BuyProduct(string storeId, Action<bool> cb)
+	{
+		cb(false);
+		var end = buyEndCallback;
+		buyEndCallback = null;
+		if (end != null)
+		{
+			end(false);
+		}
+	}
+
+	/// <summary>
+	/// 購入の復元.ストアが無いので失敗します
+	/// </summary>
+	public void RestorePurchases(Action<bool> cb)
+	{
+		cb(false);
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// 振動システム
+/// </summary>
+public class VibrateSystem : Singleton<VibrateSystem>
+{
+}
