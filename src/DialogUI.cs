@@ -46,6 +46,7 @@ public class DialogUI : MonoBehaviour
 
 	public void Show(string[] texts, string[] buttonTexts)
 	{
+		gameObject.SetActive(true);
 		TextMeshProUGUI[] fields = { titleText, contentText, tipsText };
 		for (int i = 0; i < fields.Length; i++)
 		{
@@ -67,7 +68,6 @@ public class DialogUI : MonoBehaviour
 			button.onClick.AddListener(() => OnSelect(no));
 			buttons.Add(button);
 		}
-		gameObject.SetActive(true);
 	}
 
 	private void OnSelect(int no)

@@ -31,6 +31,7 @@ public class LaunchScene : SceneBase
 		systems.AddComponent<ErrorSystem>();
 
 		AppSystem.InitializeSystem();
+		SingletonMono<ProcessModeSystem>.Instance.ChangeModeFromOption();
 
 		bool tutorial = SingletonMono<SaveSystem>.Instance.SaveData.TutorialState < TutorialSystem.TutoState.Shop;
 		SingletonMono<SceneSystem>.Instance.Load(SceneSystem.Type.SCENE, tutorial ? "Tutorial" : "Game");

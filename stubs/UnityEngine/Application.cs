@@ -49,7 +49,8 @@ namespace UnityEngine
 
 		internal static void Log(string condition, string stackTrace, LogType type)
 		{
-			logMessageReceived?.Invoke(condition, stackTrace, type);
+			try { logMessageReceived?.Invoke(condition, stackTrace, type); }
+			catch (Exception e) { Console.Error.WriteLine(e); }
 		}
 
 		internal static void Reset()

@@ -32,7 +32,7 @@ namespace UnityEngine
 		public static object FromJson(string json, Type type)
 		{
 			if (string.IsNullOrEmpty(json)) return null;
-			object obj = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type, true);
+			object obj = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Create(type);
 			FromJsonOverwrite(json, obj);
 			return obj;
 		}
@@ -41,6 +41,13 @@ namespace UnityEngine
 		{
 			var node = JsonNode.Parse(json) as JsonObject;
 			if (node != null) ReadObject(node, objectToOverwrite);
+		}
+
+		// Like Unity, a type without a parameterless constructor is made without one.
+		static object Create(Type type)
+		{
+			return type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 		}
 
 		static IEnumerable<FieldInfo> SerializedFields(Type type)
@@ -89,7 +96,7 @@ namespace UnityEngine
 				if (value != null) foreach (var v in (IList)value) a.Add(Write(v, elem));
 				return a;
 			}
-			return WriteObject(value ?? Activator.CreateInstance(type, true));
+			return WriteObject(value ?? Create(type));
 		}
 
 		static void ReadObject(JsonObject node, object obj)
@@ -128,7 +135,7 @@ namespace UnityEngine
 				}
 				return list;
 			}
-			object obj = current ?? Activator.CreateInstance(type, true);
+			object obj = current ?? Create(type);
 			ReadObject(v.AsObject(), obj);
 			return obj;
 		}

@@ -203,8 +203,12 @@ namespace UnityEngine
 			{
 				if (go.activeInHierarchy) foreach (var mb in Subtree(go)) if (mb.enabled && awoken.Contains(mb)) Send(mb, "OnDisable");
 				foreach (var mb in go.GetComponentsInChildren<MonoBehaviour>(true)) if (awoken.Contains(mb)) Send(mb, "OnDestroy");
-				foreach (var c in go.GetComponentsInChildren<Component>(true)) c.destroyed = true;
-				foreach (var t in go.GetComponentsInChildren<Transform>(true)) { t.gameObject.destroyed = true; objects.Remove(t.gameObject); }
+				foreach (var t in go.GetComponentsInChildren<Transform>(true))
+				{
+					foreach (var c in t.gameObject.components) c.destroyed = true;
+					t.gameObject.destroyed = true;
+					objects.Remove(t.gameObject);
+				}
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				go.transform.parentValue = null;
 			}

@@ -1,0 +1,137 @@
+using System;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SystemTests : AppTest
+{
+	[Fact]
+	public void ADialogShowsItsTextsAndCallsBackWithThePressedButtonAndBlocksTheBackKey()
+	{
+		Boot();
+		int selected = -1;
+		SingletonMono<DialogSystem>.Instance.Show(new[] { "削除", "本当によろしいですか？" }, new[] { "はい", "いいえ" }, v => selected = v);
+		Assert.Contains("削除", Showing());
+		Assert.Contains("本当によろしいですか？", Showing());
+		Input.PressKey(KeyCode.Escape);
+		Assert.False(InputSystem.GetEscapeDown());
+
+		Tap("いいえ");
+		Assert.Equal(1, selected);
+		Assert.False(SingletonMono<DialogSystem>.Instance.IsShowing);
+		Assert.DoesNotContain("削除", Showing());
+		Input.PressKey(KeyCode.Escape);
+		Assert.True(InputSystem.GetEscapeDown());
+	}
+
+	class Broken : MonoBehaviour
+	{
+		void Update() { throw new InvalidOperationException("壊れた"); }
+	}
+
+	[Fact]
+	public void AnExceptionShowsTheErrorDialogAndEndQuits()
+	{
+		Boot();
+		var broken = new GameObject("broken").AddComponent<Broken>();
+		Player.Frame();
+		UnityEngine.Object.Destroy(broken.gameObject);
+		Player.Frame();
+
+		Assert.Contains("InvalidOperationException: 壊れた", Showing());
+		Assert.Contains("続ける", Showing());
+		Tap("終了");
+		Assert.True(Application.QuitRequested);
+	}
+
+	[Fact]
+	public void TheEnergyModeFollowsTheOptionAndTheDisplayGoesOffAndComesBack()
+	{
+		Boot();
+		Assert.Equal(60, Application.targetFrameRate);
+		Save.OptionData.EnergySaving = true;
+		SingletonMono<SaveSystem>.Instance.Save();
+		Restart();
+		Assert.Equal(30, Application.targetFrameRate);
+
+		var modes = SingletonMono<ProcessModeSystem>.Instance;
+		modes.ChangeMode(ProcessModeSystem.Mode.NoDisplay);
+		Player.Run(1f);
+		Assert.Equal(1, Application.targetFrameRate);
+		Assert.Null(Camera.main);
+
+		modes.ChangeModeFromOption();
+		Player.Run(1f);
+		Assert.Equal(ProcessModeSystem.Mode.Low, modes.NowMode);
+		Assert.NotNull(Camera.main);
+		Assert.Equal(30, Application.targetFrameRate);
+	}
+
+	[Fact]
+	public void ChangingTheSkinRecoloursTheScreenAndTheSavedSkinComesBackAfterARestart()
+	{
+		Boot();
+		var main = new GameObject("label").AddComponent<SkinColor>();
+		main.Change(SkinInfo.Types.Color.Main);
+		Color standard = main.GetComponent<Graphic>().color;
+
+		Singleton<SkinSystem>.Instance.ChangeSkin(20001);
+		Assert.Equal(new Color(0.25f, 0.3f, 0.55f, 1f), main.GetComponent<Graphic>().color);
+		Assert.NotEqual(standard, main.GetComponent<Graphic>().color);
+		Singleton<SkinSystem>.Instance.ChangeSkin(99999);
+		Assert.Equal(20001, Singleton<SkinSystem>.Instance.NowId);
+
+		Save.UserData.SkinId = 20001;
+		SingletonMono<SaveSystem>.Instance.Save();
+		Restart();
+		var again = new GameObject("label").AddComponent<SkinColor>();
+		again.Change(SkinInfo.Types.Color.Main);
+		Assert.Equal(new Color(0.25f, 0.3f, 0.55f, 1f), again.GetComponent<Graphic>().color);
+	}
+
+	[Fact]
+	public void NameTagsAreReplacedWithTheUsersNames()
+	{
+		Boot();
+		Save.UserData.Name = "ユウ";
+		Save.UserData.FamilyName = "佐藤";
+		Assert.Equal("佐藤ユウさん、おはよう", SingletonMono<LocalizeSystem>.Instance.ApplyTag("<family_name><name>さん、おはよう"));
+
+		var go = new GameObject("text");
+		go.SetActive(false);
+		go.AddComponent<TextMeshProUGUI>().text = "<name>、いってらっしゃい";
+		go.AddComponent<TagApplyer>();
+		go.SetActive(true);
+		Assert.Equal("ユウ、いってらっしゃい", go.GetComponent<TextMeshProUGUI>().text);
+	}
+
+	[Fact]
+	public void EscapeOnTheBackButtonGoesBackUnlessItIsCovered()
+	{
+		Boot();
+		Load("AlarmSettings");
+		Tap("OK");
+		// The scene file's header: a back button with an image, its onBack wired to leaving the screen.
+		var header = new GameObject("Header").AddComponent<AlarmHeader>();
+		var back = header.transform.Find("backObject").gameObject;
+		back.AddComponent<Image>();
+		back.transform.position = new Vector3(100f, 1800f, 0f);
+		var cover = new GameObject("cover").AddComponent<Image>();
+		cover.transform.position = back.transform.position;
+		var onBack = (UnityEngine.Events.UnityEvent)typeof(AlarmHeader).GetField("onBack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(header);
+		onBack.AddListener(() => SingletonMono<SceneSystem>.Instance.Load(SceneSystem.Type.SCENE, "Game"));
+
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
+		Assert.False(SingletonMono<LoadSystem>.Instance.IsLoadingUI);
+
+		UnityEngine.Object.Destroy(cover.gameObject);
+		Player.Frame();
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
+	}
+}
