@@ -5,6 +5,15 @@ using UnityEngine;
 /// </summary>
 public class SceneBase : MonoBehaviour
 {
+	// シーンのBGM
+	[SerializeField]
+	private SoundBgm soundBgm;
+
+	/// <summary>
+	/// シーンのBGM
+	/// </summary>
+	public SoundBgm SoundBgm { get { return soundBgm; } }
+
 	/// <summary>
 	/// シーンのスロット番号
 	/// </summary>

@@ -75,11 +75,11 @@ public class TutorialSystem : SingletonMono<TutorialSystem>
 	}
 
 	/// <summary>
-	/// 追加チュートリアルを一度だけ再生
+	/// 追加チュートリアルを一度だけ再生（チュートリアル中は再生しない）
 	/// </summary>
 	public void PlayTutorialEx(TutorialInfo.Ex.TutoEx ex)
 	{
-		if (ChekcTutorialEx(ex))
+		if (IsTutorial || ChekcTutorialEx(ex))
 		{
 			return;
 		}

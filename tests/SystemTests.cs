@@ -112,7 +112,6 @@ public class SystemTests : AppTest
 	{
 		Boot();
 		Load("AlarmSettings");
-		Tap("OK");
 		// The scene file's header: a back button with an image, its onBack wired to leaving the screen.
 		var header = new GameObject("Header").AddComponent<AlarmHeader>();
 		var back = header.transform.Find("backObject").gameObject;
