@@ -2,8 +2,14 @@
 // "Launch"), runs frames until the first screen has loaded, and prints what is showing.
 // The save lives in UNITY_PERSISTENT_DATA_PATH (default: a folder under the system's temp folder).
 using System;
+using Live2D.Cubism.Core;
 using TMPro;
 using UnityEngine;
+
+// What the model file would hold (the art is not here): the parameters the app moves.
+var model = Resources.Load<GameObject>("Character/sei/sei").GetComponent<CubismModel>();
+foreach (var id in new[] { "PARAM_ANGLE_X", "PARAM_ANGLE_Y" }) model.AddParameter(id, -30f, 30f, 0f);
+foreach (var id in new[] { "PARAM_EYE_BALL_X", "PARAM_EYE_BALL_Y" }) model.AddParameter(id, -1f, 1f, 0f);
 
 Player.Boot();
 Player.RunUntil(() => SingletonMono<SceneSystem>.Instance.mainName != null && !SingletonMono<LoadSystem>.Instance.IsLoadingUI);

@@ -290,7 +290,7 @@ public class Alarm : MonoBehaviour
 				else
 				{
 					int situationId = c_id - 10;
-					var category = (AlarmSettings.SituCategory)(SingletonMono<AlarmSystem>.Instance.CalledAlarmMultiple ? (int)AlarmSettings.SituCategory.Multiple : (int)SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings.Situation[situationId].Category);
+					var category = (AlarmSettings.SituCategory)(SingletonMono<AlarmSystem>.Instance.CalledAlarmMultiple ? (int)AlarmSettings.SituCategory.Free : (int)SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings.Situation[situationId].Category);
 					talkManager.Play(CharaInfo.Talk.Identifier.SituAlarm, (int)category);
 				}
 			}

@@ -195,7 +195,7 @@ public class CharaReaction : MonoBehaviour
 		int playNo = -1;
 
 		//アラームタッチ
-		if (SingletonMono<AlarmSystem>.Instance.CalledNormalAlarmId > 0)
+		if (SingletonMono<AlarmSystem>.Instance.CalledNormalAlarmId >= 0)
 		{
 			return PlayHightTouch();
 		}
@@ -372,7 +372,7 @@ public class CharaReaction : MonoBehaviour
 	}
 	private bool PlayHightTouch()
 	{
-		alarm.GoAlarmStateFromTalk(SingletonMono<AlarmSystem>.Instance.CalledNormalAlarmId);
+		alarm.GoAlarmStateFromTalk(SingletonMono<AlarmSystem>.Instance.CalledNormalAlarmId, false, false);
 		SingletonMono<AlarmSystem>.Instance.ResetCalledNormalAlarm();
 		return true;
 	}
@@ -485,6 +485,7 @@ public class CharaReaction : MonoBehaviour
 			}
 			else
 			{
+				ident = CharaInfo.Talk.Identifier.Launch;
 				no = 1;
 			}
 			saveData.UserData.LastLoginTime = DateTimeEx.Now;

@@ -29,6 +29,7 @@ public class Character : MonoBehaviour
 		Sleep,
 		Alarm,
 		Awake,
+		Sei,
 		Num,
 	}
 

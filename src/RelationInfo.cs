@@ -7,7 +7,9 @@ using UnityEngine;
 public class RelationInfo : ScriptableObject
 {
 	public Talk TalkSheet;
+	public Relation RelationSheet;
 
+	[Serializable]
 	public class Relation
 	{
 		/// <summary>
@@ -17,6 +19,20 @@ public class RelationInfo : ScriptableObject
 		{
 			Item,
 			Function,
+		}
+
+		public RelationParam[] Param;
+
+		/// <summary>
+		/// レベルアップ報酬
+		/// </summary>
+		[Serializable]
+		public class RelationParam
+		{
+			public int level;
+			public PresentType[] presentType;
+			public int[] presentId;
+			public int[] presentNum;
 		}
 	}
 
@@ -30,6 +46,8 @@ public class RelationInfo : ScriptableObject
 		{
 			public int mustExp;
 			public int getExp;
+			// クールタイムまでに触れる回数
+			public int talkLimit;
 			public int talkCoinMin;
 			public int talkCoinMax;
 			public int syncThreshold;

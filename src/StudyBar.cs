@@ -172,7 +172,7 @@ public class StudyBar : GameBarBase
             myTutorialSystem.PlayedTutorialEx(TutorialInfo.Ex.TutoEx.StudyBar);
 
             //再生
-            talkManager.Play(CharaInfo.Talk.Identifier.TutorialEx);
+            talkManager.Play(CharaInfo.Talk.Identifier.TutorialEx, (int)TutorialInfo.Ex.TutoEx.StudyBar);
 
             //関数登録
             talkController.AddEndCallback(new TalkController.EndCallBack(GoStudy));

@@ -521,7 +521,7 @@ public class TalkManager : MonoBehaviour
             {
                 try
                 {
-                    talkInfo.text = string.Format(talkInfo.text, args);
+                    talkInfo = new SerifParam() { key = talkInfo.key, text = string.Format(talkInfo.text, args), statement = talkInfo.statement, motionNo = talkInfo.motionNo, voiceId = talkInfo.voiceId };
                 }
                 catch (System.FormatException)
                 {

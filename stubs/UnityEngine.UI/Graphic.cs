@@ -41,6 +41,7 @@ namespace UnityEngine.UI
 		Sprite spriteValue, overrideSpriteValue;
 		public Sprite sprite { get { return spriteValue; } set { spriteValue = value; } }
 		public Sprite overrideSprite { get { return overrideSpriteValue != null ? overrideSpriteValue : spriteValue; } set { overrideSpriteValue = value; } }
+		public float fillAmount = 1f;
 	}
 
 	public class RawImage : Graphic

@@ -43,10 +43,10 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (destroyed || asset) return false;
+				if (destroyed) return false;
 				for (var t = transform; t != null; t = t.parent)
 				{
-					if (!t.gameObject.activeSelfValue) return false;
+					if (!t.gameObject.activeSelfValue || t.gameObject.asset) return false;
 				}
 				return true;
 			}

@@ -61,6 +61,13 @@ namespace UnityEngine
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
+			if (original is ScriptableObject)
+			{
+				var table = ScriptableObject.CreateInstance(original.GetType());
+				JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(original), table);
+				table.name = original.name + "(Clone)";
+				return table;
+			}
 			if (src == null)
 			{
 				var copy = (Object)original.MemberwiseClone();

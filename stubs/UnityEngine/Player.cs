@@ -13,6 +13,7 @@ namespace UnityEngine
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly HashSet<Component> awoken = new HashSet<Component>();
 		static readonly HashSet<Component> started = new HashSet<Component>();
+		static readonly HashSet<Component> filledOnes = new HashSet<Component>();
 		static readonly List<MonoBehaviour> starting = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<Invocation> invokes = new List<Invocation>();
@@ -97,12 +98,13 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (var go in objects.ToArray()) foreach (var c in go.components) c.destroyed = go.destroyed = true;
-			objects.Clear(); awoken.Clear(); started.Clear(); starting.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
+			objects.Clear(); awoken.Clear(); started.Clear(); filledOnes.Clear(); starting.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
 			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0f; Time.frameCount = 0; Time.timeScale = 1f;
 			SceneManagement.SceneManager.Reset();
 			Resources.Reset();
 			Application.Reset();
 			Input.Reset();
+			Microphone.Reset();
 			AndroidPhone.Reset();
 			ResetStatics();
 		}
@@ -124,7 +126,15 @@ namespace UnityEngine
 				{
 					if (f.IsStatic && !f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 				}
-				t.TypeInitializer?.Invoke(null, null);
+				if (t.TypeInitializer != null)
+				{
+					// Reflection won't run a static constructor twice; a call from IL does.
+					var again = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+					var il = again.GetILGenerator();
+					il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+					il.Emit(System.Reflection.Emit.OpCodes.Ret);
+					((Action)again.CreateDelegate(typeof(Action)))();
+				}
 			}
 		}
 
@@ -147,17 +157,24 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component c)
 		{
-			if (c is MonoBehaviour mb && c.gameObject.activeInHierarchy) Wake(mb);
+			if (!(c is MonoBehaviour mb)) return;
+			// Its references are there at once, as a prefab's are; it wakes once its object is active.
+			if (c.gameObject.activeInHierarchy) Wake(mb);
+			else Fill(mb);
 		}
 
 		static void Wake(MonoBehaviour mb)
 		{
 			if (!awoken.Add(mb)) return;
-			if (mb.GetType().Assembly == App) Fill(mb);
+			var filled = Fill(mb);
 			Send(mb, "Awake");
-			if (mb.destroyed || !mb.gameObject.activeInHierarchy) return;
-			if (mb.enabled) Send(mb, "OnEnable");
-			starting.Add(mb);
+			if (!mb.destroyed && mb.gameObject.activeInHierarchy)
+			{
+				if (mb.enabled) Send(mb, "OnEnable");
+				starting.Add(mb);
+			}
+			// Children wake after their parent, as in a scene's hierarchy (not at all while it is inactive).
+			foreach (var child in filled) ActiveChanged(child, false);
 		}
 
 		internal static void ActiveChanged(GameObject go, bool wasActive)
@@ -166,6 +183,7 @@ namespace UnityEngine
 			if (now == wasActive) return;
 			foreach (var mb in Subtree(go))
 			{
+				if (now && !mb.gameObject.activeInHierarchy) continue;
 				if (now && !awoken.Contains(mb)) Wake(mb);
 				else if (mb.enabled && awoken.Contains(mb)) Send(mb, now ? "OnEnable" : "OnDisable");
 			}
@@ -388,20 +406,24 @@ namespace UnityEngine
 		}
 
 		// Fills what a scene or prefab would have filled: each null object field of a serialized kind.
-		static void Fill(MonoBehaviour mb)
+		// Done once, before any Awake, as a scene is wired before it wakes; the new children are returned, not yet awake.
+		static List<GameObject> Fill(MonoBehaviour mb)
 		{
+			var filled = new List<GameObject>();
+			if (mb.GetType().Assembly != App || !filledOnes.Add(mb)) return filled;
 			for (var t = mb.GetType(); t != null && t.Assembly == App; t = t.BaseType)
 			{
 				foreach (var f in t.GetFields(All))
 				{
 					if (!IsSerialized(f) || f.GetValue(mb) != null) continue;
-					object value = Make(f.FieldType, f.Name, mb);
+					object value = Make(f.FieldType, f.Name, mb, filled);
 					if (value != null) f.SetValue(mb, value);
 				}
 			}
+			return filled;
 		}
 
-		static object Make(Type type, string fieldName, MonoBehaviour owner)
+		static object Make(Type type, string fieldName, MonoBehaviour owner, List<GameObject> filled)
 		{
 			if (type == typeof(string)) return "";
 			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
@@ -410,16 +432,29 @@ namespace UnityEngine
 			{
 				if (type.Assembly == App)
 				{
+					// Not one made for another field of the same owner: several fields of a type are several objects.
 					foreach (var existing in LiveObjects<Component>(true))
 					{
-						if (type.IsInstanceOfType(existing) && existing.gameObject.scene == owner.gameObject.scene) return existing;
+						if (type.IsInstanceOfType(existing) && existing.gameObject.scene == owner.gameObject.scene && !filled.Contains(existing.gameObject)) return existing;
 					}
 				}
-				var go = new GameObject(fieldName) { placeholder = true };
+				var kind = Concrete(type);
+				if (kind != null && kind.Assembly == App)
+				{
+					// A component that needs another one goes where the owner already has that one (a text's typewriter).
+					foreach (RequireComponent req in kind.GetCustomAttributes(typeof(RequireComponent), true))
+					{
+						var host = filled.Find(g => g.FindComponent(req.m_Type0) != null && g.FindComponent(kind) == null);
+						if (host != null) return Filled(host.AddComponentSilently(kind));
+					}
+				}
+				var go = new GameObject(fieldName, true) { placeholder = true };
 				go.transform.SetParent(owner.transform, false);
+				objects.Add(go);
+				filled.Add(go);
 				if (type == typeof(GameObject)) return go;
 				if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
-				return Concrete(type) == null ? null : go.AddComponent(Concrete(type));
+				return kind == null ? null : Filled(go.AddComponentSilently(kind));
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return Resources.LoadTable(type);
 			if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract) return Resources.Blank(type, fieldName);
@@ -428,6 +463,12 @@ namespace UnityEngine
 				return Activator.CreateInstance(type);
 			}
 			return null;
+		}
+
+		static Component Filled(Component c)
+		{
+			if (c is MonoBehaviour mb) Fill(mb);
+			return c;
 		}
 
 		internal static void Activate(GameObject go)

@@ -13,7 +13,7 @@ namespace UnityEngine
 		internal static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+		public static Object Load(string path) { return Load(path, TypeOf(path)); }
 		public static Object Load(string path, Type type)
 		{
 			string key = type.FullName + ":" + path;
@@ -37,13 +37,21 @@ namespace UnityEngine
 		}
 
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(GameObject)); }
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, TypeOf(path)); }
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			return new ResourceRequest { assetValue = Load(path, type), done = true };
 		}
 
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return new List<T>(Player.LiveObjects<T>(true)).ToArray(); }
+
+		// An untyped load: a data file is the table named like it ("Assets/TalkInfo(sei)" is a TalkInfo), else a prefab.
+		static Type TypeOf(string path)
+		{
+			if (!File.Exists(Path.Combine(Folder, path + ".json"))) return typeof(GameObject);
+			string name = Path.GetFileName(path).Split('(')[0];
+			return Array.Find(Player.App.GetTypes(), t => t.Name == name && typeof(ScriptableObject).IsAssignableFrom(t)) ?? typeof(GameObject);
+		}
 
 		// A data table field that a scene would have filled: the file named after its type.
 		internal static Object LoadTable(Type type)
