@@ -56,6 +56,9 @@ public class CalendarEventStoreData
 		public EventData Clone()
 		{
 			EventData clonedEventData = new EventData ();
+			clonedEventData.ID = ID;
+			clonedEventData.isVisibleOnCalendar = isVisibleOnCalendar;
+			clonedEventData.createdTimeTick = createdTimeTick;
 			clonedEventData.name = name;
 			clonedEventData.iconID = iconID;
 			clonedEventData.isEndDate = isEndDate;

@@ -22,6 +22,7 @@ public class CalendarScene : SceneBase
 	public override void OnLoadEnd()
 	{
 		base.OnLoadEnd();
+		CalendarStampSetting.Init();
 		this.stampViewer.Init();
 		this.stampViewerForEdit.Init();
 		this.calendarViewer.Init();

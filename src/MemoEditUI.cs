@@ -43,7 +43,7 @@ public class MemoEditUI : MonoBehaviour {
         memoData = null;
         //現在日付
         DateTime now = DateTimeEx.Now;
-        yearScroll.CenterContent = now.Year;
+        yearScroll.CenterContent = now.Year - 2000;
         monthScroll.CenterContent = now.Month - 1;
         dayScroll.CenterContent = now.Day - 1;
         int endDay = DateTime.DaysInMonth(now.Year, now.Month);
@@ -68,7 +68,7 @@ public class MemoEditUI : MonoBehaviour {
 
         this.memoData = memoData;
         //入力された日付
-        yearScroll.CenterContent = memoData.endYear;
+        yearScroll.CenterContent = memoData.endYear - 2000;
         monthScroll.CenterContent = memoData.endMonth - 1;
         dayScroll.CenterContent = memoData.endDay - 1;
         int endDay = DateTime.DaysInMonth(memoData.endYear, memoData.endMonth);

@@ -42,6 +42,7 @@ public class MemoUI : MonoBehaviour
 	}
 
 	public MemoEditUI memoEditUI;
+	public MemoSettingUI memoSettingUI;
 	public MemoUITweenManager UITweenManager;
 
 	// Tab
@@ -740,7 +741,7 @@ public class MemoUI : MonoBehaviour
 
 	public void OnChangeSetting()
 	{
-		UITweenManager.OpenSetting();
+		memoSettingUI.Open();
 	}
 
 	public void OnAdd()
