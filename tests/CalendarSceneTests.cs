@@ -25,11 +25,10 @@ public class CalendarSceneTests : SceneTest
 		var form = root.GetComponentInChildren<CalendarEventSettingUI>();
 		form.gameObject.name = "EventSettingUI";
 		scene.calendarEventSettingUI = form.gameObject;
-		VerticalScroll Drum(string name, int count) { var s = Add<VerticalScroll>(form.gameObject, name); s.MaxContentCount = count; return s; }
-		form.startTimeHour = Drum("startHour", 24);
-		form.startTimeMinute = Drum("startMinute", 60);
-		form.endTimeHour = Drum("endHour", 24);
-		form.endTimeMinute = Drum("endMinute", 60);
+		form.startTimeHour = Drum(form.gameObject, "startHour", 24);
+		form.startTimeMinute = Drum(form.gameObject, "startMinute", 60);
+		form.endTimeHour = Drum(form.gameObject, "endHour", 24);
+		form.endTimeMinute = Drum(form.gameObject, "endMinute", 60);
 		form.endDateButton = Add<CalendarEventYesNoToggle>(form.gameObject, "endDate");
 		form.endDateButton.startHour = form.startTimeHour;
 		form.endDateButton.startMinute = form.startTimeMinute;
@@ -116,6 +115,10 @@ public class CalendarSceneTests : SceneTest
 		GameObject.Find("CalendarView").GetComponent<CalendarViewer>().OnPushToday();
 		Assert.True(Player.RunUntil(() => Showing().Contains("12月"), 3f));
 		Assert.Contains("会議", Showing());
+
+		GameObject.Find("Calendar").GetComponentInChildren<CalendarMainUI>().OnBack();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
 	}
 
 	[Fact]
