@@ -8,22 +8,11 @@ public class CalendarWeekItem : MonoBehaviour
 {
 	private const int DayCount = 7;
 
-	// 日付アイテムのプレハブ
-	public GameObject dayItemPrefab;
-
 	// 日付アイテム（0:日曜日 ～ 6:土曜日）
 	private CalendarDayItem[] dayItems = new CalendarDayItem[DayCount];
 
 	// 日曜日の日付
 	private DateTime sunday;
-
-	private void Awake()
-	{
-		for (int i = 0; i < DayCount; i++)
-		{
-			dayItems[i] = Instantiate(dayItemPrefab, transform).GetComponent<CalendarDayItem>();
-		}
-	}
 
 	/// <summary>
 	/// 日曜日の年月日から初期化する
@@ -31,6 +20,15 @@ public class CalendarWeekItem : MonoBehaviour
 	public void Init(CalendarMonthItem monthItem, StampViewer stampViewer, int year, int month, int day, int weekIndex)
 	{
 		sunday = new DateTime(year, month, day);
+
+		// 初回は日付アイテムを並べる
+		if (dayItems[0] == null)
+		{
+			for (int i = 0; i < DayCount; i++)
+			{
+				dayItems[i] = Instantiate(monthItem.dayItemPrefab, transform).GetComponent<CalendarDayItem>();
+			}
+		}
 
 		// 表示される週か否か
 		bool isActiveWeek = CalendarMonthItem.TopWeekIndex <= weekIndex && weekIndex < CalendarMonthItem.TopWeekIndex + 5;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -36,7 +35,7 @@ public class CalendarSceneTests : SceneTest
 		form.endDateButton.endMinute = form.endTimeMinute;
 		form.everyWeekButton = Add<CalendarEventYesNoToggle>(form.gameObject, "everyWeek");
 		form.everyWeekButton.startHour = null;
-		scene.stampViewer.stampLists = Enumerable.Range(0, 4).Select(i => (RectTransform)new GameObject("page" + i).transform).ToArray();
+		scene.stampViewer.stampLists = Enumerable.Range(0, 4).Select(i => Add<RectTransform>(scene.stampViewer.gameObject, "page" + i)).ToArray();
 		scene.stampViewer.dropArea.viewerRect.sizeDelta = new Vector2(720f, 600f);
 		var settings = root.GetComponentInChildren<CalendarStampSettingUI>();
 		settings.stampEditList = Enumerable.Range(0, 4).Select(i => { var l = Add<StampEditList>(settings.gameObject, "list" + i); l.stampListIndex = i; return l; }).ToArray();
@@ -62,7 +61,8 @@ public class CalendarSceneTests : SceneTest
 
 	static PointerEventData Pointer(float dx = 0f) { return new PointerEventData(null) { delta = new Vector2(dx, 0f) }; }
 
-	/// <summary>Drags a stamp of the open viewer and lets it go over the cell of the shown row (0-4) and weekday.</summary>
+	/// <summary>Drags a stamp of the open viewer and lets it go over the cell of the shown row (0-4) and weekday
+	/// (with the stand-in's camera the drop area's grid spans x 720-1440 and y 960 downwards, 120 a row).</summary>
 	static void DropStamp(CalendarScene scene, int iconID, int row, int weekday)
 	{
 		StampListItem stamp = scene.stampViewer.GetStamp(iconID);
@@ -126,7 +126,7 @@ public class CalendarSceneTests : SceneTest
 	{
 		var scene = Open();
 		Day(12, 24).OnClick();
-		root(scene).GetComponentInChildren<CalendarMainUI>().OnAdd();
+		scene.gameObject.GetComponentInChildren<CalendarMainUI>().OnAdd();
 		Player.Frame();
 		Form.inputField.text = "旅行";
 		Form.endDateButton.OnClickNO();
@@ -143,7 +143,7 @@ public class CalendarSceneTests : SceneTest
 		Assert.Equal(("旅行", 24, false, 10, 30, 11, 0), (saved.name, saved.day, saved.isEndDate, saved.startDateTimeHour, saved.startDateTimeMinute, saved.endDateTimeHour, saved.endDateTimeMinute));
 		Assert.Contains("10:30", Showing());
 
-		root(scene).GetComponentInChildren<CalendarEventItem>().OpenEventSettingUI();
+		scene.gameObject.GetComponentInChildren<CalendarEventItem>().OpenEventSettingUI();
 		Player.Frame();
 		Assert.Equal("旅行", Form.inputField.text);
 		Form.inputField.text = "";
@@ -153,14 +153,12 @@ public class CalendarSceneTests : SceneTest
 		Assert.Equal("新規イベント", Stored[0].name);
 		Assert.Contains("新規イベント", Showing());
 
-		root(scene).GetComponentInChildren<CalendarEventItem>().OpenEventSettingUI();
+		scene.gameObject.GetComponentInChildren<CalendarEventItem>().OpenEventSettingUI();
 		Form.OnDelete();
 		Tap("はい");
 		Assert.Empty(Stored);
 		Assert.DoesNotContain("新規イベント", Showing());
 	}
-
-	static GameObject root(CalendarScene scene) { return scene.gameObject; }
 
 	[Fact]
 	public void AStampDroppedOnADayBecomesAnEventAtTheNextHourUpToTenADay()
@@ -186,7 +184,7 @@ public class CalendarSceneTests : SceneTest
 	public void AnEventsIconIsChosenFromTheStampsAndTheEventIsHiddenAndShownOnTheCalendar()
 	{
 		var scene = Open();
-		root(scene).GetComponentInChildren<CalendarMainUI>().OnAdd();
+		scene.gameObject.GetComponentInChildren<CalendarMainUI>().OnAdd();
 		Form.OnClickIcon();
 		StampListItem stamp = scene.stampViewer.GetStamp(2 * 24 + 3);
 		stamp.OnClick();
@@ -195,7 +193,7 @@ public class CalendarSceneTests : SceneTest
 		Player.Frame();
 		Assert.Equal(51, Assert.Single(Stored).iconID);
 
-		var item = root(scene).GetComponentInChildren<CalendarEventItem>();
+		var item = scene.gameObject.GetComponentInChildren<CalendarEventItem>();
 		Assert.Equal(stamp.iconImage.color, item.stampIconImage.color);
 		item.ChangeVisibleOnCalendar();
 		Assert.False(Stored[0].isVisibleOnCalendar);
@@ -208,8 +206,8 @@ public class CalendarSceneTests : SceneTest
 	public void RenamedStampsAreSavedAndNameTheEventsTheyMake()
 	{
 		var scene = Open();
-		root(scene).GetComponentInChildren<CalendarMainUI>().OnStampSetting();
-		var settings = root(scene).GetComponentInChildren<CalendarStampSettingUI>();
+		scene.gameObject.GetComponentInChildren<CalendarMainUI>().OnStampSetting();
+		var settings = scene.gameObject.GetComponentInChildren<CalendarStampSettingUI>();
 		var item = settings.stampEditList[0].stampEditListItemList[1];
 		Assert.Equal("仕事", item.Name);
 		item.inputField.text = "出勤";
