@@ -31,6 +31,8 @@ public class GameScene : SceneBase
 	[SerializeField]
 	private BG bg;
 	[SerializeField]
+	private ConciergeManager conciergeManager;
+	[SerializeField]
 	private AlarmNotification alarmNotification;
 	[SerializeField]
 	private AlarmBar alarmBar;
