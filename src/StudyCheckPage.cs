@@ -29,7 +29,7 @@ public class StudyCheckPage : Page
 
     public void Initialize(StudyInfo.Study.StudyParam param, int nowSync, HashSet<ItemInfo.Item.ID> useItems)
     {
-        studyTypeItem.Initialize(param, nowSync);
+        studyTypeItem.Initialize(param, nowSync, null);
 
         rewardItems[(int)Reward.Coint].Initialize(
             GetMinvalue(param.coinRate),
@@ -81,7 +81,7 @@ public class StudyCheckPage : Page
 
     public void OnBack()
     {
-        controller.SetPage(StudyPageController.Index.TOP, PageAnimator.FadeType.SlideRight);
+        controller.SetPage((int)StudyPageController.PageType.Select, PageAnimator.FadeType.SlideRight);
     }
 
     public void OnExecute()
@@ -93,7 +93,7 @@ public class StudyCheckPage : Page
                 fadeAnimator.gameObject.SetActive(true);
                 fadeAnimator.DOFade(1.0f, 0.2f).OnComplete(() =>
                 {
-                    controller.SetPage(StudyPageController.Index.EXECUTE, PageAnimator.FadeType.Immidiate);
+                    controller.SetPage((int)StudyPageController.PageType.Execute, PageAnimator.FadeType.Immidiate);
                 });
             }
         });

@@ -1,0 +1,150 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class StudyTests : SceneTest
+{
+	static void Set(object owner, string field, object value)
+	{
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(owner, value); return; }
+		}
+		throw new ArgumentException(field);
+	}
+
+	static T Get<T>(object owner, string field)
+	{
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(owner);
+		}
+		throw new ArgumentException(field);
+	}
+
+	static T[] Three<T>(GameObject parent, string name, bool active = true) where T : Component
+	{
+		return Enumerable.Range(0, 3).Select(i => { var c = Add<T>(parent, name + i); c.gameObject.SetActive(active); return c; }).ToArray();
+	}
+
+	// What the scene file holds: the three pages under their controller, the textbook toggles, the reward rows,
+	// the result effects (hidden) and dialogs, one fade shared by the check and execute pages.
+	static void Wire(GameObject root)
+	{
+		var canvas = new GameObject("Canvas");
+		canvas.transform.SetParent(root.transform, false);
+		canvas.SetActive(false);
+		var controller = Add<StudyPageController>(canvas, "pages");
+		var execute = Add<StudyExecute>(canvas, "execute");
+		var check = Add<StudyCheckPage>(canvas, "check");
+		var select = Add<StudySelectPage>(canvas, "select");
+		Set(controller, "pages", new Page[] { select, check, execute });
+		Set(execute, "effects", Three<StudyEffectChecker>(execute.gameObject, "effect", false));
+		var dialogs = Three<StudyResultDialog>(execute.gameObject, "result");
+		foreach (var d in dialogs)
+			foreach (var row in new[] { "coinUI", "expUI", "ticketUI" }) Set(d, row, Add<StudyCheckRewardItem>(d.gameObject, row));
+		Set(execute, "dialogs", dialogs);
+		Get<Animator>(execute, "studyingAnim").gameObject.SetActive(false);
+		var fade = Get<CanvasGroup>(execute, "fadeAnimator");
+		fade.gameObject.SetActive(false);
+		Set(check, "fadeAnimator", fade);
+		Set(check, "rewardItems", Three<StudyCheckRewardItem>(check.gameObject, "reward"));
+		Set(check, "consumeItems", Three<StudyCheckConsumeItem>(check.gameObject, "use"));
+		var books = Three<StudyConsumeItem>(select.gameObject, "book");
+		foreach (var book in books) Get<Toggle>(book, "input").onValueChanged.AddListener(book.OnValueChange);
+		Set(select, "consumeItems", books);
+		canvas.SetActive(true);
+	}
+
+	/// <summary>Home with the bar unlocked (relation level 1); its tap opens "Study" (its first-visit tip closed).</summary>
+	static GameObject Open(int sync, int textbooks = 0)
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		Save.CharacterData.LevelUp();
+		Save.UserData.Sync = sync;
+		Save.ItemData.AddItem(ItemInfo.Item.ID.Study1, textbooks);
+		SingletonMono<TutorialSystem>.Instance.PlayedTutorialEx(TutorialInfo.Ex.TutoEx.StudyBar);
+		Load("Game");
+		GameObject.Find("Game").GetComponentInChildren<StudyBar>().OnClick();
+		Assert.True(Player.RunUntil(() => GameObject.Find("Study") != null));
+		Wire(GameObject.Find("Study"));
+		WaitLoaded();
+		Assert.Contains("教科と参考書を選んで、セイと一緒に勉強しましょう。\nシンクロ率が上がります。", Showing());
+		Tap("OK");
+		return GameObject.Find("Study");
+	}
+
+	static StudyTypeItem Subject(GameObject root, string name)
+	{
+		return root.GetComponentInChildren<StudySelectPage>().GetComponentsInChildren<StudyTypeItem>().Single(i => Get<TMPro.TextMeshProUGUI>(i, "nameText").text == name);
+	}
+
+	static string Text(Component owner, string field) { return Get<TMPro.TextMeshProUGUI>(owner, field).text; }
+
+	static Toggle Textbook(GameObject root, int i) { return Get<Toggle>(root.GetComponentInChildren<StudySelectPage>().GetComponentsInChildren<StudyConsumeItem>()[i], "input"); }
+
+	/// <summary>Chooses the subject, confirms, and studies until the animation's event; the result shows.</summary>
+	static StudyExecute Study(GameObject root, string subject, int seed)
+	{
+		Subject(root, subject).OnClick();
+		root.GetComponentInChildren<StudyCheckPage>().OnExecute();
+		Assert.Contains("この学習を行ないます\nよろしいですか？", Showing());
+		Tap("はい");
+		Player.Run(1f);
+		var execute = root.GetComponentInChildren<StudyExecute>();
+		Assert.True(Get<Animator>(execute, "studyingAnim").gameObject.activeSelf);
+		UnityEngine.Random.InitState(seed);
+		execute.EndStudying();
+		Player.Run(0.5f);
+		return execute;
+	}
+
+	static StudyResultDialog Shown(StudyExecute execute)
+	{
+		return Get<StudyResultDialog[]>(execute, "dialogs").Single(d => Get<Animator>(d, "animator").GetBool("Enable"));
+	}
+
+	[Fact]
+	public void StudyingFromTheHomeBarPaysTheRewardsUsesTheTextbookAndLocksTheBarForThreeHours()
+	{
+		var root = Open(150, 2);
+		Assert.Equal(new[] { "0", ".50", "55" }, new[] { "syncUpperText", "syncLowerText", "successText" }.Select(f => Text(Subject(root, "数学"), f)));
+		Assert.Equal("100", Text(Subject(root, "国語"), "successText"));
+		Textbook(root, 0).isOn = true;
+		Assert.Equal(".10", Text(root.GetComponentInChildren<StudySelectPage>(), "addSyncLowerText"));
+		Assert.Equal("63", Text(Subject(root, "数学"), "successText"));
+
+		var execute = Study(root, "数学", 1);
+		var check = root.GetComponentInChildren<StudyCheckPage>();
+		var coinRange = Get<StudyCheckRewardItem[]>(check, "rewardItems")[0];
+		Assert.Equal(new[] { "20", "40" }, new[] { Text(coinRange, "minText"), Text(coinRange, "maxText") });
+		var book = Get<StudyCheckConsumeItem[]>(check, "consumeItems")[0];
+		Assert.Equal(new[] { "2", "1" }, new[] { Text(book, "min"), Text(book, "max") });
+		Assert.Equal(new DateTime(2026, 12, 11, 12, 0, 0), Save.UserData.StudyChangeTime);
+		var result = Shown(execute);
+		Assert.Same(Get<StudyResultDialog[]>(execute, "dialogs")[(int)StudyExecute.Result.Normal], result);
+		int coin = int.Parse(Text(Get<StudyCheckRewardItem>(result, "coinUI"), "maxText"));
+		int exp = int.Parse(Text(Get<StudyCheckRewardItem>(result, "expUI"), "maxText"));
+		Assert.InRange(coin, 20, 40);
+
+		execute.OnEndStudy();
+		Assert.Contains("報酬獲得", Showing());
+		Assert.Contains("\nメモリ +" + coin, Showing());
+		Assert.Equal(coin, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+		Assert.Equal(exp, Save.CharacterData.Relation);
+		Assert.Equal(1, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Study1));
+		Assert.Equal(150, Save.UserData.Sync);
+		Tap("OK");
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
+		Assert.Contains("+" + coin, Showing());
+		Assert.Contains("03:00:01", Showing());
+		Assert.False(Get<Graphic>(GameObject.Find("Game").GetComponentInChildren<StudyBar>(), "rayreciever").raycastTarget);
+	}
+}
