@@ -7,25 +7,18 @@ using Xunit;
 
 public class StudyTests : SceneTest
 {
-	static void Set(object owner, string field, object value)
+	static FieldInfo Field(object owner, string name)
 	{
-		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		for (var t = owner.GetType(); ; t = t.BaseType)
 		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(owner, value); return; }
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return f;
 		}
-		throw new ArgumentException(field);
 	}
 
-	static T Get<T>(object owner, string field)
-	{
-		for (var t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(owner);
-		}
-		throw new ArgumentException(field);
-	}
+	static void Set(object owner, string field, object value) { Field(owner, field).SetValue(owner, value); }
+
+	static T Get<T>(object owner, string field) { return (T)Field(owner, field).GetValue(owner); }
 
 	static T[] Three<T>(GameObject parent, string name, bool active = true) where T : Component
 	{
@@ -61,7 +54,7 @@ public class StudyTests : SceneTest
 		canvas.SetActive(true);
 	}
 
-	/// <summary>Home with the bar unlocked (relation level 1); its tap opens "Study" (its first-visit tip closed).</summary>
+	/// <summary>Home with the bar unlocked (relation level 1, the bar's talk seen before); its tap opens "Study", whose first-visit tip is closed.</summary>
 	static GameObject Open(int sync, int textbooks = 0)
 	{
 		Boot();
@@ -146,5 +139,73 @@ public class StudyTests : SceneTest
 		Assert.Contains("+" + coin, Showing());
 		Assert.Contains("03:00:01", Showing());
 		Assert.False(Get<Graphic>(GameObject.Find("Game").GetComponentInChildren<StudyBar>(), "rayreciever").raycastTarget);
+	}
+
+	[Fact]
+	public void ASubjectAboveTheSyncIsGreyedUntilATextbookLiftsItAndAnEmptyTextbookCannotBeChosen()
+	{
+		var root = Open(40, 1);
+		var math = Subject(root, "数学");
+		Assert.Equal("---", Text(math, "successText"));
+		Assert.False(Get<Selectable>(math, "input").interactable);
+		Assert.Equal(0.5f, Get<CanvasGroup>(math, "group").alpha);
+		Assert.False(Textbook(root, 1).interactable);
+		Assert.False(Textbook(root, 2).interactable);
+
+		Textbook(root, 0).isOn = true;
+		Assert.Equal("5", Text(math, "successText"));
+		Assert.True(Get<Selectable>(math, "input").interactable);
+		Assert.False(Get<GameObject>(math, "cantObj").activeSelf);
+
+		// Back on the selection goes home without studying.
+		var back = Get<GameObject>(root.GetComponentInChildren<StudySelectPage>(), "backObject");
+		back.AddComponent<Image>();
+		back.transform.position = new Vector3(60f, 1850f, 0f);
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
+		Assert.Equal(DateTime.MinValue, Save.UserData.StudyChangeTime);
+	}
+
+	[Fact]
+	public void AVideoDoublesTheRewardsAndTheyAreTakenOnce()
+	{
+		var execute = Study(Open(150), "数学", 1);
+		var coinRow = Get<StudyCheckRewardItem>(Shown(execute), "coinUI");
+		Assert.Same(Get<StudyResultDialog[]>(execute, "dialogs")[(int)StudyExecute.Result.Normal], Shown(execute));
+		int coin = int.Parse(Text(coinRow, "maxText"));
+
+		execute.OnAds();
+		Player.Run(1f);
+		Assert.Contains("動画視聴を行なったため\n倍の報酬を獲得しました。\nメモリ +" + coin * 2, Showing());
+		Assert.Equal(coin * 2, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+		execute.OnAds();
+		execute.OnEndStudy();
+		Player.Run(1f);
+		Assert.Equal(coin * 2, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+	}
+
+	[Fact]
+	public void WithNoSyncTheStudyFailsAndAVideoRescuesTheBaseRewardsAfterAFailedOne()
+	{
+		var execute = Study(Open(0), "国語", 1);
+		Assert.Same(Get<StudyResultDialog[]>(execute, "dialogs")[(int)StudyExecute.Result.Fail], Shown(execute));
+
+		Maio.Fail = UnityEngine.Advertisements.Advertisement.Fail = true;
+		execute.OnAds();
+		Player.Run(1f);
+		Assert.Contains("動画の再生に\n失敗しました。", Showing());
+		Tap("OK");
+		Assert.Equal(0, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+
+		Maio.Fail = UnityEngine.Advertisements.Advertisement.Fail = false;
+		execute.OnAds();
+		Player.Run(1f);
+		var text = Showing().Single(t => t.StartsWith("動画視聴を行なったため\n報酬を獲得しました。"));
+		int coin = int.Parse(text.Split("メモリ +")[1].Split('\n')[0]);
+		Assert.InRange(coin, 10, 30);
+		Assert.Equal(coin, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+		Assert.InRange(Save.CharacterData.Relation, 2, 4);
 	}
 }
