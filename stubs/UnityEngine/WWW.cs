@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW, for local files only: "file://" URLs and plain paths are read at once (isDone at once);
-// anything else (no network) gives no bytes. A sound file gives a blank AudioClip.
+// anything else (no network) gives no bytes. A sound file gives a blank AudioClip; an image file loads into a Texture2D.
 using System;
 using System.IO;
 
@@ -19,6 +19,9 @@ namespace UnityEngine
 
 		public bool isDone { get { return true; } }
 		public byte[] bytes { get { return data; } }
+
+		// Replaces the texture's contents with the image read (the stand-in's own image format).
+		public void LoadImageIntoTexture(Texture2D texture) { texture.LoadImage(data); }
 
 		public AudioClip GetAudioClip() { return new AudioClip { name = Path.GetFileNameWithoutExtension(path ?? "") }; }
 
