@@ -364,6 +364,7 @@ public class CameraModeScene : SceneBase
                 ItemData itemData = SingletonMono<SaveSystem>.Instance.SaveData.ItemData;
                 itemData.AddItem(ItemInfo.Item.ID.Ticket, 2);
                 userData.ShareRewardLimit--;
+                SingletonMono<SaveSystem>.Instance.Save();
 
                 shareRewardDialog.Open(2);
             }

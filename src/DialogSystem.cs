@@ -85,7 +85,7 @@ public class DialogSystem : SingletonMono<DialogSystem>
 				cb(v);
 			}
 		}, null);
-		dialog.Show(texts, buttons);
+		dialog.Show(texts, buttons, layout);
 	}
 
 	/// <summary>

@@ -20,6 +20,8 @@ public class DialogUI : MonoBehaviour
 	[SerializeField]
 	private Button buttonPrefab;
 
+	private static readonly string[] ShareHashTags = { "#MakeS" };
+
 	private DialogSystem.SelectCallback onSelect;
 	private Action onDisable;
 	private List<Button> buttons = new List<Button>();
@@ -44,7 +46,7 @@ public class DialogUI : MonoBehaviour
 		this.onDisable = onDisable;
 	}
 
-	public void Show(string[] texts, string[] buttonTexts)
+	public void Show(string[] texts, string[] buttonTexts, DialogSystem.Layout layout = DialogSystem.Layout.TitleContent)
 	{
 		gameObject.SetActive(true);
 		TextMeshProUGUI[] fields = { titleText, contentText, tipsText };
@@ -68,6 +70,33 @@ public class DialogUI : MonoBehaviour
 			button.onClick.AddListener(() => OnSelect(no));
 			buttons.Add(button);
 		}
+
+		// SNSレイアウトはシェアボタンを並べる（ダイアログは閉じない）
+		if (layout == DialogSystem.Layout.SNS)
+		{
+			foreach (SNSSystem.Media media in Enum.GetValues(typeof(SNSSystem.Media)))
+			{
+				var button = Instantiate(buttonPrefab, buttonPrefab.transform.parent, false);
+				button.gameObject.SetActive(true);
+				button.GetComponentInChildren<TextMeshProUGUI>().text = media.ToString();
+				button.onClick.AddListener(() => Share(media));
+				buttons.Add(button);
+			}
+		}
+	}
+
+	// 最後に保存した写真をシェアする
+	private void Share(SNSSystem.Media media)
+	{
+		var list = SingletonMono<SaveSystem>.Instance.SaveData.SavedImageFilePathList;
+		string imagePath = Application.persistentDataPath + list[list.Count - 1];
+		SingletonMono<SNSSystem>.Instance.Share(media, string.Empty, ShareHashTags, imagePath, success =>
+		{
+			if (success)
+			{
+				SingletonMono<DialogSystem>.Instance.WasShared = true;
+			}
+		});
 	}
 
 	private void OnSelect(int no)

@@ -75,7 +75,7 @@ public class LetterItem : MonoBehaviour
         }
         else
         {
-            if (SingletonMono<SaveSystem>.Instance.SaveData.LetterOpenedFlagList.Count <= myIndex)
+            while (SingletonMono<SaveSystem>.Instance.SaveData.LetterOpenedFlagList.Count <= myIndex)
             {
                 // まだ作っていない時は作る
                 SingletonMono<SaveSystem>.Instance.SaveData.LetterOpenedFlagList.Add(false);

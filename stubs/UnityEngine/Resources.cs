@@ -45,9 +45,11 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return new List<T>(Player.LiveObjects<T>(true)).ToArray(); }
 
-		// An untyped load: a data file is the table named like it ("Assets/TalkInfo(sei)" is a TalkInfo), else a prefab.
+		// An untyped load: a data file is the table named like it ("Assets/TalkInfo(sei)" is a TalkInfo), a file of the
+		// "Sound" folder a sound, else a prefab.
 		static Type TypeOf(string path)
 		{
+			if (path.StartsWith("Sound/") || path.StartsWith("Sound\\")) return typeof(AudioClip);
 			if (!File.Exists(Path.Combine(Folder, path + ".json"))) return typeof(GameObject);
 			string name = Path.GetFileName(path).Split('(')[0];
 			return Array.Find(Player.App.GetTypes(), t => t.Name == name && typeof(ScriptableObject).IsAssignableFrom(t)) ?? typeof(GameObject);

@@ -60,16 +60,15 @@ namespace UnityEngine
 		public byte[] EncodeToJPG() { return EncodeToJPG(75); }
 		public byte[] EncodeToJPG(int quality)
 		{
-			var ms = new MemoryStream();
-			var w = new BinaryWriter(ms);
-			w.Write(Magic);
-			w.Write(widthValue);
-			w.Write(heightValue);
-			foreach (var c in pixels)
+			var data = new byte[12 + pixels.Length * 4];
+			Magic.CopyTo(data, 0);
+			BitConverter.GetBytes(widthValue).CopyTo(data, 4);
+			BitConverter.GetBytes(heightValue).CopyTo(data, 8);
+			for (int i = 0, o = 12; i < pixels.Length; i++, o += 4)
 			{
-				w.Write(ToByte(c.r)); w.Write(ToByte(c.g)); w.Write(ToByte(c.b)); w.Write((byte)255);
+				data[o] = ToByte(pixels[i].r); data[o + 1] = ToByte(pixels[i].g); data[o + 2] = ToByte(pixels[i].b); data[o + 3] = 255;
 			}
-			return ms.ToArray();
+			return data;
 		}
 
 		public bool LoadImage(byte[] data)
@@ -86,7 +85,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		static byte ToByte(float v) { return (byte)Mathf.RoundToInt(Mathf.Clamp01(v) * 255f); }
+		static byte ToByte(float v) { return (byte)(v <= 0f ? 0 : v >= 1f ? 255 : (int)Math.Round(v * 255f, MidpointRounding.ToEven)); }
 	}
 
 	public sealed class Sprite : Object

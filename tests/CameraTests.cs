@@ -1,0 +1,194 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>What the camera, album and letter scene files hold beyond the stand-in's filling: sounds, private wiring.</summary>
+public abstract class PhotoTest : SceneTest
+{
+	/// <summary>Each empty sound list of the object's components gets three sounds.</summary>
+	protected static void Sounds(GameObject go)
+	{
+		foreach (var c in go.GetComponentsInChildren<MonoBehaviour>(true))
+		{
+			foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (f.FieldType == typeof(SoundSe[]) && ((SoundSe[])f.GetValue(c)).Length == 0)
+				{
+					f.SetValue(c, new[] { Add<SoundSe>(c.gameObject, "se"), Add<SoundSe>(c.gameObject, "se"), Add<SoundSe>(c.gameObject, "se") });
+				}
+			}
+		}
+	}
+
+	/// <summary>Sets a private serialized field, as the scene file does.</summary>
+	protected static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	protected static T Get<T>(object target, string field)
+	{
+		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+	}
+}
+
+public class CameraTests : PhotoTest
+{
+	// The scene file: the model parent of the loader is the one the pose, face and adjust parts use; two poses (the
+	// second locked below level 3), two faces; a phone with one camera.
+	static CameraModeScene Open()
+	{
+		WebCamTexture.devices = new[] { new WebCamDevice { name = "back" } };
+		CameraModeScene scene = null;
+		Load("CameraMode", root =>
+		{
+			scene = root.GetComponent<CameraModeScene>();
+			scene.SaveCheckUIRootGameObject.SetActive(false);
+			var c = scene.character;
+			c.pose.modelParent = c.face.modelParent = c.adjust.modelParent = scene.characterLoader.transform.Find("modelParent").gameObject;
+			for (int i = 1; i <= 2; i++)
+			{
+				var toggle = Add<Toggle>(c.poseList.gameObject, "pose" + i);
+				var item = toggle.gameObject.AddComponent<PoseListItem>();
+				item.myIndex = i;
+				item.needRelationLevel = 3 * (i - 1);
+				toggle.onValueChanged.AddListener(item.OnToggleChanged);
+			}
+			Set(c.faceList, "items", new[] { Add<Toggle>(c.faceList.gameObject, "face0"), Add<Toggle>(c.faceList.gameObject, "face1") });
+		});
+		return scene;
+	}
+
+	static float Param(CameraModeScene scene, string id) { return scene.characterLoader.Model.Parameters.First(p => p.Id == id).Value; }
+
+	[Fact]
+	public void PosesFacesMoveScaleGazeAndTheSelfTimerArrangeSei()
+	{
+		Boot();
+		var scene = Open();
+		var c = scene.character;
+		var model = c.adjust.modelParent.transform;
+		var animator = model.GetChild(0).GetComponent<Animator>();
+		var poses = c.poseList.GetComponentsInChildren<PoseListItem>();
+		Assert.False(poses[1].GetComponent<Toggle>().enabled);
+
+		// A pose is kept as the last one chosen; a face is shown while its item is on.
+		c.SwitchPoseMode(true);
+		poses[0].GetComponent<Toggle>().isOn = true;
+		Assert.Equal(1, animator.GetInteger("SelectNo"));
+		Assert.Equal(1, Save.LastSelectedPoseIndex);
+		Assert.Contains(1, Save.AlreadySelectedPoseItemIndexList);
+		c.SwitchFaceMode(true);
+		c.faceList.GetComponentsInChildren<Toggle>()[1].isOn = true;
+		Assert.Equal(1, animator.GetInteger("SubSelectNo"));
+
+		// Drag moves Sei, a pinch scales her (at most 2 times).
+		c.SwitchAdjustMode(true);
+		Input.Touches.Add(new Touch { phase = TouchPhase.Began, position = new Vector2(500, 800) });
+		Player.Frame();
+		c.adjust.OnPointerDrag(new PointerEventData(null) { position = new Vector2(600, 850) });
+		Player.Frame();
+		Assert.Equal(new Vector3(100, 50, 0), model.localPosition);
+		Input.Touches.Add(new Touch { phase = TouchPhase.Began, position = new Vector2(500, 1000) });
+		Player.Frame();
+		Input.Touches[0] = new Touch { phase = TouchPhase.Moved, position = new Vector2(500, 700) };
+		Input.Touches[1] = new Touch { phase = TouchPhase.Moved, position = new Vector2(500, 1100) };
+		Player.Frame();
+		Assert.Equal(1.4f, model.localScale.x, 3);
+		Input.Touches.Clear();
+
+		// In look mode a tap turns her eyes and head toward it.
+		c.SwitchLookMode(true);
+		c.lookAt.OnPointerDown(new PointerEventData(null) { position = new Vector2(5000, 5000) });
+		Player.Run(0.5f);
+		Assert.Equal(1f, Param(scene, "PARAM_EYE_BALL_X"));
+		Assert.Equal(30f, Param(scene, "PARAM_ANGLE_Y"));
+
+		// The self-timer counts 3 seconds aloud, then takes the shot: the live camera stops on the photo.
+		scene.timerButton.ChangeTimer();
+		Assert.Equal("3", scene.timerButton.text.text);
+		scene.OnShutter();
+		Assert.Equal("3", scene.selfTimerText.text);
+		Player.Run(1.2f);
+		Assert.Equal("2", scene.selfTimerText.text);
+		Assert.Equal("s_0_111_2", scene.selfTimerVoice.clip.name);
+		Assert.False(scene.SaveCheckUIRootGameObject.activeSelf);
+		Player.Run(2f);
+		Assert.True(scene.SaveCheckUIRootGameObject.activeSelf);
+		Assert.False(scene.UIRootGameObject.activeSelf);
+		Assert.IsType<Texture2D>(scene.CameraModeBG.GetComponentInChildren<RawImage>().texture);
+	}
+
+	[Fact]
+	public void APhotoIsSavedToTheAlbumAndThePhoneAndSharingItGivesTicketsOnceADay()
+	{
+		Boot();
+		var scene = Open();
+		var background = scene.CameraModeBG.GetComponentInChildren<RawImage>();
+		Assert.True(((WebCamTexture)background.texture).isPlaying);
+		int tickets = Save.ItemData.GetItemCount(ItemInfo.Item.ID.Ticket);
+		scene.OnShutter();
+		Player.Run(0.2f);
+		Assert.Single(AndroidPhone.CallsTo("PlayShutterSound"));
+		scene.SavePhoto();
+		scene.SavePhoto();
+
+		const string photo = "/Photo/MakeS-2026-12-11-12-0-0-0.jpg";
+		Assert.Equal(new[] { photo }, Save.SavedImageFilePathList);
+		Assert.True(new Texture2D(1, 1).LoadImage(File.ReadAllBytes(DataPath + photo)));
+		Assert.Equal(File.ReadAllBytes(DataPath + photo), File.ReadAllBytes(Path.Combine(AndroidPhone.ExternalStorageFolder, "MakeS-2026-12-11-12-0-0-0.jpg")));
+		Assert.Contains("保存が完了しました", Showing());
+		Tap("Twitter");
+		Assert.Equal(DataPath + photo, AndroidPhone.CallsTo("ShareTwitter").Single().Args[1]);
+		Tap("OK");
+		Assert.True(scene.shareRewardDialog.dialogObject.activeSelf);
+		Assert.True(((WebCamTexture)background.texture).isPlaying);
+		Assert.True(scene.UIRootGameObject.activeSelf);
+
+		// The reward is kept; a second share the same day gives nothing.
+		DateTimeEx.Now = DateTimeEx.Now.AddSeconds(1);
+		Restart();
+		Assert.Equal(tickets + 2, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Ticket));
+		scene = Open();
+		scene.OnShutter();
+		Player.Run(0.2f);
+		scene.SavePhoto();
+		Tap("Line");
+		Tap("OK");
+		Assert.Equal(2, Save.SavedImageFilePathList.Count);
+		Assert.Equal(tickets + 2, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Ticket));
+	}
+
+	[Fact]
+	public void TheAlbumHoldsAt99Photos()
+	{
+		Boot();
+		Save.SavedImageFilePathList.AddRange(Enumerable.Range(0, 99).Select(i => "/Photo/" + i + ".jpg"));
+		var scene = Open();
+		Assert.Contains("アルバムが写真でいっぱいです", Showing());
+		Tap("OK");
+		scene.OnShutter();
+		Player.Run(0.5f);
+		Assert.Contains("アルバムが写真でいっぱいです", Showing());
+		Assert.False(scene.SaveCheckUIRootGameObject.activeSelf);
+	}
+
+	[Fact]
+	public void WithoutStoragePermissionThePhotoIsNotKept()
+	{
+		AndroidPhone.Answers["CheckWriteExternalStoragePermission"] = args => false;
+		Boot();
+		var scene = Open();
+		scene.OnShutter();
+		Player.Run(0.2f);
+		scene.SavePhoto();
+		Assert.Contains("保存に失敗しました", Showing());
+		Assert.Equal("ストレージへのアクセスが\n許可されていません", AndroidPhone.CallsTo("PopupMessage").Single().Args[0]);
+		Assert.Empty(Save.SavedImageFilePathList);
+		Assert.Empty(Directory.GetFiles(DataPath + "/Photo"));
+	}
+}
