@@ -2,7 +2,6 @@
 // library here, so EncodeToJPG writes a plain self-made format (the magic "UTEX", width, height, then RGBA bytes,
 // bottom row first; a JPG keeps no alpha) and LoadImage reads back only that format.
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
