@@ -121,6 +121,7 @@ public class AdsSystem : SingletonMono<AdsSystem>
 
 			endCallback(false);
 			endCallback = null;
+			SingletonMono<SoundSystem>.Instance.UnPauseBgm();
 		}
 	}
 	

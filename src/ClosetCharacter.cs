@@ -112,7 +112,7 @@ public class ClosetCharacter : MonoBehaviour
     void RemoveInnnerType(ClothesInfo.InnerTypes.InnerType innerType)
     {
         // 削除しない場合のみ
-        if (IsCantNone(innerType) == false)
+        if (IsCantNone(innerType) == false && modelDic.ContainsKey(innerType))
         {
             modelDic[innerType].Delete();
             modelDic.Remove(innerType);

@@ -22,6 +22,7 @@ public class ClothesInfo : ScriptableObject
 			Tops,
 			Bottoms,
 			Accessory,
+			Hat,
 		}
 	}
 
@@ -63,8 +64,12 @@ public class ClothesInfo : ScriptableObject
 		public enum Type
 		{
 			Clothes,
-			Skin,
-			Voice,
+			Hair,
+			Eye,
+			Hat,
+			Accessory,
+			Skin = 9,
+			Voice = 10,
 		}
 
 		public TypesParam[] Param;

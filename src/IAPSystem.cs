@@ -22,12 +22,14 @@ public class IAPSystem : SingletonMono<IAPSystem>
 	/// </summary>
 	public IEnumerable<string> BoughtIds { get { return boughtIds; } }
 
+	/// <summary>
+	/// 初期化.ストアに商品が無いので失敗します（IsInitialized は false のまま）
+	/// </summary>
 	public void Initialize(Action<bool> cb)
 	{
-		IsInitialized = true;
 		if (cb != null)
 		{
-			cb(true);
+			cb(false);
 		}
 	}
 

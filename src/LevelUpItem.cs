@@ -1,4 +1,4 @@
-using ClosetInfo.Table;
+using static ClosetLevelInfo.Table;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

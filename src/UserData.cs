@@ -18,7 +18,7 @@ public class UserData
 	public int BirthDay = 1;
 	public int Job;
 	public int SkinId = 20000;
-	public int ClosetLevel;
+	public int ClosetLevel = 1;
 	public int MainStory;
 	public int Sync;
 	public int HighTouchBonus;

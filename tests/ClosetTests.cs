@@ -1,0 +1,89 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The closet ("Closet"): try on and take off clothes, preview a skin, choose the voice, save, leave.
+/// </summary>
+public class ClosetTests : SceneTest
+{
+	internal static T Field<T>(object owner, string name)
+	{
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(owner);
+		}
+		return default(T);
+	}
+
+	// What the scene file holds: the tabs call the item list, the level gauge has its bar.
+	internal static void Wire(GameObject root)
+	{
+		var tabs = root.GetComponentInChildren<TabSelector>();
+		var list = root.GetComponentsInChildren<MonoBehaviour>().First(c => c is ClosetSubSelector || c is ShopSubSelector);
+		Field<TabSelector.ChangeEvent>(tabs, "onChange").AddListener(list is ClosetSubSelector c ? c.OnChange : ((ShopSubSelector)list).OnChange);
+		Add<RectTransform>(Field<RectTransform>(root.GetComponentInChildren<ClosetLevelDetail>(), "gageActive").gameObject, "bar");
+	}
+
+	internal static void Tab(string title)
+	{
+		Resources.FindObjectsOfTypeAll<TabSelectorItem>().Single(t => t.gameObject.activeInHierarchy && Field<TextMeshProUGUI>(t, "title").text == title).OnSelect();
+		Player.Frame();
+	}
+
+	static ClosetScene Closet { get { return GameObject.Find("Closet").GetComponent<ClosetScene>(); } }
+	static ClosetCharacter Character { get { return Closet.GetComponentInChildren<ClosetCharacter>(); } }
+
+	/// <summary>Taps the no-th item of the shown list and waits for its model.</summary>
+	static void Pick(int no)
+	{
+		Field<System.Collections.Generic.List<ClosetSubSelectorItem>>(Closet.GetComponentInChildren<ClosetSubSelector>(), "items")[no].OnSelect();
+		Player.Run(0.2f);
+	}
+
+	static void Open()
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		Load("Closet", Wire);
+		Tap("OK");
+	}
+
+	[Fact]
+	public void TryingOnAHatASkinAndAVoiceThenSavingKeepsTheOutfitAndItsBonus()
+	{
+		Boot();
+		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Clothes, 14010);
+		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Skin, 20001);
+		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Function, 30020);
+		Open();
+		Assert.Contains("Lv.1", Showing());
+		Assert.Contains("+0%", Showing());
+		Assert.Equal(new[] { "服", "髪型", "瞳", "帽子", "スキン", "ボイス" }, Resources.FindObjectsOfTypeAll<TabSelectorItem>().Where(t => t.gameObject.activeInHierarchy).Select(t => Field<TextMeshProUGUI>(t, "title").text));
+
+		Tab("帽子");
+		Pick(1);
+		Assert.Equal(14010, Character.ModelDic[ClothesInfo.InnerTypes.InnerType.Hat].Id);
+		Assert.Contains("ねこみみ", Showing());
+		Assert.Contains("+5%", Showing());
+		Tab("スキン");
+		Pick(1);
+		Assert.Equal(20001, Singleton<SkinSystem>.Instance.NowId);
+		Tab("ボイス");
+		Pick(1);
+		Assert.Equal(2, Closet.Personality);
+		Assert.Contains("甘えんぼなセイ", Showing());
+
+		Closet.OnSave();
+		Assert.Contains("着せ替えアイテムを\n変更しました", Showing());
+		Tap("OK");
+		Restart();
+		Assert.Equal(new[] { 11000, 12000, 13000, 14010 }, Save.CharacterData.ClothesIds.OrderBy(i => i));
+		Assert.Equal(5, Save.CharacterData.SyncBonus);
+		Assert.Equal(20001, Save.UserData.SkinId);
+		Assert.Equal(2, Save.CharacterData.Personality);
+		Assert.Equal(Tutorial.ChangeClothes.ClothesChange, Save.UserData.IsChangeClothes);
+	}
+}
