@@ -18,6 +18,11 @@ public class ClosetTests : SceneTest
 		return default(T);
 	}
 
+	internal static void Set(object owner, string name, object value)
+	{
+		owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(owner, value);
+	}
+
 	// What the scene file holds: the tabs call the item list, the level gauge has its bar.
 	internal static void Wire(GameObject root)
 	{
@@ -85,5 +90,55 @@ public class ClosetTests : SceneTest
 		Assert.Equal(20001, Save.UserData.SkinId);
 		Assert.Equal(2, Save.CharacterData.Personality);
 		Assert.Equal(Tutorial.ChangeClothes.ClothesChange, Save.UserData.IsChangeClothes);
+	}
+
+	[Fact]
+	public void LeavingWithChangesAsksFirstAndYesDropsThem()
+	{
+		Boot();
+		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Clothes, 12010);
+		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Skin, 20001);
+		Open();
+		var header = Add<ClosetHeader>(Closet.gameObject, "header");
+		Tab("髪型");
+		Pick(1);
+		Tab("スキン");
+		Pick(1);
+
+		header.OnBack();
+		Assert.Contains("変更を破棄して<br>画面を移動します<br>本当によろしいですか？", Showing());
+		Tap("いいえ");
+		Assert.Equal("Closet", Scene);
+		header.OnBack();
+		Tap("はい");
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
+		Assert.Equal(20000, Singleton<SkinSystem>.Instance.NowId);
+		Assert.Equal(CharacterData.FirstClothes, Save.CharacterData.ClothesIds);
+	}
+
+	[Fact]
+	public void NoneForAPartNotWornHairThatCannotComeOffAndATapWhileLoadingChangeNothing()
+	{
+		Boot();
+		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Clothes, 14010);
+		Open();
+		Tab("帽子");
+		Pick(0);
+		Assert.DoesNotContain("続ける", Showing());
+		Assert.False(Character.ModelDic.ContainsKey(ClothesInfo.InnerTypes.InnerType.Hat));
+		Tab("髪型");
+		Pick(0);
+		Assert.Equal(12000, Character.ModelDic[ClothesInfo.InnerTypes.InnerType.HairStyle].Id);
+		Assert.False(Closet.IsChanged());
+
+		Tab("帽子");
+		var items = Field<System.Collections.Generic.List<ClosetSubSelectorItem>>(Closet.GetComponentInChildren<ClosetSubSelector>(), "items");
+		items[1].OnSelect();
+		items[0].OnSelect();
+		Player.Run(0.2f);
+		Assert.Equal(14010, Character.ModelDic[ClothesInfo.InnerTypes.InnerType.Hat].Id);
+		Pick(0);
+		Assert.False(Character.ModelDic.ContainsKey(ClothesInfo.InnerTypes.InnerType.Hat));
 	}
 }
