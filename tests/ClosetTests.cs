@@ -23,13 +23,19 @@ public class ClosetTests : SceneTest
 		owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(owner, value);
 	}
 
-	// What the scene file holds: the tabs call the item list, the level gauge has its bar.
+	// What the scene file holds: the tabs call the item list, the level gauge has its bar, the next level's item its panel.
 	internal static void Wire(GameObject root)
 	{
 		var tabs = root.GetComponentInChildren<TabSelector>();
 		var list = root.GetComponentsInChildren<MonoBehaviour>().First(c => c is ClosetSubSelector || c is ShopSubSelector);
 		Field<TabSelector.ChangeEvent>(tabs, "onChange").AddListener(list is ClosetSubSelector c ? c.OnChange : ((ShopSubSelector)list).OnChange);
-		Add<RectTransform>(Field<RectTransform>(root.GetComponentInChildren<ClosetLevelDetail>(), "gageActive").gameObject, "bar");
+		var detail = root.GetComponentInChildren<ClosetLevelDetail>();
+		Add<RectTransform>(Field<RectTransform>(detail, "gageActive").gameObject, "bar");
+		foreach (var panel in new MonoBehaviour[] { detail, root.GetComponentsInChildren<ShopLevelUpDialog>(true).FirstOrDefault() }.Where(p => p != null))
+		{
+			var item = Add<LevelUpItem>(panel.gameObject, "levelUpItem");
+			Set(item, "itemNameLvMax", Add<TextMeshProUGUI>(Add<RectTransform>(item.gameObject, "lvMax").gameObject, "name"));
+		}
 	}
 
 	internal static void Tab(string title)
@@ -66,6 +72,8 @@ public class ClosetTests : SceneTest
 		Open();
 		Assert.Contains("Lv.1", Showing());
 		Assert.Contains("+0%", Showing());
+		Closet.GetComponentInChildren<ClosetLevelDetail>().Show();
+		Assert.Contains("リボン", Showing());
 		Assert.Equal(new[] { "服", "髪型", "瞳", "帽子", "スキン", "ボイス" }, Resources.FindObjectsOfTypeAll<TabSelectorItem>().Where(t => t.gameObject.activeInHierarchy).Select(t => Field<TextMeshProUGUI>(t, "title").text));
 
 		Tab("帽子");
