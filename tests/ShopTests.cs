@@ -121,6 +121,11 @@ public class ShopTests : SceneTest
 		Assert.Contains("【帽子】ねこみみ", Showing());
 		Assert.Contains("未購入", Showing());
 		Assert.False(RowButtons[0].interactable);
+		Purchaser.OnCancel();
+
+		Shop.GetComponentInChildren<ShopHeader>().OnBack();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
 	}
 
 	[Fact]
