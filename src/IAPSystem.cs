@@ -15,7 +15,7 @@ public class IAPSystem : SingletonMono<IAPSystem>
 	public bool IsInitialized { get; private set; }
 	public bool IsInitializing { get; private set; }
 	public bool IsPurchasing { get; private set; }
-	public bool CanRestore { get { return IsInitialized; } }
+	public bool CanRestore { get { return true; } }
 
 	/// <summary>
 	/// 購入済みの商品
