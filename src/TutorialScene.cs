@@ -44,5 +44,6 @@ public class TutorialScene : SceneBase
 		// チュートリアルの会話開始
 		// 強制的に開始
 		talkManager.Init(-1, true);
+		tutorialTalk.TalkStart();
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -45,6 +46,15 @@ public class TutorialSystem : SingletonMono<TutorialSystem>
 	/// </summary>
 	public bool IsTutorial { get { return SaveData.TutorialState < TutoState.End; } }
 
+	private void Start()
+	{
+		// ショップ後の会話をせずに終了していたら、起動後のホームで行う
+		if (SaveData.TutorialState == TutoState.Last)
+		{
+			AddTutorialAf();
+		}
+	}
+
 	/// <summary>
 	/// 進行度を進めて保存
 	/// </summary>
@@ -52,6 +62,32 @@ public class TutorialSystem : SingletonMono<TutorialSystem>
 	{
 		SaveData.TutorialState = state;
 		SingletonMono<SaveSystem>.Instance.Save();
+
+		// ショップ（クローゼット）からホームに戻ったら最後の会話でチュートリアル終了
+		if (state == TutoState.Last)
+		{
+			AddTutorialAf();
+		}
+	}
+
+	private void AddTutorialAf()
+	{
+		SingletonMono<LoadSystem>.Instance.AddLoadEndCallBack(() =>
+		{
+			GoTutorial(TutoState.End);
+			StartCoroutine(PlayTutorialAf(FindObjectOfType<TalkManager>()));
+		}, 1);
+	}
+
+	// ホームの会話（起動時の挨拶など）が終わってから最後の会話
+	private IEnumerator PlayTutorialAf(TalkManager talkManager)
+	{
+		yield return null;
+		while (talkManager.IsTalk)
+		{
+			yield return null;
+		}
+		talkManager.Play(CharaInfo.Talk.Identifier.Tutorial, (int)TutorialTalk.KeyNo.SHOPaf_, false, null, true);
 	}
 
 	/// <summary>

@@ -37,6 +37,10 @@ namespace UnityEngine.SceneManagement
 		internal static Scene activeScene;
 		internal static Scene dontDestroyScene = new Scene { handle = -1 };
 
+		/// <summary>After a scene's objects are awake, before their Start: where a host supplies what the scene file would
+		/// hold (arrays, a second object of a kind). The host's handlers stay across Player.Reset.</summary>
+		public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
 		public static int sceneCount { get { return loaded.Count; } }
 		public static Scene GetActiveScene() { return activeScene; }
 		public static Scene GetSceneByName(string name)
@@ -87,6 +91,7 @@ namespace UnityEngine.SceneManagement
 			Player.Register(root);
 			var type = Player.App.GetType(sceneName + "Scene");
 			if (type != null) root.AddComponent(type);
+			sceneLoaded?.Invoke(scene, mode);
 		}
 
 		static void Unload(Scene scene)
