@@ -11,6 +11,16 @@ var model = Resources.Load<GameObject>("Character/sei/sei").GetComponent<CubismM
 foreach (var id in new[] { "PARAM_ANGLE_X", "PARAM_ANGLE_Y" }) model.AddParameter(id, -30f, 30f, 0f);
 foreach (var id in new[] { "PARAM_EYE_BALL_X", "PARAM_EYE_BALL_Y" }) model.AddParameter(id, -1f, 1f, 0f);
 
+// What the Tutorial scene file would hold: the tutorial talk's two BGMs (start-up, after the reboot).
+UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+{
+	if (scene.name != "Tutorial") return;
+	var talk = GameObject.Find("Tutorial").GetComponentInChildren<TutorialTalk>(true);
+	var bgms = new[] { SoundInfo.BgmTag.Tag.Turing_aquarium, SoundInfo.BgmTag.Tag.Electricity_falling_day };
+	typeof(TutorialTalk).GetField("soundBgm", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(talk,
+		Array.ConvertAll(bgms, tag => { var bgm = new GameObject("bgm").AddComponent<SoundBgm>(); bgm.transform.SetParent(talk.transform, false); bgm.SetTag(tag); return bgm; }));
+};
+
 Player.Boot();
 Player.RunUntil(() => SingletonMono<SceneSystem>.Instance.mainName != null && !SingletonMono<LoadSystem>.Instance.IsLoadingUI);
 Player.Run(args.Length > 0 ? float.Parse(args[0]) : 1f);

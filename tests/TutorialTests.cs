@@ -14,15 +14,18 @@ using Xunit;
 /// </summary>
 static class FirstRunSceneFiles
 {
-	internal static void Set(object target, string field, object value)
+	static FieldInfo Field(object target, string field)
 	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		for (var t = target.GetType(); ; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (f != null) return f;
+		}
 	}
 
-	internal static T Get<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-	}
+	internal static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
+
+	internal static T Get<T>(object target, string field) { return (T)Field(target, field).GetValue(target); }
 
 	internal static T Add<T>(Component parent, string name) where T : Component
 	{
@@ -62,5 +65,139 @@ static class FirstRunSceneFiles
 		var group = Add<ToggleGroup>(job, "jobs");
 		Set(job, "toggleGroup", Enumerable.Range(0, 4).Select(i => { var t = Add<Toggle>(group, "job" + i); t.group = group; return t; }).ToArray());
 		return new InputSave[] { name, birthday, job };
+	}
+}
+
+public class TutorialTests : AppTest
+{
+	static TutorialTalk Talk { get { return Object.FindObjectOfType<TutorialTalk>(); } }
+
+	static void Says(string line)
+	{
+		Assert.True(Player.RunUntil(() => Showing().Contains(line), 20f), line);
+	}
+
+	static void Arrives(string scene)
+	{
+		Assert.True(Player.RunUntil(() => Scene == scene && !SingletonMono<LoadSystem>.Instance.IsLoadingUI, 20f), scene);
+	}
+
+	static void Reaches(TutorialSystem.TutoState state)
+	{
+		Assert.True(Player.RunUntil(() => Save.TutorialState == state, 20f), state.ToString());
+	}
+
+	/// <summary>The user taps the screen (the tutorial scene's tap area goes on with the talk).</summary>
+	static void TapScreen(TutorialSystem.TutoState state)
+	{
+		Reaches(state);
+		Talk.TalkStart();
+		Player.Frame();
+	}
+
+	/// <summary>The user picks a choice offered under the talk.</summary>
+	static void Choose(string label)
+	{
+		Assert.True(Player.RunUntil(() => Showing().Contains(label), 20f), label);
+		Object.FindObjectsOfType<TalkChoiceItem>().Last(i => i.Text.text == label && i.Text.gameObject.activeInHierarchy).OnClick();
+		Player.Frame();
+	}
+
+	static void Type(GameObject form, string field, string text)
+	{
+		var input = form.GetComponentsInChildren<TMP_InputField>().First(i => i.name == field);
+		input.text = text;
+		input.onEndEdit.Invoke(text);
+	}
+
+	[Fact]
+	public void ANewUserIsAskedTheProfileThenSetsAnAlarmAndChoosesTheHairOnTheWayToTheCloset()
+	{
+		Boot();
+		Save.OptionData.TextManual = false;
+		Says("……起動完了。はじめまして、私はセイ。");
+		Arrives("UserMaking");
+		var form = GameObject.Find("UserMaking");
+		Type(form, "inputFamilyName", "星野");
+		Type(form, "input", "ユウ");
+		form.GetComponentsInChildren<Toggle>().First(t => t.name == "job2").isOn = true;
+		form.GetComponent<UserMakingScene>().OnDecide();
+		Says("ユウさんっていうんだね。よろしく！");
+		Says("学生さんなんだ。一緒に勉強もがんばろうね。");
+
+		TapScreen(TutorialSystem.TutoState.AskSei);
+		Choose("MakeSって何の略？");
+		Says("MakeSはね……ひみつ。そのうち教えてあげる。");
+		Says("ほかに聞きたいことある？");
+		Assert.True(Player.RunUntil(() => Showing().Contains("大丈夫") && !Showing().Contains("MakeSって何の略？")));
+		Choose("大丈夫");
+		TapScreen(TutorialSystem.TutoState.Alarm);
+		Says("まずは起きる時間を決めよう。アラームの画面を開くね。");
+		Arrives("AlarmSettings");
+
+		// the alarm screen's back button (its page controller and first page, as the scene file holds them)
+		var alarm = new GameObject("pages").AddComponent<AlarmPageController>();
+		FirstRunSceneFiles.Set(alarm, "pages", new[] { alarm.gameObject.AddComponent<Page>() });
+		Player.Frame();
+		alarm.OnBack();
+		Says("アラーム、設定できたね。");
+		TapScreen(TutorialSystem.TutoState.ForSei1);
+		TapScreen(TutorialSystem.TutoState.Calender);
+		Choose("見てみたい");
+		Says("あとでメニューから開いてみてね。");
+		TapScreen(TutorialSystem.TutoState.ForSei2);
+		Choose("あとで見てみる");
+		TapScreen(TutorialSystem.TutoState.Memo);
+		Says("期限を入れたメモは、私がお知らせするね。");
+		TapScreen(TutorialSystem.TutoState.Hair);
+		Choose("黒");
+		Says("黒だね。さっそく着替えてみる！");
+		Says("クローゼットで着替えてくるね。");
+		Arrives("Closet");
+		Assert.Equal(TutorialSystem.TutoState.Closet, Save.TutorialState);
+		Assert.True(Save.ProductData.HasItemUnlockKey(ProductInfo.Item.Contains.Clothes, 12010));
+		Assert.DoesNotContain(Showing(), s => s.Contains("Exception"));
+	}
+
+	[Fact]
+	public void TheTutorialResumesWhereItStoppedRebootsSeiAndEndsAtHomeAfterTheShop()
+	{
+		Boot();
+		Save.OptionData.TextManual = false;
+		Save.TutorialState = TutorialSystem.TutoState.ClosetAf;
+		SingletonMono<SaveSystem>.Instance.Save();
+		Restart();
+		Assert.Equal("Tutorial", Scene);
+		Says("どうかな？似合ってる？");
+		TapScreen(TutorialSystem.TutoState.Error);
+		Says("アップデートエラー……システムが……");
+		Says("再起動します。");
+		TapScreen(TutorialSystem.TutoState.Restart);
+		Says("……再起動完了。あれ、私どうしてたんだろう。");
+		TapScreen(TutorialSystem.TutoState.Tap1);
+		Says("ん？");
+		TapScreen(TutorialSystem.TutoState.Tap2);
+		TapScreen(TutorialSystem.TutoState.Tap3);
+		TapScreen(TutorialSystem.TutoState.Tap4);
+		Says("ふふ、もう大丈夫みたい。");
+		Assert.Equal(4, Save.UserData.ReactionLimit);
+		TapScreen(TutorialSystem.TutoState.Extention);
+		Says("拡張パックが届いてるみたい。上のバーから入れてみて。");
+		Talk.OnExtension();
+		Says("拡張完了！これでもっといろいろできるよ。");
+		Arrives("Game");
+		Assert.Equal(TutorialSystem.TutoState.Shop, Save.TutorialState);
+		Assert.Equal(1, Save.CharacterData.RelationLevel);
+		Assert.True(SingletonMono<TutorialSystem>.Instance.IsTutorial);
+
+		// back from the shop (its header's back button): the last talk at home ends the tutorial
+		Load("Shop");
+		GameObject.Find("Shop").AddComponent<ShopHeader>().OnBack();
+		Arrives("Game");
+		Says("ショップ、見てくれた？これで説明はおしまい。これからよろしくね。");
+		Assert.False(SingletonMono<TutorialSystem>.Instance.IsTutorial);
+		Restart();
+		Assert.Equal("Game", Scene);
+		Assert.Equal(TutorialSystem.TutoState.End, Save.TutorialState);
 	}
 }
