@@ -48,18 +48,19 @@ static class FirstRunSceneFiles
 			}
 			else if (scene.name == "UserMaking")
 			{
-				Set(root.GetComponent<UserMakingScene>(), "inputSaves", ProfileForm(root.GetComponent<UserMakingScene>()));
+				var making = root.GetComponent<UserMakingScene>();
+				Set(making, "inputSaves", ProfileForm(making));
+				Get<TextMeshProUGUI>(Get<UserInputWarning>(making, "userInputWarning"), "warningText").enabled = false;
 			}
 		};
 	}
 
-	/// <summary>The name fields, the birthday drums (12 months, the day drum following the month) and the job toggles.</summary>
+	/// <summary>The name fields, the birthday drums (12 months, 31 days) and the job toggles.</summary>
 	internal static InputSave[] ProfileForm(Component parent)
 	{
 		var name = Add<UserInputName>(parent, "name");
 		var birthday = Add<UserInputBirthday>(parent, "birthday");
 		Get<VerticalScroll>(birthday, "birthdayMonth").MaxContentCount = 12;
-		Get<VerticalScroll>(birthday, "birthdayMonth").OnValueChanged.AddListener(birthday.OnInputBirthMonth);
 		Get<VerticalScroll>(birthday, "birthdayDay").MaxContentCount = 31;
 		var job = Add<UserInputJob>(parent, "job");
 		var group = Add<ToggleGroup>(job, "jobs");
@@ -199,5 +200,58 @@ public class TutorialTests : AppTest
 		Restart();
 		Assert.Equal("Game", Scene);
 		Assert.Equal(TutorialSystem.TutoState.End, Save.TutorialState);
+	}
+
+	[Fact]
+	public void TheProfileIsSavedWithItsNameBirthdayAndJobAndAnEmptyNameIsRefused()
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		Load("UserMaking");
+		var form = GameObject.Find("UserMaking");
+		Type(form, "input", "ユウ");
+		form.GetComponent<UserMakingScene>().OnDecide();
+		Assert.True(form.GetComponentInChildren<UserInputWarning>().GetComponentsInChildren<TextMeshProUGUI>().Single().enabled);
+		Assert.Equal("UserMaking", Scene);
+		Assert.NotEqual("ユウ", Save.UserData.Name);
+
+		Type(form, "inputFamilyName", "ほしのほしの");
+		Type(form, "input", "ユウ\u00a5");
+		var birthday = form.GetComponentInChildren<UserInputBirthday>();
+		var month = FirstRunSceneFiles.Get<VerticalScroll>(birthday, "birthdayMonth");
+		var day = FirstRunSceneFiles.Get<VerticalScroll>(birthday, "birthdayDay");
+		month.CenterContent = 1;
+		birthday.OnInputBirthMonth(1);	// the month drum's change event
+		day.CenterContent = 13;
+		Player.Frame();
+		Assert.Equal(29, day.MaxContentCount);
+		form.GetComponentsInChildren<Toggle>().First(t => t.name == "job3").isOn = true;
+		form.GetComponent<UserMakingScene>().OnDecide();
+		Arrives("Game");
+
+		Restart();
+		Assert.Equal("ほしのほし", Save.UserData.FamilyName);
+		Assert.Equal("ユウ￥", Save.UserData.Name);
+		Assert.Equal(2, Save.UserData.BirthMonth);
+		Assert.Equal(14, Save.UserData.BirthDay);
+		Assert.Equal(3, Save.UserData.Job);
+	}
+
+	[Fact]
+	public void AnExtraTutorialIsShownOnTheFirstVisitAfterTheTutorialOnly()
+	{
+		const string text = "起きたい時間と曜日を設定しましょう。\nシチュエーションアラームでは予定に合わせたアラームも設定できます。";
+		Boot();
+		Load("AlarmSettings");
+		Assert.DoesNotContain(text, Showing());
+
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		Load("AlarmSettings");
+		Assert.Contains(text, Showing());
+		Tap("OK");
+		Restart();
+		Load("AlarmSettings");
+		Assert.DoesNotContain(text, Showing());
+		Assert.True(SingletonMono<TutorialSystem>.Instance.ChekcTutorialEx(TutorialInfo.Ex.TutoEx.Alarm));
 	}
 }
