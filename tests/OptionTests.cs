@@ -1,0 +1,136 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class OptionTests : SceneTest
+{
+	static T Get<T>(object target, string field) { return FirstRunSceneFiles.Get<T>(target, field); }
+
+	// What the Option scene file holds: the settings page with its two sounds, the about and developer pages, the
+	// profile page with its form.
+	static void Wire(GameObject root)
+	{
+		var config = Add<ConfigPage>(root, "config");
+		FirstRunSceneFiles.Set(config, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
+		var about = Add<AboutPage>(root, "about");
+		FirstRunSceneFiles.Set(about, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
+		Add<DevelopmentPage>(root, "development");
+	}
+
+	static ConfigPage OpenOptions()
+	{
+		Load("Option", Wire);
+		return Object.FindObjectOfType<ConfigPage>();
+	}
+
+	static void Leave()
+	{
+		Object.FindObjectOfType<OptionScene>().OnChangeScene();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
+	}
+
+	[Fact]
+	public void EachOptionIsSavedOnLeavingAndCanBeSetBackToTheDefaults()
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		var config = OpenOptions();
+		Get<Slider>(config, "bgmVolume").value = 0.3f;
+		Get<Toggle>(config, "seCheck").isOn = false;
+		Get<Toggle>(config, "textManual").isOn = false;
+		Get<Slider>(config, "textSpeed").value = 0.2f;
+		Get<Toggle>(config, "vibration").isOn = false;
+		Get<Toggle>(config, "gyro").isOn = false;
+		Get<Toggle>(config, "energySaving").isOn = true;
+		config.OnClickEnergySaving(true);
+		Player.Frame();
+		Assert.Equal(30, Application.targetFrameRate);
+
+		// the home BGM: the list of songs, a preview, the choice shown on return
+		config.OnBGMEdit();
+		var items = Object.FindObjectsOfType<BGMItem>().Where(i => i.gameObject.activeInHierarchy).ToArray();
+		Assert.Equal(new[] { "チューリングの水族館", "おやすみ、また明日", "電気が落ちる日" }, items.Select(i => i.Param.name));
+		Assert.True(items[0].IsOn);
+		items[2].GetComponentInChildren<Toggle>().isOn = true;
+		items[2].OnClick(true);
+		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip != null && a.clip.name.Contains("Electricity_falling_day"));
+		Object.FindObjectOfType<BGMPage>().OnBack();
+		Assert.Contains("電気が落ちる日", Showing());
+		Leave();
+
+		Restart();
+		var option = Save.OptionData;
+		Assert.Equal((2, 0.3f, false, false, 0.2f, false, false, true), (option.BGMId, option.BGMVolume, option.SECheck, option.TextManual, option.TextSpeed, option.Vibration, option.Gyro, option.EnergySaving));
+
+		config = OpenOptions();
+		Assert.Equal(0.3f, Get<Slider>(config, "bgmVolume").value);
+		config.OnClickConfigInfo();
+		Assert.Equal(0.87f, Get<Slider>(config, "bgmVolume").value);
+		Leave();
+		Assert.Equal(JsonUtility.ToJson(new OptionData()), JsonUtility.ToJson(Save.OptionData));
+	}
+
+	[Fact]
+	public void SeiIsResetAfterTwoConfirmations()
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		Save.CharacterData.LevelUp();
+		Save.CharacterData.LevelUp();
+		Save.CharacterData.Personality = 2;
+		var config = OpenOptions();
+		config.OnClickSei_Init();
+		Tap("初期化");
+		Assert.Contains("<color=#ea4681>【最終通告】<br></color>", Showing());
+		Tap("キャンセル");
+		Assert.Equal(2, Save.CharacterData.NowRelationLevel);
+
+		config.OnClickSei_Init();
+		Tap("初期化");
+		Tap("初期化");
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
+		Assert.Equal((1, 0), (Save.CharacterData.NowRelationLevel, Save.CharacterData.Personality));
+	}
+
+	[Fact]
+	public void TheAboutAndDeveloperPagesShowTheVersionAndOpenTheStoreAndTheLinks()
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		OpenOptions();
+		Assert.Contains("\nアプリバージョン:1.0.2", Showing());
+		Object.FindObjectOfType<AboutPage>().OnClickReview();
+		var development = Object.FindObjectOfType<DevelopmentPage>();
+		development.OnClickHPUrl();
+		development.OnClickTwitterUrl();
+		development.OnClickLineUrl();
+		development.OnClickHexaUrl();
+		Assert.Equal(new[] { "market://details?id=com.example.memoapp", "http://studio.example", "https://twitter.com/example_studio",
+			"https://line.me/R/ti/p/%40LINE_ACCOUNT_ID", "http://developer.example/" }, Application.OpenedURLs);
+	}
+
+	[Fact]
+	public void TheTermsDialogAnswersYesNoOrTerms()
+	{
+		Boot();
+		var dialog = new GameObject("license").AddComponent<Animator>().gameObject.AddComponent<LicenseDialog>();
+		string answer = null;
+		dialog.OnClickYes = () => answer = "yes";
+		dialog.OnClickNo = () => answer = "no";
+		dialog.OnClickTerms = () => answer = "terms";
+		Player.Frame();
+		dialog.Show(true);
+		Assert.True(dialog.GetComponent<Animator>().GetBool("Enable"));
+		foreach (var (button, expected) in new[] { ("DialogButtonYes", "yes"), ("DialogButtonNo", "no"), ("TermsButton", "terms") })
+		{
+			Get<Button>(dialog, button).onClick.Invoke();
+			Assert.Equal(expected, answer);
+		}
+		dialog.Show(false);
+		Assert.False(dialog.GetComponent<Animator>().GetBool("Enable"));
+	}
+}
