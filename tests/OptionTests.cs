@@ -14,9 +14,15 @@ public class OptionTests : SceneTest
 	{
 		var config = Add<ConfigPage>(root, "config");
 		FirstRunSceneFiles.Set(config, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
-		var about = Add<AboutPage>(root, "about");
+		var aboutRect = Add<RectTransform>(root, "about");
+		var about = aboutRect.gameObject.AddComponent<AboutPage>();
+		FirstRunSceneFiles.Set(about, "tabTarget", aboutRect);
 		FirstRunSceneFiles.Set(about, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
 		Add<DevelopmentPage>(root, "development");
+		Add<ItemPage>(root, "item");
+		Add<DisplayText>(about.gameObject, "terms");
+		var profile = Add<UserMaking>(root, "profile");
+		FirstRunSceneFiles.Set(profile, "inputSaves", FirstRunSceneFiles.ProfileForm(profile));
 	}
 
 	static ConfigPage OpenOptions()
@@ -109,6 +115,17 @@ public class OptionTests : SceneTest
 		development.OnClickTwitterUrl();
 		development.OnClickLineUrl();
 		development.OnClickHexaUrl();
+		// a sub page of the about tab, back to the about page with its text scrolled back to the top
+		var about = Object.FindObjectOfType<AboutPage>();
+		about.Enable(PageAnimator.FadeType.Immidiate);
+		about.OnClick();
+		var item = Object.FindObjectOfType<ItemPage>();
+		item.OnClick();
+		var text = Get<RectTransform>(Object.FindObjectOfType<DisplayText>(), "content");
+		text.anchoredPosition = new Vector2(0f, 500f);
+		item.OnBack();
+		Assert.Equal(0f, text.anchoredPosition.y);
+		Assert.True(Get<Animator>(about, "animator").GetBool("IsEnable"));
 		Assert.Equal(new[] { "market://details?id=com.example.memoapp", "http://studio.example", "https://twitter.com/example_studio",
 			"https://line.me/R/ti/p/%40LINE_ACCOUNT_ID", "http://developer.example/" }, Application.OpenedURLs);
 	}
@@ -132,5 +149,36 @@ public class OptionTests : SceneTest
 		}
 		dialog.Show(false);
 		Assert.False(dialog.GetComponent<Animator>().GetBool("Enable"));
+	}
+
+	[Fact]
+	public void TheProfileIsEditedFromTheOptionsAndAnEmptyNameKeepsThePageOpen()
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		OpenOptions();
+		var profile = Object.FindObjectOfType<UserMaking>();
+		profile.OnClick();
+		var name = profile.GetComponentsInChildren<TMP_InputField>().First(i => i.name == "input");
+		name.onEndEdit.Invoke("");
+		profile.OnBack();
+		Assert.True(Get<Animator>(profile, "animator").GetBool("IsEnable"));
+
+		name.onEndEdit.Invoke("アオイ");
+		profile.GetComponentsInChildren<TMP_InputField>().First(i => i.name == "inputFamilyName").onEndEdit.Invoke("星野");
+		profile.OnBack();
+		Assert.False(Get<Animator>(profile, "animator").GetBool("IsEnable"));
+		Restart();
+		Assert.Equal(("星野", "アオイ"), (Save.UserData.FamilyName, Save.UserData.Name));
+	}
+
+	[Fact]
+	public void TheDebugMenuSlidersSetTheTiltValues()
+	{
+		Boot();
+		var menu = new GameObject("debug").AddComponent<DebugMenu>();
+		menu.GyroXMax.value = 0.25f;
+		Assert.Equal(0.25f, CharaStateNormalStaticValues.TiltPositionXOffset1);
+		Assert.StartsWith("X ジャイロ左右移動量", menu.GyroXMaxText.text);
 	}
 }

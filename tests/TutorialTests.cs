@@ -254,4 +254,17 @@ public class TutorialTests : AppTest
 		Assert.DoesNotContain(text, Showing());
 		Assert.True(SingletonMono<TutorialSystem>.Instance.ChekcTutorialEx(TutorialInfo.Ex.TutoEx.Alarm));
 	}
+
+	[Fact]
+	public void TheLastTalkIsGivenAtTheNextStartWhenTheAppClosedBeforeIt()
+	{
+		Boot();
+		Save.OptionData.TextManual = false;
+		Save.TutorialState = TutorialSystem.TutoState.Last;
+		SingletonMono<SaveSystem>.Instance.Save();
+		Restart();
+		Assert.Equal("Game", Scene);
+		Says("ショップ、見てくれた？これで説明はおしまい。これからよろしくね。");
+		Assert.Equal(TutorialSystem.TutoState.End, Save.TutorialState);
+	}
 }
