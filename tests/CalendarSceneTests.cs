@@ -17,7 +17,7 @@ public class CalendarSceneTests : SceneTest
 
 	// What the scene file holds: the object names the concierge finds, the form's four time drums and two switches,
 	// the stamp pages, the calendar grid's size, the stamp settings' lists and tabs.
-	static void Wire(GameObject root)
+	internal static void Wire(GameObject root)
 	{
 		var scene = root.GetComponent<CalendarScene>();
 		scene.calendarViewer.gameObject.name = "CalendarView";
@@ -45,7 +45,7 @@ public class CalendarSceneTests : SceneTest
 	static CalendarScene Open()
 	{
 		Boot();
-		Load("Calendar", Wire);
+		Load("Calendar");
 		return GameObject.Find("Calendar").GetComponent<CalendarScene>();
 	}
 
@@ -233,7 +233,7 @@ public class CalendarSceneTests : SceneTest
 			objectEventSettingUI.SetActive(true);
 			objectEventSettingUI.GetComponent<CalendarEventSettingUI>().Open(next.year, next.month, next.day, next);
 		});
-		Load("Calendar", Wire);
+		Load("Calendar");
 
 		Assert.Equal("ジム", Form.inputField.text);
 		Assert.Equal(new DateTime(2026, 12, 14), Month.SelectedDay);

@@ -58,7 +58,7 @@ public class ClosetTests : SceneTest
 	{
 		Boot();
 		Save.TutorialState = TutorialSystem.TutoState.End;
-		Load("Closet", Wire);
+		Load("Closet");
 		Tap("OK");
 	}
 

@@ -19,7 +19,7 @@ public class MemoSceneTests : SceneTest
 	static string[] Files { get { return Directory.GetFiles(Application.persistentDataPath + "/Memo").Select(File.ReadAllText).OrderBy(t => t.Substring(11)).ToArray(); } }
 
 	// What the scene file holds: the three tabs' section objects and the due date's three drums.
-	static void Wire(GameObject root)
+	internal static void Wire(GameObject root)
 	{
 		var ui = root.GetComponentInChildren<MemoUI>();
 		foreach (var group in new[] { ui.tab1Group, ui.tab2Group, ui.tab3Group })
@@ -35,7 +35,7 @@ public class MemoSceneTests : SceneTest
 	static MemoUI Open()
 	{
 		Boot();
-		Load("Memo", Wire);
+		Load("Memo");
 		return GameObject.Find("Memo").GetComponentInChildren<MemoUI>();
 	}
 
@@ -184,7 +184,7 @@ public class MemoSceneTests : SceneTest
 		{
 			GameObject.Find("Memo").GetComponent<MemoScene>().SetAddMemoUI(0);
 		});
-		Load("Memo", Wire);
+		Load("Memo");
 		var ui = GameObject.Find("Memo").GetComponentInChildren<MemoUI>();
 		Assert.Equal(2, ui.TabIndex);
 

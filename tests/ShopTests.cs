@@ -15,7 +15,7 @@ public class ShopTests : SceneTest
 
 	// What the scene file holds besides the closet's: the list item prefab's bonus badges, the purchase rows
 	// (coin, ticket, money) and their lines, and the events a purchase and a selection call.
-	static void Wire(GameObject root)
+	internal static void Wire(GameObject root)
 	{
 		ClosetTests.Wire(root);
 		var scene = root.GetComponent<ShopScene>();
@@ -50,7 +50,7 @@ public class ShopTests : SceneTest
 		Save.TutorialState = TutorialSystem.TutoState.End;
 		Save.ItemData.AddItem(ItemInfo.Item.ID.Coin, coins);
 		Save.ItemData.AddItem(ItemInfo.Item.ID.Ticket, tickets);
-		Load("Shop", Wire);
+		Load("Shop");
 		Tap("OK");
 	}
 

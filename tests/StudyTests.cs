@@ -27,7 +27,7 @@ public class StudyTests : SceneTest
 
 	// What the scene file holds: the three pages under their controller, the textbook toggles, the reward rows,
 	// the result effects (hidden) and dialogs, one fade shared by the check and execute pages.
-	static void Wire(GameObject root)
+	internal static void Wire(GameObject root)
 	{
 		var canvas = new GameObject("Canvas");
 		canvas.transform.SetParent(root.transform, false);
@@ -65,8 +65,6 @@ public class StudyTests : SceneTest
 		SingletonMono<TutorialSystem>.Instance.PlayedTutorialEx(TutorialInfo.Ex.TutoEx.StudyBar);
 		Load("Game");
 		GameObject.Find("Game").GetComponentInChildren<StudyBar>().OnClick();
-		Assert.True(Player.RunUntil(() => GameObject.Find("Study") != null));
-		Wire(GameObject.Find("Study"));
 		WaitLoaded();
 		Assert.Contains("教科と参考書を選んで、セイと一緒に勉強しましょう。\nシンクロ率が上がります。", Showing());
 		Tap("OK");
