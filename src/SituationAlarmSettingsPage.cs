@@ -183,7 +183,7 @@ public class SituationAlarmSettingsPage : Page
                     //削除完了ダイアログ
                     SingletonMono<DialogSystem>.Instance.Show(RemoveText, YesText, (vv) =>
                     {
-                        controller.SetPage((int)AlarmPageController.Pages.List, PageAnimator.FadeType.SlideRight);
+                        controller.SetPage((int)AlarmPageController.PageType.SituList, PageAnimator.FadeType.SlideRight);
                     });
                 }
             });
@@ -237,7 +237,7 @@ public class SituationAlarmSettingsPage : Page
 
         // 保存ダイアログ
         SingletonMono<DialogSystem>.Instance.Show(SaveText, YesText, (v) => {
-            controller.SetPage((int)AlarmPageController.Pages.List, PageAnimator.FadeType.SlideRight);
+            controller.SetPage((int)AlarmPageController.PageType.SituList, PageAnimator.FadeType.SlideRight);
         });
     }
 
@@ -278,7 +278,7 @@ public class SituationAlarmSettingsPage : Page
 
     public override bool CheckEnd()
     {
-        controller.SetPage((int)AlarmPageController.Pages.List, PageAnimator.FadeType.SlideRight);
+        controller.SetPage((int)AlarmPageController.PageType.SituList, PageAnimator.FadeType.SlideRight);
         return false;
     }
 
@@ -298,7 +298,7 @@ public class SituationAlarmSettingsPage : Page
     public void OnSoundEdit()
     {
         soundSheet.Reset(SoundCallBack, soundId, volume);
-        controller.AddPage((int)AlarmPageController.Pages.Sound, PageAnimator.FadeType.SlideUp);
+        controller.AddPage((int)AlarmPageController.PageType.Sound, PageAnimator.FadeType.SlideUp);
     }
 
     public void SoundCallBack(SoundInfo.Alarm.AlarmParam select, float volume)

@@ -145,6 +145,7 @@ public class WakeUpAlarmSettings : Page
             InitWeekDisplay();
         }
         alarmTotal.isOn = setting.AlarmTotal;
+        isEscapeWeek = !setting.AlarmTotal;
     }
 
     private void InitWeekDisplay()
@@ -156,6 +157,7 @@ public class WakeUpAlarmSettings : Page
         foreach (DayOfWeek dayOfWeek in System.Enum.GetValues(typeof(DayOfWeek)))
         {
             var setting = SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings;
+            cacheWeek[cur] = setting.IsAlarmOnDay(dayOfWeek);
             week[cur++].isOn = setting.IsAlarmOn(dayOfWeek);
         }
         enableTotalAlarmChange = true;
@@ -348,7 +350,7 @@ public class WakeUpAlarmSettings : Page
     public void OnSoundEdit()
     {
         soundSheet.Reset(SoundCallBack, soundId, volume);
-        controller.AddPage((int)AlarmPageController.Pages.Sound, PageAnimator.FadeType.SlideUp);
+        controller.AddPage((int)AlarmPageController.PageType.Sound, PageAnimator.FadeType.SlideUp);
     }
 
     public void SoundCallBack(SoundInfo.Alarm.AlarmParam select, float volume)

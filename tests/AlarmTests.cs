@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The alarm screen ("AlarmSettings"), ringing, situation alarms and reminders.
+/// </summary>
+public class AlarmTests : SceneTest
+{
+	static void Set(object owner, string field, object value)
+	{
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(owner, value); return; }
+		}
+		throw new MissingFieldException(owner.GetType().Name, field);
+	}
+
+	static T Get<T>(object owner, string field)
+	{
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(owner);
+		}
+		throw new MissingFieldException(owner.GetType().Name, field);
+	}
+
+	/// <summary>A part of the scene: its references filled, then what the scene file adds, then it wakes.</summary>
+	static T Part<T>(GameObject root, Action<T> wire = null) where T : Component
+	{
+		var go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.SetParent(root.transform, false);
+		var part = go.AddComponent<T>();
+		wire?.Invoke(part);
+		go.SetActive(true);
+		return part;
+	}
+
+	static Toggle[] Toggles(GameObject parent, string name, int count, bool radio)
+	{
+		var group = radio ? Add<ToggleGroup>(parent, name + "Group") : null;
+		return Enumerable.Range(0, count).Select(i => { var t = Add<Toggle>(parent, name + i); t.group = group; return t; }).ToArray();
+	}
+
+	// What the scene file holds: the page controller on the root with its four pages and two tabs, the pages' lists
+	// (week days, categories, sounds), the drums' sizes and the toggles' events.
+	static void Wire(GameObject root)
+	{
+		var controller = root.AddComponent<AlarmPageController>();
+		var sound = Part<AlarmSoundPage>(root);
+		var wake = Part<WakeUpAlarmSettings>(root, p =>
+		{
+			var week = Toggles(p.gameObject, "week", 7, false);
+			foreach (var t in week)
+			{
+				var o = t.gameObject.AddComponent<ToggleObject>();
+				t.onValueChanged.AddListener(v => p.OnAlarmDayChanged(o));
+			}
+			Set(p, "week", week);
+			Set(p, "soundSe", new[] { Add<SoundSe>(p.gameObject, "on"), Add<SoundSe>(p.gameObject, "off") });
+			var total = Get<Toggle>(p, "alarmTotal");
+			total.group = Get<Toggle>(p, "alarmTotalOff").group = Add<ToggleGroup>(p.gameObject, "totalGroup");
+			total.onValueChanged.AddListener(v => p.OnAlarmTotalChanged());
+			Get<Toggle>(p, "sleepBGM").onValueChanged.AddListener(v => p.OnSleepBgmChange());
+			Get<VerticalScroll>(p, "minuteScroll").MaxContentCount = 60;
+			Get<VerticalScroll>(p, "scheduleMinuteScroll").MaxContentCount = 60;
+		});
+		var info = Part<SituationAlarmSettingsPage>(root, p =>
+		{
+			Set(p, "situation", Toggles(p.gameObject, "category", 6, true));
+			Set(p, "timeSettingText", new[] { "出発", "終電", "終了", "起床", "終了", "時刻" }.Select(s => s + "時刻を設定").ToArray());
+			Set(p, "hour", Drum(p.gameObject, "hour", 24));
+			Set(p, "minute", Drum(p.gameObject, "minute", 60));
+		});
+		var list = Part<SituationAlarmPage>(root, p =>
+		{
+			var check = Add<Image>(Get<SituationAlarmItem>(p, "itemPrefab").transform.Find("checkBox").gameObject, "Image");
+			check.gameObject.SetActive(false);
+		});
+		Set(controller, "pages", new Page[] { wake, list, info, sound });
+		controller.tab1Toggle.isOn = true;
+		foreach (var tab in new[] { controller.tab1Toggle, controller.tab2Toggle })
+		{
+			var alarmTab = Part<AlarmTab>(root, t => { Set(t, "toggle", tab); Set(t, "page", tab == controller.tab1Toggle ? AlarmPageController.PageType.WakeUp : AlarmPageController.PageType.SituList); });
+			tab.onValueChanged.AddListener(alarmTab.OnValueChanged);
+			tab.group = controller.tab1Toggle.group ?? Add<ToggleGroup>(root, "tabs");
+		}
+	}
+
+	static AlarmPageController Controller { get { return GameObject.Find("AlarmSettings").GetComponent<AlarmPageController>(); } }
+	static T Page<T>() where T : Page { return GameObject.Find("AlarmSettings").GetComponentInChildren<T>(); }
+
+	/// <summary>Home is reached (the tutorial done), then the alarm screen opens.</summary>
+	static void OpenAlarm()
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		SingletonMono<SaveSystem>.Instance.Save();
+		Restart();
+		Load("AlarmSettings", Wire);
+		Player.Frame();
+	}
+
+	/// <summary>The alarms the phone holds now: "id y/M/d H:m" of each SetAlarm after the last clearing.</summary>
+	static List<string> PhoneAlarms()
+	{
+		var calls = AndroidPhone.Calls;
+		int from = calls.FindLastIndex(c => c.Method == "CancelAlarm");
+		return calls.Skip(from + 1).Where(c => c.Method == "SetAlarm").Select(c => $"{c.Args[5]} {c.Args[0]}/{c.Args[1]}/{c.Args[2]} {c.Args[3]}:{c.Args[4]:D2}").ToList();
+	}
+
+	[Fact]
+	public void A1_TheWakeUpAlarmIsSavedAndScheduledOnThePhone()
+	{
+		OpenAlarm();
+		var page = Page<WakeUpAlarmSettings>();
+		Get<VerticalScroll>(page, "hourScroll").CenterContent = 6;
+		Get<VerticalScroll>(page, "minuteScroll").CenterContent = 30;
+		Get<Toggle[]>(page, "week")[6].isOn = true;	// Saturday
+		Get<Toggle>(page, "snooze").isOn = true;
+		Player.Frame();
+		page.OnSave();
+
+		var settings = Save.AlarmSettings;
+		Assert.Equal(6, settings.AlarmHour);
+		Assert.Equal(30, settings.AlarmMinute);
+		Assert.True(settings.Snooze);
+		Assert.Equal(0x7E, settings.AlarmWeek);
+		Assert.Contains("設定を保存しました", Showing());
+		Assert.Equal(new[] { "1 2026/12/14 6:30", "2 2026/12/15 6:30", "3 2026/12/16 6:30", "4 2026/12/17 6:30", "5 2026/12/18 6:30", "6 2026/12/12 6:30" }, PhoneAlarms());
+	}
+}
