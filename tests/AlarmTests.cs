@@ -105,6 +105,7 @@ public class AlarmTests : SceneTest
 		Save.TutorialState = TutorialSystem.TutoState.End;
 		SingletonMono<SaveSystem>.Instance.Save();
 		Restart();
+		Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) System.IO.File.AppendAllText("/tmp/alarmwork/log.txt", m + "\n" + st + "\n"); };
 		Load("AlarmSettings", Wire);
 		Player.Frame();
 	}
@@ -136,5 +137,138 @@ public class AlarmTests : SceneTest
 		Assert.Equal(0x7E, settings.AlarmWeek);
 		Assert.Contains("設定を保存しました", Showing());
 		Assert.Equal(new[] { "1 2026/12/14 6:30", "2 2026/12/15 6:30", "3 2026/12/16 6:30", "4 2026/12/17 6:30", "5 2026/12/18 6:30", "6 2026/12/12 6:30" }, PhoneAlarms());
+	}
+
+	static int PhoneCalls(string method) { return AndroidPhone.CallsTo(method).Count; }
+
+	[Fact]
+	public void A2_AnAlarmSoundIsPreviewedChosenWithItsVolumeAndSaved()
+	{
+		OpenAlarm();
+		var page = Page<WakeUpAlarmSettings>();
+		var soundText = Get<TextMeshProUGUI>(page, "soundText");
+		Assert.Equal("セイの目覚まし", soundText.text);
+		page.OnSoundEdit();
+		Assert.Equal(AlarmPageController.PageType.Sound, (AlarmPageController.PageType)Array.IndexOf(Get<Page[]>(Controller, "pages"), Controller.NowPage));
+		Assert.Contains("電子音", Showing());
+
+		// the user picks "ベル" (its toggle calls the item), hears it and raises the volume
+		var bell = UnityEngine.Object.FindObjectsOfType<AlarmSoundItem>().Single(i => i.Param.name == "ベル");
+		Get<Toggle>(bell, "toggle").isOn = true;
+		bell.OnClick(true);
+		Assert.Equal(1, PhoneCalls("Play"));
+		Get<Slider>(Page<AlarmSoundPage>(), "volumeSlider").value = 0.8f;
+		Page<AlarmSoundPage>().OnVolumeChanged(0.8f);
+		Controller.OnBack();	// back from the list keeps the choice
+		Assert.True(PhoneCalls("Stop") >= 1);
+		Assert.Same(page, Controller.NowPage);
+		Assert.Equal("ベル", soundText.text);
+		Assert.Equal(0, Save.AlarmSettings.SoundId);
+
+		page.OnSave();
+		Assert.Equal(1, Save.AlarmSettings.SoundId);
+		Assert.Equal(0.8f, Save.AlarmSettings.Volume);
+	}
+
+	/// <summary>The notifications the phone holds now: "id H:mm text" of each SetNotification after the last clearing.</summary>
+	static List<string> PhoneNotifications()
+	{
+		var calls = AndroidPhone.Calls;
+		int from = calls.FindLastIndex(c => c.Method == "CancelNotification");
+		return calls.Skip(from + 1).Where(c => c.Method == "SetNotification").Select(c => $"{c.Args[0]} {c.Args[6]}:{c.Args[7]:D2} {c.Args[2]}").ToList();
+	}
+
+	static SituationAlarmItem Item(int index)
+	{
+		return UnityEngine.Object.FindObjectsOfType<SituationAlarmItem>().Where(i => i.AlarmInfo != null).ElementAt(index);
+	}
+
+	static void Toggle(SituationAlarmItem item, bool on)
+	{
+		Get<Toggle>(item, "enable").isOn = on;
+		item.OnToggle(on);
+		Player.Frame();
+		Player.Frame();
+	}
+
+	[Fact]
+	public void A3_ASituationAlarmIsAddedEditedAndSwitchedAndItsNotificationScheduled()
+	{
+		OpenAlarm();
+		Controller.tab2Toggle.isOn = true;
+		Assert.Same(Page<SituationAlarmPage>(), Controller.NowPage);
+		Assert.Contains("お出かけ", Showing());
+		Assert.Contains("勉強", Showing());
+
+		Page<SituationAlarmPage>().OnAdd();
+		var info = Page<SituationAlarmSettingsPage>();
+		Assert.Same(info, Controller.NowPage);
+		Get<Toggle[]>(info, "situation")[1].isOn = true;	// 終電
+		Assert.Equal("終電時刻を設定", Get<TextMeshProUGUI>(info, "informationText").text);
+		Get<VerticalScroll>(info, "hour").CenterContent = 23;
+		Get<VerticalScroll>(info, "minute").CenterContent = 15;
+		Player.Frame();
+		info.OnDecide();
+		Tap("OK");
+		Assert.Same(Page<SituationAlarmPage>(), Controller.NowPage);
+		var added = Save.AlarmSettings.Situation[2];
+		Assert.True(added.Enable);
+		Assert.Equal(AlarmSettings.SituCategory.LastTrain, added.Category);
+		Assert.Equal(new[] { "12 23:15 「終電」に間に合うための出発時間になりました" }, PhoneNotifications());
+
+		// the user switches on "お出かけ", then moves "終電" to 23:40
+		Toggle(Item(0), true);
+		Assert.Equal(new[] { "10 0:00 「お出かけ」の時間になりました", "12 23:15 「終電」に間に合うための出発時間になりました" }, PhoneNotifications());
+		Item(2).OnClick();
+		Assert.Same(info, Controller.NowPage);
+		Assert.False(info.IsSave());
+		Get<VerticalScroll>(info, "minute").CenterContent = 40;
+		Player.Frame();
+		Assert.True(info.IsSave());
+		info.OnDecide();
+		Tap("OK");
+		Assert.Equal(40, added.Minute);
+		Assert.Contains("12 23:40 「終電」に間に合うための出発時間になりました", PhoneNotifications());
+		Assert.Contains("40", Showing());
+	}
+
+	[Fact]
+	public void SituationAlarmsAreDeletedOneOrSeveralAfterAskingAndTheListStopsAtTwelve()
+	{
+		OpenAlarm();
+		foreach (var category in new[] { AlarmSettings.SituCategory.Task, AlarmSettings.SituCategory.Nap })
+			Save.AlarmSettings.Situation.Add(new AlarmSettings.SituationAlarm(category) { Hour = 18, Enable = true });
+		Controller.tab2Toggle.isOn = true;
+		var list = Page<SituationAlarmPage>();
+
+		Item(3).OnClick();
+		Page<SituationAlarmSettingsPage>().OnDelete();
+		Tap("いいえ");
+		Assert.Equal(4, Save.AlarmSettings.Situation.Count);
+		Page<SituationAlarmSettingsPage>().OnDelete();
+		Tap("はい");
+		Assert.Contains("アラームを削除しました", Showing());
+		Tap("OK");
+		Assert.Same(list, Controller.NowPage);
+		Assert.Equal(new[] { "12 18:00 「タスク」終了の時間になりました" }, PhoneNotifications());
+
+		// several at once: check boxes on the first two
+		list.OnDeleteMode();
+		Item(0).OnClickCheckBox();
+		Item(1).OnClickCheckBox();
+		list.OnDelete();
+		Tap("はい");
+		Assert.Equal(AlarmSettings.SituCategory.Task, Save.AlarmSettings.Situation.Single().Category);
+		Assert.Equal(new[] { "10 18:00 「タスク」終了の時間になりました" }, PhoneNotifications());
+		Assert.DoesNotContain("勉強", Showing());
+
+		// the phone clears ids 10..21 only: no more than twelve
+		while (Save.AlarmSettings.Situation.Count < AlarmSettings.SituationMaxCount)
+			Save.AlarmSettings.Situation.Add(new AlarmSettings.SituationAlarm(AlarmSettings.SituCategory.Free));
+		Controller.tab1Toggle.isOn = true;
+		Controller.tab2Toggle.isOn = true;
+		Assert.False(Get<GameObject>(list, "addButton").activeSelf);
+		list.OnAdd();
+		Assert.Same(list, Controller.NowPage);
 	}
 }
