@@ -428,7 +428,7 @@ public class WakeUpAlarmSettings : Page
         if (!toggleObj)
             return;
 
-        var offTxt = toggleObj.OffObject.GetComponentInChildren<TextMeshProUGUI>().GetComponent<SkinColor>();
+        var offTxt = toggleObj.OffObject.GetComponentInChildren<TextMeshProUGUI>(true).GetComponent<SkinColor>();
         if (!offTxt)
             return;
 

@@ -105,7 +105,6 @@ public class AlarmTests : SceneTest
 		Save.TutorialState = TutorialSystem.TutoState.End;
 		SingletonMono<SaveSystem>.Instance.Save();
 		Restart();
-		Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) System.IO.File.AppendAllText("/tmp/alarmwork/log.txt", m + "\n" + st + "\n"); };
 		Load("AlarmSettings", Wire);
 		Player.Frame();
 	}
@@ -270,5 +269,184 @@ public class AlarmTests : SceneTest
 		Assert.False(Get<GameObject>(list, "addButton").activeSelf);
 		list.OnAdd();
 		Assert.Same(list, Controller.NowPage);
+	}
+
+	// The home scene file: the choice labels inside their animated part, the alarm bar and the alarm's event wired.
+	static void WireHome(GameObject root)
+	{
+		foreach (var item in root.GetComponentsInChildren<TalkChoiceItem>(true))
+			item.Text.transform.SetParent(item.GetComponentInChildren<Animator>(true).transform, false);
+		var alarm = root.GetComponentInChildren<Alarm>(true);
+		Get<UnityEngine.Events.UnityEvent>(root.GetComponentInChildren<AlarmBar>(true), "onPress").AddListener(alarm.OnPress);
+		Get<Alarm.AlarmEvent>(alarm, "onAlarm").AddListener(root.GetComponentInChildren<AlarmNotification>(true).OnAlarm);
+	}
+
+	/// <summary>The app starts on home at that time (the tutorial and that day's high touch done, the user named, snooze on);
+	/// with launchAlarm the phone has an activity that was started by that alarm.</summary>
+	static void Home(DateTime now, int? launchAlarm = null, Action prepare = null)
+	{
+		Boot();
+		prepare?.Invoke();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		Save.UserData.Name = "ユウ";
+		Save.UserData.HighTouchBonusTime = now;
+		Save.AlarmSettings.Snooze = true;
+		SingletonMono<SaveSystem>.Instance.Save();
+		Player.Reset();
+		DateTimeEx.Now = now;
+		if (launchAlarm.HasValue)
+		{
+			AndroidPhone.Answers["currentActivity"] = a => new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity");
+			AndroidPhone.Answers["GetLaunchAlarmId"] = a => launchAlarm.Value;
+		}
+		ModelArt();
+		Player.Boot();
+		Assert.True(Player.RunUntil(() => GameObject.Find("Game") != null));
+		WireHome(GameObject.Find("Game"));
+		WaitLoaded();
+	}
+
+	/// <summary>Picks the shown talk choice with that label.</summary>
+	static void Choose(string label)
+	{
+		Resources.FindObjectsOfTypeAll<TalkChoiceItem>().Last(i => i.Text.gameObject.activeInHierarchy && i.Text.text == label).OnClick();
+		Player.Frame();
+	}
+
+	static void At(int hour, int minute, int day = 11)
+	{
+		DateTimeEx.Now = new DateTime(2026, 12, day, hour, minute, 0);
+		Player.Run(1f);
+	}
+
+	/// <summary>Reads the line to its end and taps the talk window.</summary>
+	static void TapTalk()
+	{
+		var talk = UnityEngine.Object.FindObjectOfType<TalkController>();
+		Player.RunUntil(() => talk.LastFullShow);
+		talk.OnSkip();
+		Player.Run(1.5f);
+	}
+
+	[Fact]
+	public void A4_AtTheAlarmTimeSeiWakesTheUserWhoSnoozesFiveMinutesThenGetsUp()
+	{
+		Home(new DateTime(2026, 12, 10, 23, 30, 0));
+		UnityEngine.Object.FindObjectOfType<AlarmBar>().OnPress();	// good night
+		Assert.Equal(GameScene.State.WaitAlarm, UnityEngine.Object.FindObjectOfType<GameScene>().GetState);
+		At(6, 59);
+		Assert.Equal(0, PhoneCalls("Play"));
+
+		At(7, 0);
+		Assert.Contains("ユウ、朝だよ！起きて！", Showing());
+		Assert.Equal(1, PhoneCalls("Play"));
+		Choose("もう少し");
+		Assert.Equal(1, PhoneCalls("Stop"));
+		At(7, 4);
+		Assert.Equal(1, PhoneCalls("Play"));
+		At(7, 5);
+		Assert.Equal(2, PhoneCalls("Play"));
+		Choose("起きる");
+		Assert.Equal(2, PhoneCalls("Stop"));
+		Assert.Contains("おはよう、ユウ！ハイタッチしよう", Showing());
+		Assert.Equal(new[] { "Mon.", "12/14" }, new[] { "Mon.", "12/14" }.Intersect(Showing()));
+	}
+
+	[Fact]
+	public void AnAlarmDueElsewhereShowsADialogAndOneThatLaunchedTheAppRingsOnHome()
+	{
+		DateTimeEx.Now = new DateTime(2026, 12, 11, 6, 50, 0);
+		OpenAlarm();
+		At(7, 0);
+		Assert.Contains("起床の時間になりました\n\nセイが呼んでいます。", Showing());
+		Assert.Equal(1, PhoneCalls("Play"));
+		Tap("OK");
+		Assert.Equal(1, PhoneCalls("Stop"));
+
+		Home(new DateTime(2026, 12, 11, 7, 0, 0), 5);
+		Assert.Equal(GameScene.State.Alarm, UnityEngine.Object.FindObjectOfType<GameScene>().GetState);
+		Assert.Contains("ユウ、朝だよ！起きて！", Showing());
+		Assert.Equal(1, PhoneCalls("Play"));
+	}
+
+	[Fact]
+	public void A5_SeiRemindsBeforeASituationAlarmAndWhenItIsDueADialogRingsAndSheSaysIt()
+	{
+		Home(new DateTime(2026, 12, 11, 23, 0, 0), null, () => Save.AlarmSettings.Situation[1].Enable = true);	// 勉強 at 0:00
+		var bar = UnityEngine.Object.FindObjectOfType<AlarmBar>();
+		bar.OnPress();	// good night, then up again
+		bar.OnPress();
+		At(23, 30);
+		Assert.Contains("勉強終了まで", Showing());
+		Assert.Contains("30", Showing());
+		Assert.Contains("あと30分だよ", Showing());
+		TapTalk();
+		At(23, 50);
+		Assert.Contains("あと10分だよ", Showing());
+		TapTalk();
+
+		At(0, 0, 12);
+		Assert.Contains("「勉強」の\n終了時間になりました", Showing());
+		Assert.DoesNotContain("勉強終了まで", Showing());
+		Assert.Equal(1, PhoneCalls("Play"));
+		Tap("OK");
+		Assert.Equal(1, PhoneCalls("Stop"));
+		Player.Run(1f);
+		Assert.Contains("勉強の時間だよ", Showing());
+	}
+
+	static void BackHome()
+	{
+		Controller.OnBack();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
+	}
+
+	[Fact]
+	public void A6_HomeShowsTheNextWakeUpAlarmAsSaved()
+	{
+		Home(new DateTime(2026, 12, 11, 12, 0, 0));
+		Assert.Equal(new[] { "Mon.", "12/14", "07", "00" }, Showing().SkipWhile(t => t != "Mon.").Take(4));
+
+		Load("AlarmSettings", Wire);
+		var page = Page<WakeUpAlarmSettings>();
+		Get<VerticalScroll>(page, "hourScroll").CenterContent = 6;
+		Get<VerticalScroll>(page, "minuteScroll").CenterContent = 30;
+		Get<Toggle[]>(page, "week")[6].isOn = true;
+		Player.Frame();
+		page.OnSave();
+		Tap("OK");
+		BackHome();
+		Assert.Equal(new[] { "Sat.", "12/12", "06", "30" }, Showing().SkipWhile(t => t != "Sat.").Take(4));
+	}
+
+	[Fact]
+	public void AllDaysOffSwitchesTheAlarmOffKeepingTheLastDayForWhenItIsSwitchedBackOn()
+	{
+		Home(new DateTime(2026, 12, 11, 12, 0, 0));
+		Load("AlarmSettings", Wire);
+		var week = Get<Toggle[]>(Page<WakeUpAlarmSettings>(), "week");
+		for (int day = 1; day <= 5; day++) week[day].isOn = false;
+		Assert.False(Get<Toggle>(Page<WakeUpAlarmSettings>(), "alarmTotal").isOn);
+		Page<WakeUpAlarmSettings>().OnSave();
+		Tap("OK");
+		Assert.False(Save.AlarmSettings.AlarmTotal);
+		Assert.Equal((int)AlarmSettings.Week.Friday, Save.AlarmSettings.AlarmWeek);
+		Assert.Empty(PhoneAlarms());
+		BackHome();
+		Assert.DoesNotContain("Mon.", Showing());
+
+		// opened again with the alarm saved off: nothing has changed, and switching it on brings Friday back
+		Load("AlarmSettings", Wire);
+		Assert.False(Page<WakeUpAlarmSettings>().IsSave());
+		Get<Toggle>(Page<WakeUpAlarmSettings>(), "alarmTotal").isOn = true;
+		Assert.True(Get<Toggle[]>(Page<WakeUpAlarmSettings>(), "week")[5].isOn);
+		Get<VerticalScroll>(Page<WakeUpAlarmSettings>(), "hourScroll").CenterContent = 8;
+		Player.Frame();
+		Controller.OnBack();
+		Assert.Contains("設定が変更されています<br>保存せずに画面を移動しますか？", Showing());
+		Tap("いいえ");
+		Page<WakeUpAlarmSettings>().OnSave();
+		Assert.Equal(new[] { "5 2026/12/18 8:00" }, PhoneAlarms());
 	}
 }
