@@ -239,6 +239,10 @@ public class AlarmTests : SceneTest
 			Save.AlarmSettings.Situation.Add(new AlarmSettings.SituationAlarm(category) { Hour = 18, Enable = true });
 		Controller.tab2Toggle.isOn = true;
 		var list = Page<SituationAlarmPage>();
+		Item(3).OnClick();
+		Player.Frame();
+		Controller.OnBack();	// back from the detail goes to the list
+		Assert.Same(list, Controller.NowPage);
 
 		Item(3).OnClick();
 		Page<SituationAlarmSettingsPage>().OnDelete();
