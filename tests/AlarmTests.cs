@@ -289,6 +289,8 @@ public class AlarmTests : SceneTest
 	/// with launchAlarm the phone has an activity that was started by that alarm.</summary>
 	static void Home(DateTime now, int? launchAlarm = null, Action prepare = null)
 	{
+		Player.Reset();
+		DateTimeEx.Now = now;
 		Boot();
 		prepare?.Invoke();
 		Save.TutorialState = TutorialSystem.TutoState.End;
