@@ -1,0 +1,458 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The alarm screen ("AlarmSettings"), ringing, situation alarms and reminders.
+/// </summary>
+public class AlarmTests : SceneTest
+{
+	static void Set(object owner, string field, object value)
+	{
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(owner, value); return; }
+		}
+		throw new MissingFieldException(owner.GetType().Name, field);
+	}
+
+	static T Get<T>(object owner, string field)
+	{
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(owner);
+		}
+		throw new MissingFieldException(owner.GetType().Name, field);
+	}
+
+	/// <summary>A part of the scene: its references filled, then what the scene file adds, then it wakes.</summary>
+	static T Part<T>(GameObject root, Action<T> wire = null) where T : Component
+	{
+		var go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.SetParent(root.transform, false);
+		var part = go.AddComponent<T>();
+		wire?.Invoke(part);
+		go.SetActive(true);
+		return part;
+	}
+
+	static Toggle[] Toggles(GameObject parent, string name, int count, bool radio)
+	{
+		var group = radio ? Add<ToggleGroup>(parent, name + "Group") : null;
+		return Enumerable.Range(0, count).Select(i => { var t = Add<Toggle>(parent, name + i); t.group = group; return t; }).ToArray();
+	}
+
+	// What the scene file holds: the page controller on the root with its four pages and two tabs, the pages' lists
+	// (week days, categories, sounds), the drums' sizes and the toggles' events.
+	static void Wire(GameObject root)
+	{
+		var controller = root.AddComponent<AlarmPageController>();
+		var sound = Part<AlarmSoundPage>(root);
+		var wake = Part<WakeUpAlarmSettings>(root, p =>
+		{
+			var week = Toggles(p.gameObject, "week", 7, false);
+			foreach (var t in week)
+			{
+				var o = t.gameObject.AddComponent<ToggleObject>();
+				t.onValueChanged.AddListener(v => p.OnAlarmDayChanged(o));
+			}
+			Set(p, "week", week);
+			Set(p, "soundSe", new[] { Add<SoundSe>(p.gameObject, "on"), Add<SoundSe>(p.gameObject, "off") });
+			var total = Get<Toggle>(p, "alarmTotal");
+			total.group = Get<Toggle>(p, "alarmTotalOff").group = Add<ToggleGroup>(p.gameObject, "totalGroup");
+			total.onValueChanged.AddListener(v => p.OnAlarmTotalChanged());
+			Get<Toggle>(p, "sleepBGM").onValueChanged.AddListener(v => p.OnSleepBgmChange());
+			Get<VerticalScroll>(p, "minuteScroll").MaxContentCount = 60;
+			Get<VerticalScroll>(p, "scheduleMinuteScroll").MaxContentCount = 60;
+		});
+		var info = Part<SituationAlarmSettingsPage>(root, p =>
+		{
+			Set(p, "situation", Toggles(p.gameObject, "category", 6, true));
+			Set(p, "timeSettingText", new[] { "出発", "終電", "終了", "起床", "終了", "時刻" }.Select(s => s + "時刻を設定").ToArray());
+			Set(p, "hour", Drum(p.gameObject, "hour", 24));
+			Set(p, "minute", Drum(p.gameObject, "minute", 60));
+		});
+		var list = Part<SituationAlarmPage>(root, p =>
+		{
+			var check = Add<Image>(Get<SituationAlarmItem>(p, "itemPrefab").transform.Find("checkBox").gameObject, "Image");
+			check.gameObject.SetActive(false);
+		});
+		Set(controller, "pages", new Page[] { wake, list, info, sound });
+		controller.tab1Toggle.isOn = true;
+		foreach (var tab in new[] { controller.tab1Toggle, controller.tab2Toggle })
+		{
+			var alarmTab = Part<AlarmTab>(root, t => { Set(t, "toggle", tab); Set(t, "page", tab == controller.tab1Toggle ? AlarmPageController.PageType.WakeUp : AlarmPageController.PageType.SituList); });
+			tab.onValueChanged.AddListener(alarmTab.OnValueChanged);
+			tab.group = controller.tab1Toggle.group ?? Add<ToggleGroup>(root, "tabs");
+		}
+	}
+
+	static AlarmPageController Controller { get { return GameObject.Find("AlarmSettings").GetComponent<AlarmPageController>(); } }
+	static T Page<T>() where T : Page { return GameObject.Find("AlarmSettings").GetComponentInChildren<T>(); }
+
+	/// <summary>Home is reached (the tutorial done), then the alarm screen opens.</summary>
+	static void OpenAlarm()
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		SingletonMono<SaveSystem>.Instance.Save();
+		Restart();
+		Load("AlarmSettings", Wire);
+		Player.Frame();
+	}
+
+	/// <summary>The alarms the phone holds now: "id y/M/d H:m" of each SetAlarm after the last clearing.</summary>
+	static List<string> PhoneAlarms()
+	{
+		var calls = AndroidPhone.Calls;
+		int from = calls.FindLastIndex(c => c.Method == "CancelAlarm");
+		return calls.Skip(from + 1).Where(c => c.Method == "SetAlarm").Select(c => $"{c.Args[5]} {c.Args[0]}/{c.Args[1]}/{c.Args[2]} {c.Args[3]}:{c.Args[4]:D2}").ToList();
+	}
+
+	[Fact]
+	public void A1_TheWakeUpAlarmIsSavedAndScheduledOnThePhone()
+	{
+		OpenAlarm();
+		var page = Page<WakeUpAlarmSettings>();
+		Get<VerticalScroll>(page, "hourScroll").CenterContent = 6;
+		Get<VerticalScroll>(page, "minuteScroll").CenterContent = 30;
+		Get<Toggle[]>(page, "week")[6].isOn = true;	// Saturday
+		Get<Toggle>(page, "snooze").isOn = true;
+		Player.Frame();
+		page.OnSave();
+
+		var settings = Save.AlarmSettings;
+		Assert.Equal(6, settings.AlarmHour);
+		Assert.Equal(30, settings.AlarmMinute);
+		Assert.True(settings.Snooze);
+		Assert.Equal(0x7E, settings.AlarmWeek);
+		Assert.Contains("設定を保存しました", Showing());
+		Assert.Equal(new[] { "1 2026/12/14 6:30", "2 2026/12/15 6:30", "3 2026/12/16 6:30", "4 2026/12/17 6:30", "5 2026/12/18 6:30", "6 2026/12/12 6:30" }, PhoneAlarms());
+	}
+
+	static int PhoneCalls(string method) { return AndroidPhone.CallsTo(method).Count; }
+
+	[Fact]
+	public void A2_AnAlarmSoundIsPreviewedChosenWithItsVolumeAndSaved()
+	{
+		OpenAlarm();
+		var page = Page<WakeUpAlarmSettings>();
+		var soundText = Get<TextMeshProUGUI>(page, "soundText");
+		Assert.Equal("セイの目覚まし", soundText.text);
+		page.OnSoundEdit();
+		Assert.Equal(AlarmPageController.PageType.Sound, (AlarmPageController.PageType)Array.IndexOf(Get<Page[]>(Controller, "pages"), Controller.NowPage));
+		Assert.Contains("電子音", Showing());
+
+		// the user picks "ベル" (its toggle calls the item), hears it and raises the volume
+		var bell = UnityEngine.Object.FindObjectsOfType<AlarmSoundItem>().Single(i => i.Param.name == "ベル");
+		Get<Toggle>(bell, "toggle").isOn = true;
+		bell.OnClick(true);
+		Assert.Equal(1, PhoneCalls("Play"));
+		Get<Slider>(Page<AlarmSoundPage>(), "volumeSlider").value = 0.8f;
+		Page<AlarmSoundPage>().OnVolumeChanged(0.8f);
+		Controller.OnBack();	// back from the list keeps the choice
+		Assert.True(PhoneCalls("Stop") >= 1);
+		Assert.Same(page, Controller.NowPage);
+		Assert.Equal("ベル", soundText.text);
+		Assert.Equal(0, Save.AlarmSettings.SoundId);
+
+		page.OnSave();
+		Assert.Equal(1, Save.AlarmSettings.SoundId);
+		Assert.Equal(0.8f, Save.AlarmSettings.Volume);
+	}
+
+	/// <summary>The notifications the phone holds now: "id H:mm text" of each SetNotification after the last clearing.</summary>
+	static List<string> PhoneNotifications()
+	{
+		var calls = AndroidPhone.Calls;
+		int from = calls.FindLastIndex(c => c.Method == "CancelNotification");
+		return calls.Skip(from + 1).Where(c => c.Method == "SetNotification").Select(c => $"{c.Args[0]} {c.Args[6]}:{c.Args[7]:D2} {c.Args[2]}").ToList();
+	}
+
+	static SituationAlarmItem Item(int index)
+	{
+		return UnityEngine.Object.FindObjectsOfType<SituationAlarmItem>().Where(i => i.AlarmInfo != null).ElementAt(index);
+	}
+
+	static void Toggle(SituationAlarmItem item, bool on)
+	{
+		Get<Toggle>(item, "enable").isOn = on;
+		item.OnToggle(on);
+		Player.Frame();
+		Player.Frame();
+	}
+
+	[Fact]
+	public void A3_ASituationAlarmIsAddedEditedAndSwitchedAndItsNotificationScheduled()
+	{
+		OpenAlarm();
+		Controller.tab2Toggle.isOn = true;
+		Assert.Same(Page<SituationAlarmPage>(), Controller.NowPage);
+		Assert.Contains("お出かけ", Showing());
+		Assert.Contains("勉強", Showing());
+
+		Page<SituationAlarmPage>().OnAdd();
+		var info = Page<SituationAlarmSettingsPage>();
+		Assert.Same(info, Controller.NowPage);
+		Get<Toggle[]>(info, "situation")[1].isOn = true;	// 終電
+		Assert.Equal("終電時刻を設定", Get<TextMeshProUGUI>(info, "informationText").text);
+		Get<VerticalScroll>(info, "hour").CenterContent = 23;
+		Get<VerticalScroll>(info, "minute").CenterContent = 15;
+		Player.Frame();
+		info.OnDecide();
+		Tap("OK");
+		Assert.Same(Page<SituationAlarmPage>(), Controller.NowPage);
+		var added = Save.AlarmSettings.Situation[2];
+		Assert.True(added.Enable);
+		Assert.Equal(AlarmSettings.SituCategory.LastTrain, added.Category);
+		Assert.Equal(new[] { "12 23:15 「終電」に間に合うための出発時間になりました" }, PhoneNotifications());
+
+		// the user switches on "お出かけ", then moves "終電" to 23:40
+		Toggle(Item(0), true);
+		Assert.Equal(new[] { "10 0:00 「お出かけ」の時間になりました", "12 23:15 「終電」に間に合うための出発時間になりました" }, PhoneNotifications());
+		Item(2).OnClick();
+		Assert.Same(info, Controller.NowPage);
+		Assert.False(info.IsSave());
+		Get<VerticalScroll>(info, "minute").CenterContent = 40;
+		Player.Frame();
+		Assert.True(info.IsSave());
+		info.OnDecide();
+		Tap("OK");
+		Assert.Equal(40, added.Minute);
+		Assert.Contains("12 23:40 「終電」に間に合うための出発時間になりました", PhoneNotifications());
+		Assert.Contains("40", Showing());
+	}
+
+	[Fact]
+	public void SituationAlarmsAreDeletedOneOrSeveralAfterAskingAndTheListStopsAtTwelve()
+	{
+		OpenAlarm();
+		foreach (var category in new[] { AlarmSettings.SituCategory.Task, AlarmSettings.SituCategory.Nap })
+			Save.AlarmSettings.Situation.Add(new AlarmSettings.SituationAlarm(category) { Hour = 18, Enable = true });
+		Controller.tab2Toggle.isOn = true;
+		var list = Page<SituationAlarmPage>();
+		Item(3).OnClick();
+		Player.Frame();
+		Controller.OnBack();	// back from the detail goes to the list
+		Assert.Same(list, Controller.NowPage);
+
+		Item(3).OnClick();
+		Page<SituationAlarmSettingsPage>().OnDelete();
+		Tap("いいえ");
+		Assert.Equal(4, Save.AlarmSettings.Situation.Count);
+		Page<SituationAlarmSettingsPage>().OnDelete();
+		Tap("はい");
+		Assert.Contains("アラームを削除しました", Showing());
+		Tap("OK");
+		Assert.Same(list, Controller.NowPage);
+		Assert.Equal(new[] { "12 18:00 「タスク」終了の時間になりました" }, PhoneNotifications());
+
+		// several at once: check boxes on the first two
+		list.OnDeleteMode();
+		Item(0).OnClickCheckBox();
+		Item(1).OnClickCheckBox();
+		list.OnDelete();
+		Tap("はい");
+		Assert.Equal(AlarmSettings.SituCategory.Task, Save.AlarmSettings.Situation.Single().Category);
+		Assert.Equal(new[] { "10 18:00 「タスク」終了の時間になりました" }, PhoneNotifications());
+		Assert.DoesNotContain("勉強", Showing());
+
+		// the phone clears ids 10..21 only: no more than twelve
+		while (Save.AlarmSettings.Situation.Count < AlarmSettings.SituationMaxCount)
+			Save.AlarmSettings.Situation.Add(new AlarmSettings.SituationAlarm(AlarmSettings.SituCategory.Free));
+		Controller.tab1Toggle.isOn = true;
+		Controller.tab2Toggle.isOn = true;
+		Assert.False(Get<GameObject>(list, "addButton").activeSelf);
+		list.OnAdd();
+		Assert.Same(list, Controller.NowPage);
+	}
+
+	// The home scene file: the choice labels inside their animated part, the alarm bar and the alarm's event wired.
+	static void WireHome(GameObject root)
+	{
+		foreach (var item in root.GetComponentsInChildren<TalkChoiceItem>(true))
+			item.Text.transform.SetParent(item.GetComponentInChildren<Animator>(true).transform, false);
+		var alarm = root.GetComponentInChildren<Alarm>(true);
+		Get<UnityEngine.Events.UnityEvent>(root.GetComponentInChildren<AlarmBar>(true), "onPress").AddListener(alarm.OnPress);
+		Get<Alarm.AlarmEvent>(alarm, "onAlarm").AddListener(root.GetComponentInChildren<AlarmNotification>(true).OnAlarm);
+	}
+
+	/// <summary>The app starts on home at that time (the tutorial and that day's high touch done, the user named, snooze on);
+	/// with launchAlarm the phone has an activity that was started by that alarm.</summary>
+	static void Home(DateTime now, int? launchAlarm = null, Action prepare = null)
+	{
+		Player.Reset();
+		DateTimeEx.Now = now;
+		Boot();
+		prepare?.Invoke();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		Save.UserData.Name = "ユウ";
+		Save.UserData.HighTouchBonusTime = now;
+		Save.AlarmSettings.Snooze = true;
+		SingletonMono<SaveSystem>.Instance.Save();
+		Player.Reset();
+		DateTimeEx.Now = now;
+		if (launchAlarm.HasValue)
+		{
+			AndroidPhone.Answers["currentActivity"] = a => new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity");
+			AndroidPhone.Answers["GetLaunchAlarmId"] = a => launchAlarm.Value;
+		}
+		ModelArt();
+		Player.Boot();
+		Assert.True(Player.RunUntil(() => GameObject.Find("Game") != null));
+		WireHome(GameObject.Find("Game"));
+		WaitLoaded();
+	}
+
+	/// <summary>Picks the shown talk choice with that label.</summary>
+	static void Choose(string label)
+	{
+		Resources.FindObjectsOfTypeAll<TalkChoiceItem>().Last(i => i.Text.gameObject.activeInHierarchy && i.Text.text == label).OnClick();
+		Player.Frame();
+	}
+
+	static void At(int hour, int minute, int day = 11)
+	{
+		DateTimeEx.Now = new DateTime(2026, 12, day, hour, minute, 0);
+		Player.Run(1f);
+	}
+
+	/// <summary>Reads the line to its end and taps the talk window.</summary>
+	static void TapTalk()
+	{
+		var talk = UnityEngine.Object.FindObjectOfType<TalkController>();
+		Player.RunUntil(() => talk.LastFullShow);
+		talk.OnSkip();
+		Player.Run(1.5f);
+	}
+
+	[Fact]
+	public void A4_AtTheAlarmTimeSeiWakesTheUserWhoSnoozesFiveMinutesThenGetsUp()
+	{
+		Home(new DateTime(2026, 12, 10, 23, 30, 0));
+		UnityEngine.Object.FindObjectOfType<AlarmBar>().OnPress();	// good night
+		Assert.Equal(GameScene.State.WaitAlarm, UnityEngine.Object.FindObjectOfType<GameScene>().GetState);
+		At(6, 59);
+		Assert.Equal(0, PhoneCalls("Play"));
+
+		At(7, 0);
+		Assert.Contains("ユウ、朝だよ！起きて！", Showing());
+		Assert.Equal(1, PhoneCalls("Play"));
+		Choose("もう少し");
+		Assert.Equal(1, PhoneCalls("Stop"));
+		At(7, 4);
+		Assert.Equal(1, PhoneCalls("Play"));
+		At(7, 5);
+		Assert.Equal(2, PhoneCalls("Play"));
+		Choose("起きる");
+		Assert.Equal(2, PhoneCalls("Stop"));
+		Assert.Contains("おはよう、ユウ！ハイタッチしよう", Showing());
+		Assert.Equal(new[] { "Mon.", "12/14" }, new[] { "Mon.", "12/14" }.Intersect(Showing()));
+	}
+
+	[Fact]
+	public void AnAlarmDueElsewhereShowsADialogAndOneThatLaunchedTheAppRingsOnHome()
+	{
+		DateTimeEx.Now = new DateTime(2026, 12, 11, 6, 50, 0);
+		OpenAlarm();
+		At(7, 0);
+		Assert.Contains("起床の時間になりました\n\nセイが呼んでいます。", Showing());
+		Assert.Equal(1, PhoneCalls("Play"));
+		Tap("OK");
+		Assert.Equal(1, PhoneCalls("Stop"));
+
+		Home(new DateTime(2026, 12, 11, 7, 0, 0), 5);
+		Assert.Equal(GameScene.State.Alarm, UnityEngine.Object.FindObjectOfType<GameScene>().GetState);
+		Assert.Contains("ユウ、朝だよ！起きて！", Showing());
+		Assert.Equal(1, PhoneCalls("Play"));
+	}
+
+	[Fact]
+	public void A5_SeiRemindsBeforeASituationAlarmAndWhenItIsDueADialogRingsAndSheSaysIt()
+	{
+		Home(new DateTime(2026, 12, 11, 23, 0, 0), null, () => Save.AlarmSettings.Situation[1].Enable = true);	// 勉強 at 0:00
+		var bar = UnityEngine.Object.FindObjectOfType<AlarmBar>();
+		bar.OnPress();	// good night, then up again
+		bar.OnPress();
+		At(23, 30);
+		Assert.Contains("勉強終了まで", Showing());
+		Assert.Contains("30", Showing());
+		Assert.Contains("あと30分だよ", Showing());
+		TapTalk();
+		At(23, 50);
+		Assert.Contains("あと10分だよ", Showing());
+		TapTalk();
+
+		At(0, 0, 12);
+		Assert.Contains("「勉強」の\n終了時間になりました", Showing());
+		Assert.DoesNotContain("勉強終了まで", Showing());
+		Assert.Equal(1, PhoneCalls("Play"));
+		Tap("OK");
+		Assert.Equal(1, PhoneCalls("Stop"));
+		Player.Run(1f);
+		Assert.Contains("勉強の時間だよ", Showing());
+	}
+
+	static void BackHome()
+	{
+		Controller.OnBack();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
+	}
+
+	[Fact]
+	public void A6_HomeShowsTheNextWakeUpAlarmAsSaved()
+	{
+		Home(new DateTime(2026, 12, 11, 12, 0, 0));
+		Assert.Equal(new[] { "Mon.", "12/14", "07", "00" }, Showing().SkipWhile(t => t != "Mon.").Take(4));
+
+		Load("AlarmSettings", Wire);
+		var page = Page<WakeUpAlarmSettings>();
+		Get<VerticalScroll>(page, "hourScroll").CenterContent = 6;
+		Get<VerticalScroll>(page, "minuteScroll").CenterContent = 30;
+		Get<Toggle[]>(page, "week")[6].isOn = true;
+		Player.Frame();
+		page.OnSave();
+		Tap("OK");
+		BackHome();
+		Assert.Equal(new[] { "Sat.", "12/12", "06", "30" }, Showing().SkipWhile(t => t != "Sat.").Take(4));
+	}
+
+	[Fact]
+	public void AllDaysOffSwitchesTheAlarmOffKeepingTheLastDayForWhenItIsSwitchedBackOn()
+	{
+		Home(new DateTime(2026, 12, 11, 12, 0, 0));
+		Load("AlarmSettings", Wire);
+		var week = Get<Toggle[]>(Page<WakeUpAlarmSettings>(), "week");
+		for (int day = 1; day <= 5; day++) week[day].isOn = false;
+		Assert.False(Get<Toggle>(Page<WakeUpAlarmSettings>(), "alarmTotal").isOn);
+		Page<WakeUpAlarmSettings>().OnSave();
+		Tap("OK");
+		Assert.False(Save.AlarmSettings.AlarmTotal);
+		Assert.Equal((int)AlarmSettings.Week.Friday, Save.AlarmSettings.AlarmWeek);
+		Assert.Empty(PhoneAlarms());
+		BackHome();
+		Assert.DoesNotContain("Mon.", Showing());
+
+		// opened again with the alarm saved off: nothing has changed, and switching it on brings Friday back
+		Load("AlarmSettings", Wire);
+		Assert.False(Page<WakeUpAlarmSettings>().IsSave());
+		Get<Toggle>(Page<WakeUpAlarmSettings>(), "alarmTotal").isOn = true;
+		Assert.True(Get<Toggle[]>(Page<WakeUpAlarmSettings>(), "week")[5].isOn);
+		Get<VerticalScroll>(Page<WakeUpAlarmSettings>(), "hourScroll").CenterContent = 8;
+		Player.Frame();
+		Controller.OnBack();
+		Assert.Contains("設定が変更されています<br>保存せずに画面を移動しますか？", Showing());
+		Tap("いいえ");
+		Page<WakeUpAlarmSettings>().OnSave();
+		Assert.Equal(new[] { "5 2026/12/18 8:00" }, PhoneAlarms());
+	}
+}
