@@ -186,6 +186,8 @@ namespace UnityEngine
 				if (now && !mb.gameObject.activeInHierarchy) continue;
 				if (now && !awoken.Contains(mb)) Wake(mb);
 				else if (mb.enabled && awoken.Contains(mb)) Send(mb, now ? "OnEnable" : "OnDisable");
+				// One that went inactive in its Awake starts once it is active again.
+				if (now && awoken.Contains(mb) && !started.Contains(mb) && !starting.Contains(mb)) starting.Add(mb);
 			}
 		}
 
