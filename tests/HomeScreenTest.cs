@@ -12,19 +12,27 @@ public abstract class HomeScreenTest : SceneTest
 	protected static GameObject Root { get { return GameObject.Find("Game"); } }
 	protected static T Part<T>() where T : Component { return Root.GetComponentInChildren<T>(true); }
 
-	/// <summary>Home at that time, the tutorial done, the user named; wire adds to the scene file's part.</summary>
-	protected static void Home(int hour, Action<GameObject> wire = null)
+	/// <summary>Home at that time on Friday 11th, the tutorial done, the user named, today's high touch done or not.</summary>
+	protected static void Home(int hour, bool highTouchDone = true, Action<GameObject> wire = null)
 	{
 		DateTimeEx.Now = new DateTime(2026, 12, 11, hour, 0, 0);
 		Boot();
 		Save.TutorialState = TutorialSystem.TutoState.End;
 		Save.UserData.Name = "ユウ";
+		if (highTouchDone) Save.UserData.HighTouchBonusTime = DateTimeEx.Now;
 		Load("Game", root => { Wire(root); wire?.Invoke(root); });
 	}
 
-	// The scene file's arrays: the touch effects on both hands.
+	// The scene file's arrays (the touch effects on both hands) and the choice item's layout (its label and button
+	// inside the animated part).
 	static void Wire(GameObject root)
 	{
+		foreach (var item in root.GetComponentsInChildren<TalkChoiceItem>(true))
+		{
+			var animated = item.GetComponentInChildren<Animator>(true).transform;
+			item.Text.transform.SetParent(animated, false);
+			item.Button.transform.SetParent(animated, false);
+		}
 		var data = root.GetComponentInChildren<CharacterStateData>(true);
 		foreach (var field in new[] { "tapEffect", "tapRemindEffect" })
 		{
@@ -40,17 +48,20 @@ public abstract class HomeScreenTest : SceneTest
 	/// <summary>The line in the talk window.</summary>
 	protected static string Says { get { return Part<TalkController>().GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text; } }
 
-	/// <summary>Taps the talk window (to skip or go on), then lets a second pass.</summary>
+	/// <summary>Reads the line to its end, taps the talk window to go on, then lets a second pass.</summary>
 	protected static void TapTalk()
 	{
+		Player.RunUntil(() => Part<TalkController>().LastFullShow);
 		Part<TalkController>().OnSkip();
 		Player.Run(1.5f);
 	}
 
-	/// <summary>Picks the shown talk choice with that label.</summary>
+	/// <summary>Picks the shown talk choice with that label; the choices' closing animation ends.</summary>
 	protected static void Choose(string label)
 	{
-		Part<TalkChoice>().GetComponentsInChildren<TalkChoiceItem>().Last(i => i.gameObject.activeInHierarchy && i.Text.text == label && i.Value != null).OnClick();
+		var items = Part<TalkChoice>().GetComponentsInChildren<TalkChoiceItem>(true);
+		items.Last(i => i.Text.gameObject.activeInHierarchy && i.Text.text == label).OnClick();
+		foreach (var item in items) if (!item.GetComponentInChildren<Animator>(true).GetBool("Enable")) item.OnEnd();
 		Player.Frame();
 	}
 }
