@@ -61,7 +61,16 @@ public abstract class HomeScreenTest : SceneTest
 	{
 		var items = Part<TalkChoice>().GetComponentsInChildren<TalkChoiceItem>(true);
 		items.Last(i => i.Text.gameObject.activeInHierarchy && i.Text.text == label).OnClick();
-		foreach (var item in items) if (!item.GetComponentInChildren<Animator>(true).GetBool("Enable")) item.OnEnd();
+		ChoicesClosed();
 		Player.Frame();
+	}
+
+	/// <summary>The closing animation of the choices that were put away ends.</summary>
+	protected static void ChoicesClosed()
+	{
+		foreach (var item in Part<TalkChoice>().GetComponentsInChildren<TalkChoiceItem>(true))
+		{
+			if (!item.GetComponentInChildren<Animator>(true).GetBool("Enable")) item.OnEnd();
+		}
 	}
 }

@@ -45,10 +45,11 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return new List<T>(Player.LiveObjects<T>(true)).ToArray(); }
 
-		// An untyped load: a data file is the table named like it ("Assets/TalkInfo(sei)" is a TalkInfo), else a prefab.
+		// An untyped load: a data file is the table named like it ("Assets/TalkInfo(sei)" is a TalkInfo), a sound of the
+		// app's Sound folder ("Sound\\Voice\\...") a clip, else a prefab.
 		static Type TypeOf(string path)
 		{
-			if (!File.Exists(Path.Combine(Folder, path + ".json"))) return typeof(GameObject);
+			if (!File.Exists(Path.Combine(Folder, path + ".json"))) return path.Replace('\\', '/').StartsWith("Sound/") ? typeof(AudioClip) : typeof(GameObject);
 			string name = Path.GetFileName(path).Split('(')[0];
 			return Array.Find(Player.App.GetTypes(), t => t.Name == name && typeof(ScriptableObject).IsAssignableFrom(t)) ?? typeof(GameObject);
 		}
