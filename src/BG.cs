@@ -71,6 +71,7 @@ public class BG : MonoBehaviour
 		{
 			isActiveCameraMode = false;
 			Singleton<PopupMessageSystem>.Instance.PopupMessage("カメラを認識できませんでした");
+			StopCameraMode();
 			return;
 		}
 
@@ -80,6 +81,7 @@ public class BG : MonoBehaviour
 		{
 			isActiveCameraMode = false;
 			Singleton<PopupMessageSystem>.Instance.PopupMessage("カメラへのアクセスが\n許可されていません", "端末の設定から、「MakeS」のアプリが。\n端末のカメラへアクセスすることを\n許可してください。");
+			StopCameraMode();
 			return;
 		}
 		else if (state == PermissionCheckSystem.PermissionState.Undetermined)

@@ -40,10 +40,17 @@ public abstract class HomeScreenTest : SceneTest
 		}
 	}
 
-	protected static void Set(object owner, string field, object value)
+	static FieldInfo Field(object owner, string name)
 	{
-		owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
+		for (var t = owner.GetType(); ; t = t.BaseType)
+		{
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (f != null) return f;
+		}
 	}
+
+	protected static void Set(object owner, string field, object value) { Field(owner, field).SetValue(owner, value); }
+	protected static T Get<T>(object owner, string field) { return (T)Field(owner, field).GetValue(owner); }
 
 	/// <summary>The line in the talk window.</summary>
 	protected static string Says { get { return Part<TalkController>().GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text; } }

@@ -50,7 +50,7 @@ public class TalkTests : HomeScreenTest
 		Talk.Play(Identifier.Awake, 0, false, () => ended = true);
 		Assert.Equal("ユウ、起きたの？", Says);
 		Assert.Equal(3, Model.GetInteger("SelectNo"));
-		Assert.EndsWith("s_21_0_0", ((AudioSource)typeof(TalkManager).GetField("audioSource", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Talk)).clip.name);
+		Assert.EndsWith("s_21_0_0", Get<AudioSource>(Talk, "audioSource").clip.name);
 		Player.Run(0.5f);
 		Assert.True(Part<TalkController>().IsTalk);
 
