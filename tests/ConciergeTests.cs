@@ -104,18 +104,10 @@ public class ConciergeTests : HomeScreenTest
 		Player.RunUntil(() => Part<TalkController>().LastFullShow);
 		Part<TalkController>().OnSkip();
 		Assert.True(Player.RunUntil(() => GameObject.Find("Memo") != null));
-		// The memo scene file's tab sections and due date drums.
-		var ui = GameObject.Find("Memo").GetComponentInChildren<MemoUI>();
-		foreach (var group in new[] { ui.tab1Group, ui.tab2Group, ui.tab3Group })
-		{
-			foreach (var f in typeof(MemoUI.TabGroup).GetFields()) f.SetValue(group, Add<RectTransform>(ui.gameObject, f.Name).gameObject);
-		}
-		var edit = ui.memoEditUI;
-		edit.endDate.yearScroll = edit.yearScroll = Drum(edit.gameObject, "year", 100);
-		edit.endDate.monthScroll = edit.monthScroll = Drum(edit.gameObject, "month", 12);
-		edit.endDate.dayScroll = edit.dayScroll = Drum(edit.gameObject, "day", 31);
 		WaitLoaded();
 		Assert.Equal("Memo", Scene);
+		var ui = GameObject.Find("Memo").GetComponentInChildren<MemoUI>();
+		var edit = ui.memoEditUI;
 		Assert.Equal(1, ui.TabIndex);
 		Assert.True(edit.gameObject.activeInHierarchy);
 		Assert.DoesNotContain("続ける", Showing());
