@@ -66,6 +66,7 @@ public class GameScene : SceneBase
 	{
 		base.OnLoadEnd();
 		bg.LoadEnd();
+		situationNotification.ChangeState(state);
 	}
 
 	/// <summary>

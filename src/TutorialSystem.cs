@@ -75,6 +75,15 @@ public class TutorialSystem : SingletonMono<TutorialSystem>
 		SingletonMono<LoadSystem>.Instance.AddLoadEndCallBack(() =>
 		{
 			GoTutorial(TutoState.End);
+			// チュートリアル中は止めていた通知を始める
+			foreach (var notification in Resources.FindObjectsOfTypeAll<AlarmNotification>())
+			{
+				notification.OnEndTutorial();
+			}
+			foreach (var notification in Resources.FindObjectsOfTypeAll<SituationNotification>())
+			{
+				notification.OnEndTutorial();
+			}
 			StartCoroutine(PlayTutorialAf(FindObjectOfType<TalkManager>()));
 		}, 1);
 	}
