@@ -70,15 +70,18 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
+			int before = components.Count;
 			var c = AddComponentSilently(type);
 			Player.ComponentAdded(c);
+			// What it requires wakes after it, as a scene's components are all wired before any wakes.
+			foreach (var r in components.GetRange(before, components.Count - before)) if (r != c) Player.ComponentAdded(r);
 			return c;
 		}
 		internal Component AddComponentSilently(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				if (req.m_Type0 != null && FindComponent(req.m_Type0) == null && Player.Concrete(req.m_Type0) != null) AddComponent(Player.Concrete(req.m_Type0));
+				if (req.m_Type0 != null && FindComponent(req.m_Type0) == null && Player.Concrete(req.m_Type0) != null) AddComponentSilently(Player.Concrete(req.m_Type0));
 			}
 			if (typeof(Transform).IsAssignableFrom(type)) return transform;
 			var c = (Component)Activator.CreateInstance(type, true);

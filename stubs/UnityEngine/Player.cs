@@ -168,9 +168,10 @@ namespace UnityEngine
 			if (!awoken.Add(mb)) return;
 			var filled = Fill(mb);
 			Send(mb, "Awake");
-			if (!mb.destroyed && mb.gameObject.activeInHierarchy)
+			if (!mb.destroyed)
 			{
-				if (mb.enabled) Send(mb, "OnEnable");
+				if (mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "OnEnable");
+				// Start waits until it is active and enabled, even if Awake turned its object off.
 				starting.Add(mb);
 			}
 			// Children wake after their parent, as in a scene's hierarchy (not at all while it is inactive).
