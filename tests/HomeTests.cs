@@ -1,0 +1,113 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+using Xunit;
+
+/// <summary>
+/// Home ("Game") wired as its scene file would be, and what the user does there: touch セイ, pick a talk choice.
+/// </summary>
+public abstract class CharaHomeTest : SceneTest
+{
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	/// <summary>A user past the tutorial who was home earlier today (high touch taken), text going on by itself.</summary>
+	protected static void User(Action<SaveData> change = null)
+	{
+		Boot();
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		Save.UserData.Name = "ユウ";
+		Save.UserData.HighTouchBonusTime = DateTimeEx.Now;
+		Save.UserData.LastLoginTime = DateTimeEx.Now;
+		Save.OptionData.TextManual = false;
+		change?.Invoke(Save);
+		SingletonMono<SaveSystem>.Instance.Save();
+	}
+
+	/// <summary>Opens home with what the scene file wires: tap effects, the alarm bar's and the evolution's events.</summary>
+	protected static void Home(Action<GameObject> wire = null)
+	{
+		Load("Game", root =>
+		{
+			var reaction = root.GetComponentInChildren<CharaReaction>(true);
+			Set(reaction, "tapEffects", Enumerable.Range(0, 4).Select(i => Add<ParticleSystem>(reaction.gameObject, "tap" + i)).ToArray());
+			Get<UnityEvent>(Find<AlarmBar>(), "onPress").AddListener(Find<Alarm>().OnPress);
+			Get<UnityEvent>(Find<RelationManager>(), "onEvolution").AddListener(Find<Character>().OnEvolution);
+			wire?.Invoke(root);
+		});
+	}
+
+	protected static T Find<T>() where T : Component { return GameObject.Find("Game").GetComponentInChildren<T>(true); }
+	protected static T Get<T>(object owner, string field) { return (T)owner.GetType().GetField(field, Fields).GetValue(owner); }
+	protected static void Set(object owner, string field, object value) { owner.GetType().GetField(field, Fields).SetValue(owner, value); }
+
+	/// <summary>What セイ says now.</summary>
+	protected static string Says() { return Get<TextMeshProUGUI>(Find<TalkController>(), "text").text; }
+
+	/// <summary>A gesture on a part of セイ (the hit object's name), as the scene's EventTrigger hands it on; then some seconds.</summary>
+	protected static void Touch(Action<PointerEventData> gesture, string part, float seconds = 2f)
+	{
+		var at = new Vector2(300, 600);
+		gesture(new PointerEventData(null) { position = at, pressPosition = at, pointerPressRaycast = new RaycastResult { gameObject = new GameObject(part) } });
+		Player.Run(seconds);
+	}
+
+	/// <summary>Taps the shown talk choice with that label; its animation then ends.</summary>
+	protected static void Choose(string label)
+	{
+		var items = Resources.FindObjectsOfTypeAll<TalkChoiceItem>().Where(i => i.Text.gameObject.activeInHierarchy).ToList();
+		items.Last(i => i.Text.text == label).OnClick();
+		items.ForEach(i => i.OnEnd());
+		Player.Frame();
+	}
+}
+
+public class HomeTests : CharaHomeTest
+{
+	[Fact]
+	public void OpeningHomeGreetsByTheTimeOfDayShowsTheGaugeAndOnlySaysHelloAgainTheSameDay()
+	{
+		User(s => { s.UserData.LastLoginTime = DateTimeEx.Now.AddDays(-1); s.CharacterData.Relation = 5; });
+		Restart();
+
+		Assert.Equal("Game", Scene);
+		Assert.Equal("おかえり、ユウ", Says());
+		Assert.Equal(0.5f, Find<RelationManager>().GetTopWorldPositionObj.GetComponent<RectTransform>().anchorMax.y);
+		Player.Run(4);
+		Assert.Equal("こんにちは、ユウ", Says());
+		Assert.Equal(DateTimeEx.Now, Save.UserData.LastLoginTime);
+
+		Restart();
+		Assert.Equal("また来てくれたんだね", Says());
+	}
+
+	[Theory]
+	[InlineData(2, 20, "こんばんは、ユウ")]
+	[InlineData(3, 8, "久しぶりだね。元気にしてた？")]
+	[InlineData(7, 8, "一週間ぶりだね。さみしかったよ")]
+	[InlineData(30, 8, "ずっと待ってたんだよ、ユウ")]
+	public void TheSecondGreetingFollowsTheDaysAway(int days, int hour, string greeting)
+	{
+		User(s => s.UserData.LastLoginTime = DateTimeEx.Now.AddDays(-days));
+		DateTimeEx.Now = DateTimeEx.Now.Date.AddHours(hour);
+		Restart();
+		Player.Run(4);
+		Assert.Equal(greeting, Says());
+	}
+
+	[Fact]
+	public void BackFromStudyTheQueuedEffectsPlay()
+	{
+		User();
+		HomeDirector.Add(new ItemDirection(GetItemEffectManager.Icon.Coin, "30"));
+		HomeDirector.Add(new ItemDirection(GetItemEffectManager.Icon.Ticket, "2"));
+		Home();
+
+		Assert.Contains("+30", Showing());
+		Assert.Contains("+2", Showing());
+		Assert.False(Find<HomeDirector>().IsPlaying);
+	}
+}
