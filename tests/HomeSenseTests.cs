@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using Live2D.Cubism.Core;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class HomeSenseTests : CharaHomeTest
+{
+	static float Param(string id) { return Find<CharacterLoader>().Model.Parameters.First(p => p.name == id).Value; }
+	static PointerEventData Pointer(float x, float y, float dx = 0f) { return new PointerEventData(null) { position = new Vector2(x, y), delta = new Vector2(dx, 0f) }; }
+
+	[Fact]
+	public void EyesFollowATouchAndAPulledPartFollowsTheFinger()
+	{
+		User();
+		Resources.Load<GameObject>("Character/sei/sei").GetComponent<CubismModel>().AddParameter("PARAM_HAIR_FRONT", -1f, 1f, 0f);
+		Home(root =>
+		{
+			var hair = Add<CharaTouchObj>(root, "hair");
+			Set(hair, "parameterName", "PARAM_HAIR_FRONT");
+			Set(Find<Character>(), "touchObjs", new[] { hair });
+			Get<Transform>(Find<CharaLookAt>(), "lookCenterObj").position = new Vector3(Screen.width / 2f, Screen.height * 0.7f, 0f);
+		});
+		Player.Run(4);
+
+		var lookAt = Find<CharaLookAt>();
+		lookAt.OnPointerDown(Pointer(Screen.width, Screen.height));
+		Player.Run(1);
+		Assert.True(Param("PARAM_EYE_BALL_X") > 0.9f && Param("PARAM_EYE_BALL_Y") > 0.9f && Param("PARAM_ANGLE_X") > 25f);
+		lookAt.OnPointerDrag(Pointer(0f, 0f));
+		Player.Run(1);
+		Assert.True(Param("PARAM_EYE_BALL_X") < -0.9f && Param("PARAM_ANGLE_Y") < -25f);
+		lookAt.OnPointerUp(Pointer(0f, 0f));
+
+		var physics = Find<CharacterLoader>().Linker.Physics;
+		var pull = Find<CharaTouchObj>();
+		pull.OnEnter(Pointer(300f, 600f, 10f));
+		Player.Frame();
+		Player.Frame();
+		Assert.Equal(1f, Param("PARAM_HAIR_FRONT"));
+		Assert.False(physics.enabled);
+		pull.OnExit();
+		Player.Run(0.5f);
+		Assert.False(pull.enabled);
+		Assert.True(physics.enabled);
+	}
+
+	[Fact]
+	public void TiltingTurningAndShakingThePhoneMakeHerLeanAndAnswer()
+	{
+		User();
+		Home();
+		Player.Run(4);
+		var root = Get<Transform>(Find<Character>(), "rootTransform");
+
+		Input.gyro.gravity = new Vector3(-0.8f, 0f, -0.6f);
+		Player.Run(0.5f);
+		Assert.Equal("わわっ、傾いてるよ", Says());
+		Assert.True(root.localEulerAngles.z > 1f);
+		Player.Run(4);
+		Input.gyro.gravity = new Vector3(0f, 0f, -1f);
+		Player.Run(2);
+		Assert.Equal(0f, root.localEulerAngles.z, 3);
+
+		Input.gyro.gravity = new Vector3(0f, 0.9f, -0.4f);
+		Player.Run(0.5f);
+		Assert.Equal("さかさまだよ！", Says());
+		Input.gyro.gravity = new Vector3(0f, 0f, -1f);
+		Player.Run(4);
+
+		Input.gyro.userAcceleration = new Vector3(2f, 0f, 0f);
+		Player.Run(0.5f);
+		Assert.Equal(38, Find<CharacterStateData>().Animator.GetInteger("SelectNo"));
+		Input.gyro.userAcceleration = Vector3.zero;
+		Player.Run(0.5f);
+		Assert.Equal("ふう、目が回った…", Says());
+	}
+
+	[Fact]
+	public void WithTheGyroOptionOffOrWhileSheTalksTiltingDoesNothing()
+	{
+		User(s => s.OptionData.Gyro = false);
+		Home();
+		Player.Run(4);
+		var root = Get<Transform>(Find<Character>(), "rootTransform");
+
+		Input.gyro.gravity = new Vector3(-0.8f, 0f, -0.6f);
+		Player.Run(1);
+		Assert.False(Find<TalkController>().IsTalk);
+		Assert.Equal(0f, root.localEulerAngles.z);
+
+		Input.gyro.gravity = new Vector3(0f, 0f, -1f);
+		Save.OptionData.Gyro = true;
+		Touch(Find<CharaReaction>().OnLongTap, "Head", 0.5f);
+		Input.gyro.gravity = new Vector3(0.8f, 0f, -0.6f);
+		Player.Run(1);
+		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says());
+		Assert.Equal(0f, root.localEulerAngles.z);
+	}
+
+	[Fact]
+	public void SpeakingOrANoiseMakesHerAnswer()
+	{
+		User();
+		Home();
+		Player.Run(4);
+		var animator = Find<CharacterStateData>().Animator;
+
+		Microphone.Hear(Enumerable.Repeat(0.2f, 1024).ToArray());
+		Player.Frame();
+		Assert.Equal(39, animator.GetInteger("SelectNo"));
+
+		animator.SetInteger("SelectNo", 0);
+		Microphone.Hear(new float[1024]);
+		Player.Frame();
+		Microphone.Hear(Enumerable.Repeat(0.9f, 1024).ToArray());
+		Player.Frame();
+		Assert.Contains(animator.GetInteger("SelectNo"), new[] { 39, 40 });
+	}
+}
