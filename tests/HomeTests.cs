@@ -27,7 +27,7 @@ public abstract class CharaHomeTest : SceneTest
 		SingletonMono<SaveSystem>.Instance.Save();
 	}
 
-	/// <summary>Opens home with what the scene file wires: tap effects, the alarm bar's and the evolution's events.</summary>
+	/// <summary>Opens home with what the scene file wires: tap effects, the alarm bar's and the evolution's events, the reward dialog closed.</summary>
 	protected static void Home(Action<GameObject> wire = null)
 	{
 		Load("Game", root =>
@@ -36,6 +36,7 @@ public abstract class CharaHomeTest : SceneTest
 			Set(reaction, "tapEffects", Enumerable.Range(0, 4).Select(i => Add<ParticleSystem>(reaction.gameObject, "tap" + i)).ToArray());
 			Get<UnityEvent>(Find<AlarmBar>(), "onPress").AddListener(Find<Alarm>().OnPress);
 			Get<UnityEvent>(Find<RelationManager>(), "onEvolution").AddListener(Find<Character>().OnEvolution);
+			Find<RewardDialog>().dialogObject.SetActive(false);
 			wire?.Invoke(root);
 		});
 	}
@@ -53,6 +54,13 @@ public abstract class CharaHomeTest : SceneTest
 		var at = new Vector2(300, 600);
 		gesture(new PointerEventData(null) { position = at, pressPosition = at, pointerPressRaycast = new RaycastResult { gameObject = new GameObject(part) } });
 		Player.Run(seconds);
+	}
+
+	/// <summary>Waits until セイ says that (ten seconds at most).</summary>
+	protected static void WaitSays(string text)
+	{
+		Player.RunUntil(() => Says() == text, 10f);
+		Assert.Equal(text, Says());
 	}
 
 	/// <summary>Taps the shown talk choice with that label; its animation then ends.</summary>
@@ -109,5 +117,67 @@ public class HomeTests : CharaHomeTest
 		Assert.Contains("+30", Showing());
 		Assert.Contains("+2", Showing());
 		Assert.False(Find<HomeDirector>().IsPlaying);
+	}
+
+	[Fact]
+	public void AFullGaugeEvolvesHerAndTheNextFullGaugeGivesTheLevelsReward()
+	{
+		User(s => s.CharacterData.Relation = 10);
+		Home();
+		var relation = Find<RelationManager>();
+		Assert.Equal(-35f, Get<RectTransform>(relation, "gage").anchoredPosition.x);
+		Player.Run(4);
+
+		relation.OnStartEvolution();
+		Assert.Equal("これからもよろしくね", Says());
+		WaitSays("あれ…なにか変わった気がする");
+		Assert.Equal(1, Save.CharacterData.NowRelationLevel);
+		Assert.Equal(1, Save.CharacterData.RelationLevel);
+		Assert.Equal(0, Save.CharacterData.Relation);
+		WaitSays("ユウのおかげで、少し成長できたみたい");
+
+		Save.CharacterData.Relation = 30;
+		Load("Calendar");
+		Home();
+		Assert.True(Find<RewardDialog>().IsShow());
+		Assert.Equal("100", Find<RewardDialog>().memoryCountText.text);
+		Assert.Equal("1", Find<RewardDialog>().ticketCountText.text);
+		Assert.Equal(100, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+		Assert.Equal(1, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Ticket));
+		Assert.Contains("Lv.1", Showing());
+		Find<RewardDialog>().OnButton();
+		Player.Run(1);
+		Assert.Contains(Says(), new[] { "どうしたの？ユウ", "ふふ、くすぐったいよ", "なになに？呼んだ？" });
+
+		Load("Calendar");
+		Home();
+		Assert.False(Find<RewardDialog>().IsShow());
+		Assert.Equal(100, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+	}
+
+	[Fact]
+	public void AtLevelElevenTheLastDirectionPlaysAndEachFullGaugeRewardsAgain()
+	{
+		User(s => { s.CharacterData.NowRelationLevel = s.CharacterData.RelationLevel = 10; s.CharacterData.GetRelationLevelBonus[10] = true; s.CharacterData.Relation = 660; });
+		Home();
+		Player.Run(4);
+		Find<RelationManager>().OnStartEvolution();
+		WaitSays("ユウのおかげで、少し成長できたみたい");
+		var bgm = Find<HomeData>().SoundBgm;
+		Assert.True(Player.RunUntil(() => bgm.Tag == SoundInfo.BgmTag.Tag.Electricity_falling_day, 10));
+		Assert.True(Player.RunUntil(() => !Find<HomeDirector>().IsPlaying));
+		Assert.Equal((SoundInfo.BgmTag.Tag)Save.OptionData.BGMId, bgm.Tag);
+		Assert.Equal(11, Save.CharacterData.NowRelationLevel);
+
+		for (int i = 1; i <= 2; i++)
+		{
+			Save.CharacterData.Relation = 780;
+			Load("Calendar");
+			Home();
+			Assert.True(Find<RewardDialog>().IsShow());
+			Assert.Equal(500 * i, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+			Assert.Equal(0, Save.CharacterData.Relation);
+			Find<RewardDialog>().OnButton();
+		}
 	}
 }
