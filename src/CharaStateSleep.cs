@@ -144,6 +144,7 @@ public class CharaStateSleep : CharaStateBase
 
                         // 時刻更新
                         userData.SleepBonusTime = DateTimeEx.Now;
+                        SingletonMono<SaveSystem>.Instance.Save();
                     }
                 });
             }

@@ -180,4 +180,61 @@ public class HomeTests : CharaHomeTest
 			Find<RewardDialog>().OnButton();
 		}
 	}
+
+	static bool Playing(SoundInfo.BgmTag.Tag tag)
+	{
+		var sound = SingletonMono<SoundSystem>.Instance;
+		return Get<SoundInfo.BgmTag.Tag>(sound, "bgmTag") == tag && Get<AudioSource>(sound, "bgmSource").isPlaying;
+	}
+
+	[Fact]
+	public void GoingToSleepFromTheAlarmBarRatesTheDayPlaysTheSleepMusicAndFaceDownTurnsTheDisplayOff()
+	{
+		User(s => { s.AlarmSettings.SleepBGM = true; s.AlarmSettings.SleepBGMTime = 1; });
+		Home();
+		Player.Run(4);
+
+		Find<AlarmBar>().OnPress();
+		Assert.Equal("もう寝る？", Says());
+		Player.Run(2);
+		Choose("寝る");
+		Assert.Equal("今日一日、どうだった？", Says());
+		Player.Run(2);
+		Choose("よかった");
+		Assert.Equal("それはよかった！明日もいい日になるといいね", Says());
+		Assert.Equal(20, Save.UserData.HighTouchBonus);
+		Assert.Equal(DateTimeEx.Now, Save.UserData.SleepBonusTime);
+		Player.Run(4);
+		Tap("OK");
+		Assert.Equal("アラームの時間になったら起こすね。おやすみ、ユウ", Says());
+		Player.Run(4);
+		Assert.True(Playing(SoundInfo.BgmTag.Tag.Good_night_see_you_tomorrow));
+		Assert.True(Get<Animator>(Find<BG>(), "animator").GetBool("Night"));
+
+		Input.gyro.gravity = new Vector3(0f, 0f, 1f);
+		Player.Run(0.1f);
+		Assert.Equal(ProcessModeSystem.Mode.NoDisplay, SingletonMono<ProcessModeSystem>.Instance.NowMode);
+		Input.gyro.gravity = new Vector3(0f, 0f, -1f);
+		Player.Run(0.1f);
+		Assert.Equal(ProcessModeSystem.Mode.Normal, SingletonMono<ProcessModeSystem>.Instance.NowMode);
+
+		Restart();
+		Assert.Equal(20, Save.UserData.HighTouchBonus);
+	}
+
+	[Fact]
+	public void AtBedtimeTheBarAsksNothingAndADayRatedWithinADayIsNotAskedAgain()
+	{
+		User(s => s.UserData.SleepBonusTime = DateTimeEx.Now.Date.AddHours(9));
+		DateTimeEx.Now = DateTimeEx.Now.Date.AddHours(23).AddMinutes(30);
+		Home();
+		Player.Run(4);
+
+		Find<AlarmBar>().OnPress();
+		Player.Frame();
+		Assert.Contains("おやすみ前に", Showing());
+		Assert.NotEqual("今日一日、どうだった？", Says());
+		Assert.Equal(0, Save.UserData.HighTouchBonus);
+		Assert.Equal(GameScene.State.WaitAlarm, Find<GameScene>().GetState);
+	}
 }
