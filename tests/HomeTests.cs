@@ -110,6 +110,7 @@ public class HomeTests : CharaHomeTest
 	public void BackFromStudyTheQueuedEffectsPlay()
 	{
 		User();
+		Load("Study");
 		HomeDirector.Add(new ItemDirection(GetItemEffectManager.Icon.Coin, "30"));
 		HomeDirector.Add(new ItemDirection(GetItemEffectManager.Icon.Ticket, "2"));
 		Home();
