@@ -144,5 +144,11 @@ public class ShopTests : SceneTest
 		Tap("OK");
 		Assert.False(Save.ProductData.HasProduct(6));
 		Assert.Equal(5000, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+
+		// restoring purchases (options) fails as well: the store has nothing bought
+		Load("Option");
+		Object.FindObjectOfType<ConfigPage>().OnClickRestoraion();
+		Assert.Contains("購入品の復元に失敗しました", Showing());
+		Assert.False(Save.ProductData.HasProduct(6));
 	}
 }
