@@ -9,7 +9,7 @@ using Xunit;
 public class AdsTests : AppTest
 {
 	static int Items { get { return Enumerable.Range(0, 5).Sum(i => Save.ItemData.GetItemCount((ItemInfo.Item.ID)i)); } }
-	static bool BgmPlaying { get { return ClosetTests.Field<AudioSource>(SingletonMono<SoundSystem>.Instance, "bgmSource").isPlaying; } }
+	static bool BgmPlaying { get { return Get<AudioSource>(SingletonMono<SoundSystem>.Instance, "bgmSource").isPlaying; } }
 
 	static void Watch()
 	{

@@ -12,26 +12,6 @@ using Xunit;
 /// </summary>
 public class AlarmTests : SceneTest
 {
-	static void Set(object owner, string field, object value)
-	{
-		for (var t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(owner, value); return; }
-		}
-		throw new MissingFieldException(owner.GetType().Name, field);
-	}
-
-	static T Get<T>(object owner, string field)
-	{
-		for (var t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(owner);
-		}
-		throw new MissingFieldException(owner.GetType().Name, field);
-	}
-
 	/// <summary>A part of the scene: its references filled, then what the scene file adds, then it wakes.</summary>
 	static T Part<T>(GameObject root, Action<T> wire = null) where T : Component
 	{

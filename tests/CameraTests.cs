@@ -24,16 +24,6 @@ public abstract class PhotoTest : SceneTest
 		}
 	}
 
-	/// <summary>Sets a private serialized field, as the scene file does.</summary>
-	protected static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
-	protected static T Get<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-	}
 }
 
 public class CameraTests : PhotoTest

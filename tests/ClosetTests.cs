@@ -8,29 +8,14 @@ using Xunit;
 /// </summary>
 public class ClosetTests : SceneTest
 {
-	internal static T Field<T>(object owner, string name)
-	{
-		for (var t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(owner);
-		}
-		return default(T);
-	}
-
-	internal static void Set(object owner, string name, object value)
-	{
-		owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(owner, value);
-	}
-
 	// What the scene file holds: the tabs call the item list, the level gauge has its bar, the next level's item its panel.
 	internal static void Wire(GameObject root)
 	{
 		var tabs = root.GetComponentInChildren<TabSelector>();
 		var list = root.GetComponentsInChildren<MonoBehaviour>().First(c => c is ClosetSubSelector || c is ShopSubSelector);
-		Field<TabSelector.ChangeEvent>(tabs, "onChange").AddListener(list is ClosetSubSelector c ? c.OnChange : ((ShopSubSelector)list).OnChange);
+		Get<TabSelector.ChangeEvent>(tabs, "onChange").AddListener(list is ClosetSubSelector c ? c.OnChange : ((ShopSubSelector)list).OnChange);
 		var detail = root.GetComponentInChildren<ClosetLevelDetail>();
-		Add<RectTransform>(Field<RectTransform>(detail, "gageActive").gameObject, "bar");
+		Add<RectTransform>(Get<RectTransform>(detail, "gageActive").gameObject, "bar");
 		foreach (var panel in new MonoBehaviour[] { detail, root.GetComponentsInChildren<ShopLevelUpDialog>(true).FirstOrDefault() }.Where(p => p != null))
 		{
 			var item = Add<LevelUpItem>(panel.gameObject, "levelUpItem");
@@ -40,7 +25,7 @@ public class ClosetTests : SceneTest
 
 	internal static void Tab(string title)
 	{
-		Resources.FindObjectsOfTypeAll<TabSelectorItem>().Single(t => t.gameObject.activeInHierarchy && Field<TextMeshProUGUI>(t, "title").text == title).OnSelect();
+		Resources.FindObjectsOfTypeAll<TabSelectorItem>().Single(t => t.gameObject.activeInHierarchy && Get<TextMeshProUGUI>(t, "title").text == title).OnSelect();
 		Player.Frame();
 	}
 
@@ -50,7 +35,7 @@ public class ClosetTests : SceneTest
 	/// <summary>Taps the no-th item of the shown list and waits for its model.</summary>
 	static void Pick(int no)
 	{
-		Field<System.Collections.Generic.List<ClosetSubSelectorItem>>(Closet.GetComponentInChildren<ClosetSubSelector>(), "items")[no].OnSelect();
+		Get<System.Collections.Generic.List<ClosetSubSelectorItem>>(Closet.GetComponentInChildren<ClosetSubSelector>(), "items")[no].OnSelect();
 		Player.Run(0.2f);
 	}
 
@@ -74,7 +59,7 @@ public class ClosetTests : SceneTest
 		Assert.Contains("+0%", Showing());
 		Closet.GetComponentInChildren<ClosetLevelDetail>().Show();
 		Assert.Contains("リボン", Showing());
-		Assert.Equal(new[] { "服", "髪型", "瞳", "帽子", "スキン", "ボイス" }, Resources.FindObjectsOfTypeAll<TabSelectorItem>().Where(t => t.gameObject.activeInHierarchy).Select(t => Field<TextMeshProUGUI>(t, "title").text));
+		Assert.Equal(new[] { "服", "髪型", "瞳", "帽子", "スキン", "ボイス" }, Resources.FindObjectsOfTypeAll<TabSelectorItem>().Where(t => t.gameObject.activeInHierarchy).Select(t => Get<TextMeshProUGUI>(t, "title").text));
 
 		Tab("帽子");
 		Pick(1);
@@ -141,7 +126,7 @@ public class ClosetTests : SceneTest
 		Assert.False(Closet.IsChanged());
 
 		Tab("帽子");
-		var items = Field<System.Collections.Generic.List<ClosetSubSelectorItem>>(Closet.GetComponentInChildren<ClosetSubSelector>(), "items");
+		var items = Get<System.Collections.Generic.List<ClosetSubSelectorItem>>(Closet.GetComponentInChildren<ClosetSubSelector>(), "items");
 		items[1].OnSelect();
 		items[0].OnSelect();
 		Player.Run(0.2f);

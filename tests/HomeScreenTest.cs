@@ -40,17 +40,6 @@ public abstract class HomeScreenTest : SceneTest
 		}
 	}
 
-	static FieldInfo Field(object owner, string name)
-	{
-		for (var t = owner.GetType(); ; t = t.BaseType)
-		{
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (f != null) return f;
-		}
-	}
-
-	protected static void Set(object owner, string field, object value) { Field(owner, field).SetValue(owner, value); }
-	protected static T Get<T>(object owner, string field) { return (T)Field(owner, field).GetValue(owner); }
 
 	/// <summary>The line in the talk window.</summary>
 	protected static string Says { get { return Part<TalkController>().GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text; } }

@@ -42,8 +42,6 @@ public abstract class CharaHomeTest : SceneTest
 	}
 
 	protected static T Find<T>() where T : Component { return GameObject.Find("Game").GetComponentInChildren<T>(true); }
-	protected static T Get<T>(object owner, string field) { return (T)owner.GetType().GetField(field, Fields).GetValue(owner); }
-	protected static void Set(object owner, string field, object value) { owner.GetType().GetField(field, Fields).SetValue(owner, value); }
 
 	/// <summary>What セイ says now.</summary>
 	protected static string Says() { return Get<TextMeshProUGUI>(Find<TalkController>(), "text").text; }

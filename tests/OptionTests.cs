@@ -6,23 +6,22 @@ using Xunit;
 
 public class OptionTests : SceneTest
 {
-	static T Get<T>(object target, string field) { return FirstRunSceneFiles.Get<T>(target, field); }
 
 	// What the Option scene file holds: the settings page with its two sounds, the about and developer pages, the
 	// profile page with its form.
 	internal static void Wire(GameObject root)
 	{
 		var config = Add<ConfigPage>(root, "config");
-		FirstRunSceneFiles.Set(config, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
+		Set(config, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
 		var aboutRect = Add<RectTransform>(root, "about");
 		var about = aboutRect.gameObject.AddComponent<AboutPage>();
-		FirstRunSceneFiles.Set(about, "tabTarget", aboutRect);
-		FirstRunSceneFiles.Set(about, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
+		Set(about, "tabTarget", aboutRect);
+		Set(about, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
 		Add<DevelopmentPage>(root, "development");
 		Add<ItemPage>(root, "item");
 		Add<DisplayText>(about.gameObject, "terms");
 		var profile = Add<UserMaking>(root, "profile");
-		FirstRunSceneFiles.Set(profile, "inputSaves", FirstRunSceneFiles.ProfileForm(profile));
+		Set(profile, "inputSaves", FirstRunSceneFiles.ProfileForm(profile));
 	}
 
 	static ConfigPage OpenOptions()

@@ -11,7 +11,6 @@ using Xunit;
 /// </summary>
 public class ShopTests : SceneTest
 {
-	static T Field<T>(object owner, string name) { return ClosetTests.Field<T>(owner, name); }
 
 	// What the scene file holds besides the closet's: the list item prefab's bonus badges, the purchase rows
 	// (coin, ticket, money) and their lines, and the events a purchase and a selection call.
@@ -20,10 +19,10 @@ public class ShopTests : SceneTest
 		ClosetTests.Wire(root);
 		var scene = root.GetComponent<ShopScene>();
 		var list = root.GetComponentInChildren<ShopSubSelector>();
-		var prefab = Field<GameObject>(list, "itemPrefab");
+		var prefab = Get<GameObject>(list, "itemPrefab");
 		prefab.SetActive(false);
 		ClosetTests.Set(prefab.AddComponent<ShopSubSelectorItem>(), "bonus", Enumerable.Range(0, 3).Select(i => Add<TextMeshProUGUI>(Add<RectTransform>(prefab, "badge").gameObject, "text")).ToArray());
-		Field<UnityEvent>(list, "selectCalblack").AddListener(root.GetComponentInChildren<ShopSelector>().OnChildSelect);
+		Get<UnityEvent>(list, "selectCalblack").AddListener(root.GetComponentInChildren<ShopSelector>().OnChildSelect);
 
 		var purchaser = root.GetComponentInChildren<ShopPurchash>();
 		var rows = Enumerable.Range(0, 3).Select(i => Add<RectTransform>(purchaser.gameObject, "row").gameObject).ToArray();
@@ -32,7 +31,7 @@ public class ShopTests : SceneTest
 		ClosetTests.Set(purchaser, "purcashValue", rows.Select(r => Add<TextMeshProUGUI>(r, "value")).ToArray());
 		ClosetTests.Set(purchaser, "purcashButton", rows.Select(r => Add<Button>(r, "button")).ToArray());
 		ClosetTests.Set(purchaser, "lines", new[] { Add<RectTransform>(purchaser.gameObject, "line").gameObject, Add<RectTransform>(purchaser.gameObject, "line").gameObject });
-		var onPurchase = Field<UnityEvent>(purchaser, "onPurchase");
+		var onPurchase = Get<UnityEvent>(purchaser, "onPurchase");
 		onPurchase.AddListener(scene.OnPurchase);
 		onPurchase.AddListener(root.GetComponentInChildren<ShopClosetLevel>().CheckUpdate);
 		onPurchase.AddListener(scene.OnPurchaseAfter);
@@ -40,8 +39,8 @@ public class ShopTests : SceneTest
 
 	static ShopScene Shop { get { return GameObject.Find("Shop").GetComponent<ShopScene>(); } }
 	static ShopPurchash Purchaser { get { return Shop.GetComponentInChildren<ShopPurchash>(); } }
-	static GameObject[] Rows { get { return Field<GameObject[]>(Purchaser, "purcashParent"); } }
-	static Button[] RowButtons { get { return Field<Button[]>(Purchaser, "purcashButton"); } }
+	static GameObject[] Rows { get { return Get<GameObject[]>(Purchaser, "purcashParent"); } }
+	static Button[] RowButtons { get { return Get<Button[]>(Purchaser, "purcashButton"); } }
 
 	static void Open(int coins = 0, int tickets = 0, int relationLevel = 0)
 	{
@@ -57,8 +56,8 @@ public class ShopTests : SceneTest
 	/// <summary>Taps the product named name in the shown list and waits for its preview.</summary>
 	static void Select(string name)
 	{
-		var items = Field<List<ShopSubSelectorItem>>(Shop.GetComponentInChildren<ShopSubSelector>(), "items");
-		items.Single(i => i.gameObject.activeSelf && Field<ProductInfo.Table.TableParam>(i, "product").name == name).OnSelect();
+		var items = Get<List<ShopSubSelectorItem>>(Shop.GetComponentInChildren<ShopSubSelector>(), "items");
+		items.Single(i => i.gameObject.activeSelf && Get<ProductInfo.Table.TableParam>(i, "product").name == name).OnSelect();
 		Player.Run(0.2f);
 	}
 
@@ -97,7 +96,7 @@ public class ShopTests : SceneTest
 	public void TooFewCoinsDisableTheRowAndSingleItemsAndSetsWarnAboutEachOther()
 	{
 		Open(coins: 100, tickets: 3);
-		var buy = Field<Button>(Shop.GetComponentInChildren<ShopFooter>(), "buyButton");
+		var buy = Get<Button>(Shop.GetComponentInChildren<ShopFooter>(), "buyButton");
 		Select("ナイトスキン");
 		Assert.Equal(20001, Singleton<SkinSystem>.Instance.NowId);
 		Shop.Purchase();
@@ -133,8 +132,8 @@ public class ShopTests : SceneTest
 	{
 		Open(coins: 5000, relationLevel: 3);
 		ClosetTests.Tab("ボイス");
-		var shown = Field<List<ShopSubSelectorItem>>(Shop.GetComponentInChildren<ShopSubSelector>(), "items").Where(i => i.gameObject.activeSelf);
-		Assert.Equal(new[] { "甘えんぼボイス" }, shown.Select(i => Field<ProductInfo.Table.TableParam>(i, "product").name));
+		var shown = Get<List<ShopSubSelectorItem>>(Shop.GetComponentInChildren<ShopSubSelector>(), "items").Where(i => i.gameObject.activeSelf);
+		Assert.Equal(new[] { "甘えんぼボイス" }, shown.Select(i => Get<ProductInfo.Table.TableParam>(i, "product").name));
 		Select("甘えんぼボイス");
 		Shop.Purchase();
 		Assert.Equal(new[] { true, true, false }, Rows.Select(r => r.activeSelf));

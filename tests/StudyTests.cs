@@ -7,18 +7,7 @@ using Xunit;
 
 public class StudyTests : SceneTest
 {
-	static FieldInfo Field(object owner, string name)
-	{
-		for (var t = owner.GetType(); ; t = t.BaseType)
-		{
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) return f;
-		}
-	}
 
-	static void Set(object owner, string field, object value) { Field(owner, field).SetValue(owner, value); }
-
-	static T Get<T>(object owner, string field) { return (T)Field(owner, field).GetValue(owner); }
 
 	static T[] Three<T>(GameObject parent, string name, bool active = true) where T : Component
 	{

@@ -14,50 +14,32 @@ using Xunit;
 /// </summary>
 static class FirstRunSceneFiles
 {
-	static FieldInfo Field(object target, string field)
-	{
-		for (var t = target.GetType(); ; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (f != null) return f;
-		}
-	}
 
-	internal static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
-
-	internal static T Get<T>(object target, string field) { return (T)Field(target, field).GetValue(target); }
-
-	internal static T Add<T>(Component parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<T>();
-	}
 
 	internal static void Tutorial(GameObject root)
 	{
 		var talk = root.GetComponentInChildren<TutorialTalk>(true);
 		var tags = new[] { SoundInfo.BgmTag.Tag.Turing_aquarium, SoundInfo.BgmTag.Tag.Electricity_falling_day };
-		Set(talk, "soundBgm", tags.Select(tag => { var bgm = Add<SoundBgm>(talk, "bgm"); bgm.SetTag(tag); return bgm; }).ToArray());
+		AppTest.Set(talk, "soundBgm", tags.Select(tag => { var bgm = AppTest.Add<SoundBgm>(talk.gameObject, "bgm"); bgm.SetTag(tag); return bgm; }).ToArray());
 	}
 
 	internal static void UserMaking(GameObject root)
 	{
 		var making = root.GetComponent<UserMakingScene>();
-		Set(making, "inputSaves", ProfileForm(making));
-		Get<TextMeshProUGUI>(Get<UserInputWarning>(making, "userInputWarning"), "warningText").enabled = false;
+		AppTest.Set(making, "inputSaves", ProfileForm(making));
+		AppTest.Get<TextMeshProUGUI>(AppTest.Get<UserInputWarning>(making, "userInputWarning"), "warningText").enabled = false;
 	}
 
 	/// <summary>The name fields, the birthday drums (12 months, 31 days) and the job toggles.</summary>
 	internal static InputSave[] ProfileForm(Component parent)
 	{
-		var name = Add<UserInputName>(parent, "name");
-		var birthday = Add<UserInputBirthday>(parent, "birthday");
-		Get<VerticalScroll>(birthday, "birthdayMonth").MaxContentCount = 12;
-		Get<VerticalScroll>(birthday, "birthdayDay").MaxContentCount = 31;
-		var job = Add<UserInputJob>(parent, "job");
-		var group = Add<ToggleGroup>(job, "jobs");
-		Set(job, "toggleGroup", Enumerable.Range(0, 4).Select(i => { var t = Add<Toggle>(group, "job" + i); t.group = group; return t; }).ToArray());
+		var name = AppTest.Add<UserInputName>(parent.gameObject, "name");
+		var birthday = AppTest.Add<UserInputBirthday>(parent.gameObject, "birthday");
+		AppTest.Get<VerticalScroll>(birthday, "birthdayMonth").MaxContentCount = 12;
+		AppTest.Get<VerticalScroll>(birthday, "birthdayDay").MaxContentCount = 31;
+		var job = AppTest.Add<UserInputJob>(parent.gameObject, "job");
+		var group = AppTest.Add<ToggleGroup>(job.gameObject, "jobs");
+		AppTest.Set(job, "toggleGroup", Enumerable.Range(0, 4).Select(i => { var t = AppTest.Add<Toggle>(group.gameObject, "job" + i); t.group = group; return t; }).ToArray());
 		return new InputSave[] { name, birthday, job };
 	}
 }
@@ -131,7 +113,7 @@ public class TutorialTests : AppTest
 
 		// the alarm screen's back button (its page controller and first page, as the scene file holds them)
 		var alarm = new GameObject("pages").AddComponent<AlarmPageController>();
-		FirstRunSceneFiles.Set(alarm, "pages", new[] { alarm.gameObject.AddComponent<Page>() });
+		Set(alarm, "pages", new[] { alarm.gameObject.AddComponent<Page>() });
 		Player.Frame();
 		alarm.OnBack();
 		Says("アラーム、設定できたね。");
@@ -211,8 +193,8 @@ public class TutorialTests : AppTest
 		Type(form, "inputFamilyName", "ほしのほしの");
 		Type(form, "input", "ユウ\u00a5");
 		var birthday = form.GetComponentInChildren<UserInputBirthday>();
-		var month = FirstRunSceneFiles.Get<VerticalScroll>(birthday, "birthdayMonth");
-		var day = FirstRunSceneFiles.Get<VerticalScroll>(birthday, "birthdayDay");
+		var month = Get<VerticalScroll>(birthday, "birthdayMonth");
+		var day = Get<VerticalScroll>(birthday, "birthdayDay");
 		month.CenterContent = 1;
 		birthday.OnInputBirthMonth(1);	// the month drum's change event
 		day.CenterContent = 13;
