@@ -12,7 +12,6 @@ using Xunit;
 /// </summary>
 public abstract class CharaHomeTest : SceneTest
 {
-	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 	/// <summary>A user past the tutorial who was home earlier today (high touch taken), text going on by itself.</summary>
 	protected static void User(Action<SaveData> change = null)
