@@ -255,16 +255,6 @@ public class AlarmTests : SceneTest
 		Assert.Same(list, Controller.NowPage);
 	}
 
-	// The home scene file: the choice labels inside their animated part, the alarm bar and the alarm's event wired.
-	static void WireHome(GameObject root)
-	{
-		foreach (var item in root.GetComponentsInChildren<TalkChoiceItem>(true))
-			item.Text.transform.SetParent(item.GetComponentInChildren<Animator>(true).transform, false);
-		var alarm = root.GetComponentInChildren<Alarm>(true);
-		Get<UnityEngine.Events.UnityEvent>(root.GetComponentInChildren<AlarmBar>(true), "onPress").AddListener(alarm.OnPress);
-		Get<Alarm.AlarmEvent>(alarm, "onAlarm").AddListener(root.GetComponentInChildren<AlarmNotification>(true).OnAlarm);
-	}
-
 	/// <summary>The app starts on home at that time (the tutorial and that day's high touch done, the user named, snooze on);
 	/// with launchAlarm the phone has an activity that was started by that alarm.</summary>
 	static void Home(DateTime now, int? launchAlarm = null, Action prepare = null)
@@ -287,8 +277,6 @@ public class AlarmTests : SceneTest
 		}
 		ModelArt();
 		Player.Boot();
-		Assert.True(Player.RunUntil(() => GameObject.Find("Game") != null));
-		WireHome(GameObject.Find("Game"));
 		WaitLoaded();
 	}
 

@@ -20,26 +20,8 @@ public abstract class HomeScreenTest : SceneTest
 		Save.TutorialState = TutorialSystem.TutoState.End;
 		Save.UserData.Name = "ユウ";
 		if (highTouchDone) Save.UserData.HighTouchBonusTime = DateTimeEx.Now;
-		Load("Game", root => { Wire(root); wire?.Invoke(root); });
+		Load("Game", root => wire?.Invoke(root));
 	}
-
-	// The scene file's arrays (the touch effects on both hands) and the choice item's layout (its label and button
-	// inside the animated part).
-	static void Wire(GameObject root)
-	{
-		foreach (var item in root.GetComponentsInChildren<TalkChoiceItem>(true))
-		{
-			var animated = item.GetComponentInChildren<Animator>(true).transform;
-			item.Text.transform.SetParent(animated, false);
-			item.Button.transform.SetParent(animated, false);
-		}
-		var data = root.GetComponentInChildren<CharacterStateData>(true);
-		foreach (var field in new[] { "tapEffect", "tapRemindEffect" })
-		{
-			Set(data, field, new[] { Add<ParticleSystem>(data.gameObject, field + "L"), Add<ParticleSystem>(data.gameObject, field + "R") });
-		}
-	}
-
 
 	/// <summary>The line in the talk window.</summary>
 	protected static string Says { get { return Part<TalkController>().GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text; } }

@@ -26,18 +26,10 @@ public abstract class CharaHomeTest : SceneTest
 		SingletonMono<SaveSystem>.Instance.Save();
 	}
 
-	/// <summary>Opens home with what the scene file wires: tap effects, the alarm bar's and the evolution's events, the reward dialog closed.</summary>
+	/// <summary>Opens home.</summary>
 	protected static void Home(Action<GameObject> wire = null)
 	{
-		Load("Game", root =>
-		{
-			var reaction = root.GetComponentInChildren<CharaReaction>(true);
-			Set(reaction, "tapEffects", Enumerable.Range(0, 4).Select(i => Add<ParticleSystem>(reaction.gameObject, "tap" + i)).ToArray());
-			Get<UnityEvent>(Find<AlarmBar>(), "onPress").AddListener(Find<Alarm>().OnPress);
-			Get<UnityEvent>(Find<RelationManager>(), "onEvolution").AddListener(Find<Character>().OnEvolution);
-			Find<RewardDialog>().dialogObject.SetActive(false);
-			wire?.Invoke(root);
-		});
+		Load("Game", root => wire?.Invoke(root));
 	}
 
 	protected static T Find<T>() where T : Component { return GameObject.Find("Game").GetComponentInChildren<T>(true); }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -12,6 +14,7 @@ static class SceneFiles
 {
 	static readonly Dictionary<string, Action<GameObject>> Wiring = new Dictionary<string, Action<GameObject>>
 	{
+		{ "Game", Home },
 		{ "Tutorial", FirstRunSceneFiles.Tutorial },
 		{ "UserMaking", FirstRunSceneFiles.UserMaking },
 		{ "Calendar", CalendarSceneTests.Wire },
@@ -21,6 +24,30 @@ static class SceneFiles
 		{ "Option", OptionTests.Wire },
 		{ "Study", StudyTests.Wire },
 	};
+
+	// Home: the touch effects' arrays, the choice items' label and button inside their animated part, the events between
+	// the alarm bar, the alarm, its notification, the relation gauge and the character, the reward dialog closed.
+	static void Home(GameObject root)
+	{
+		foreach (var item in root.GetComponentsInChildren<TalkChoiceItem>(true))
+		{
+			var animated = item.GetComponentInChildren<Animator>(true).transform;
+			item.Text.transform.SetParent(animated, false);
+			item.Button.transform.SetParent(animated, false);
+		}
+		var data = root.GetComponentInChildren<CharacterStateData>(true);
+		foreach (var field in new[] { "tapEffect", "tapRemindEffect" })
+		{
+			AppTest.Set(data, field, new[] { AppTest.Add<ParticleSystem>(data.gameObject, field + "L"), AppTest.Add<ParticleSystem>(data.gameObject, field + "R") });
+		}
+		var reaction = root.GetComponentInChildren<CharaReaction>(true);
+		AppTest.Set(reaction, "tapEffects", new[] { 0, 1, 2, 3 }.Select(i => AppTest.Add<ParticleSystem>(reaction.gameObject, "tap" + i)).ToArray());
+		var alarm = root.GetComponentInChildren<Alarm>(true);
+		AppTest.Get<UnityEvent>(root.GetComponentInChildren<AlarmBar>(true), "onPress").AddListener(alarm.OnPress);
+		AppTest.Get<Alarm.AlarmEvent>(alarm, "onAlarm").AddListener(root.GetComponentInChildren<AlarmNotification>(true).OnAlarm);
+		AppTest.Get<UnityEvent>(root.GetComponentInChildren<RelationManager>(true), "onEvolution").AddListener(root.GetComponentInChildren<Character>(true).OnEvolution);
+		root.GetComponentInChildren<RewardDialog>(true).dialogObject.SetActive(false);
+	}
 
 	[ModuleInitializer]
 	internal static void Init()
