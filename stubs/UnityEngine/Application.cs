@@ -66,7 +66,7 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledTime, unscaledDeltaTime, realtimeSinceStartup;
+		public static float time, deltaTime;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount;
@@ -83,11 +83,9 @@ namespace UnityEngine
 		static readonly ILogger unity = new Logger();
 
 		public static ILogger logger { get { return unity; } }
-		public static ILogger unityLogger { get { return unity; } }
 
 		public static void Log(object message) { Write(message, LogType.Log); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning); }
-		public static void LogError(object message) { Write(message, LogType.Error); }
 		public static void LogException(Exception exception)
 		{
 			Console.Error.WriteLine(exception);

@@ -109,7 +109,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public bool TryGetComponent<T>(out T component) { component = (T)(object)FindComponent(typeof(T)); return component != null; }
 		public T[] GetComponents<T>()
 		{
 			var list = new List<T>();
@@ -160,24 +159,6 @@ namespace UnityEngine
 				if (go.name == name || go.transform.Path().EndsWith("/" + name.TrimStart('/'))) return go;
 			}
 			return null;
-		}
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (var go in Player.LiveObjects<GameObject>(false))
-			{
-				if (go.tag == tag) return go;
-			}
-			return null;
-		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var list = new List<GameObject>();
-			foreach (var go in Player.LiveObjects<GameObject>(false))
-			{
-				if (go.tag == tag) list.Add(go);
-			}
-			return list.ToArray();
 		}
 	}
 }

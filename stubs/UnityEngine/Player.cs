@@ -54,10 +54,7 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			Time.deltaTime = FrameStep * Time.timeScale;
-			Time.unscaledDeltaTime = FrameStep;
 			Time.time += Time.deltaTime;
-			Time.unscaledTime += FrameStep;
-			Time.realtimeSinceStartup += FrameStep;
 			SceneManagement.SceneManager.ProcessPending();
 			RunStarts();
 			Send("Update");
@@ -99,7 +96,7 @@ namespace UnityEngine
 		{
 			foreach (var go in objects.ToArray()) foreach (var c in go.components) c.destroyed = go.destroyed = true;
 			objects.Clear(); awoken.Clear(); started.Clear(); filledOnes.Clear(); starting.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
-			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0f; Time.frameCount = 0; Time.timeScale = 1f;
+			Time.time = 0f; Time.frameCount = 0; Time.timeScale = 1f;
 			SceneManagement.SceneManager.Reset();
 			Resources.Reset();
 			Application.Reset();
@@ -366,16 +363,6 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
 		{
 			invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Exists(i => i.owner == owner && i.method == method);
 		}
 
 		static void RunInvokes()

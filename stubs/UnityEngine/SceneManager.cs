@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
 		internal int handle;
 		public string name { get { return SceneManager.names.TryGetValue(handle, out var n) ? n : null; } }
 		public bool IsValid() { return handle != 0 && SceneManager.loaded.Contains(handle); }
-		public bool isLoaded { get { return IsValid(); } }
 		public GameObject[] GetRootGameObjects()
 		{
 			var list = new List<GameObject>();
@@ -42,7 +41,6 @@ namespace UnityEngine.SceneManagement
 		public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
 		public static int sceneCount { get { return loaded.Count; } }
-		public static Scene GetActiveScene() { return activeScene; }
 		public static Scene GetSceneByName(string name)
 		{
 			foreach (var h in loaded) if (names[h] == name) return new Scene { handle = h };

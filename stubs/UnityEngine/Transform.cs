@@ -38,11 +38,6 @@ namespace UnityEngine
 			if (worldPositionStays) position = world;
 			Player.ActiveChanged(gameObject, was);
 		}
-		public bool IsChildOf(Transform p)
-		{
-			for (var t = this; t != null; t = t.parentValue) if (t == p) return true;
-			return false;
-		}
 
 		public Transform Find(string n)
 		{
@@ -57,15 +52,6 @@ namespace UnityEngine
 			return cur;
 		}
 
-		public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
-		public void SetSiblingIndex(int index)
-		{
-			if (parentValue == null) return;
-			parentValue.children.Remove(this);
-			parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this);
-		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 
 		internal string Path() { return parentValue == null ? "/" + name : parentValue.Path() + "/" + name; }
