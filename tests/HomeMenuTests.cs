@@ -108,8 +108,11 @@ public class HomeMenuTests : HomeScreenTest
 		WaitLoaded();
 		Assert.Equal("Option", Scene);
 		Assert.DoesNotContain("続ける", Showing());
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
 
-		Load("Game");
 		Tap("カレンダー");
 		WaitLoaded();
 		Assert.Equal("Calendar", Scene);

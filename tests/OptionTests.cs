@@ -22,6 +22,7 @@ public class OptionTests : SceneTest
 		Add<DisplayText>(about.gameObject, "terms");
 		var profile = Add<UserMaking>(root, "profile");
 		Set(profile, "inputSaves", FirstRunSceneFiles.ProfileForm(profile));
+		SceneFiles.Back(Get<GameObject>(root.GetComponent<OptionScene>(), "backObject"));
 	}
 
 	static ConfigPage OpenOptions()

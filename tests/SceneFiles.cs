@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// What the scene files would hold beyond what the stand-in fills (arrays, a second object of a kind, event wiring):
@@ -47,6 +48,13 @@ static class SceneFiles
 		AppTest.Get<Alarm.AlarmEvent>(alarm, "onAlarm").AddListener(root.GetComponentInChildren<AlarmNotification>(true).OnAlarm);
 		AppTest.Get<UnityEvent>(root.GetComponentInChildren<RelationManager>(true), "onEvolution").AddListener(root.GetComponentInChildren<Character>(true).OnEvolution);
 		root.GetComponentInChildren<RewardDialog>(true).dialogObject.SetActive(false);
+	}
+
+	/// <summary>A back button's image, on top at its place in the header's corner: what the back key's raycast hits.</summary>
+	internal static void Back(GameObject back)
+	{
+		back.AddComponent<Image>();
+		back.transform.position = new Vector3(100f, 1800f, 0f);
 	}
 
 	[ModuleInitializer]

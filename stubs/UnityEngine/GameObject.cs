@@ -9,7 +9,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfValue = true;
 		internal SceneManagement.Scene sceneValue;
-		// Its contents are unknown (a scene root, a filled field, a prefab): GetComponent adds what it lacks.
+		// Its contents are unknown (a filled field, a prefab): GetComponent adds what it lacks.
 		internal bool placeholder;
 		// A prefab or other asset: never alive in a scene.
 		internal bool asset;

@@ -85,7 +85,7 @@ namespace UnityEngine.SceneManagement
 			names[scene.handle] = sceneName;
 			loaded.Add(scene.handle);
 			if (mode == LoadSceneMode.Single || !activeScene.IsValid()) activeScene = scene;
-			var root = new GameObject(sceneName, true) { placeholder = true, sceneValue = scene };
+			var root = new GameObject(sceneName, true) { sceneValue = scene };
 			Player.Register(root);
 			var type = Player.App.GetType(sceneName + "Scene");
 			if (type != null) root.AddComponent(type);
