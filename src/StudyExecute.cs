@@ -97,7 +97,7 @@ public class ItemResult
 
         foreach (var item in items)
         {
-            itemData.AddItem(item.Key, item.Value.Value);
+            itemData.AddItem(item.Key, item.Value.LastValue);
         }
 
         SaveSystem.Instance.Save();

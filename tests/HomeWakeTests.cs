@@ -93,6 +93,7 @@ public class HomeWakeTests : HomeScreenTest
 	public void TheMorningHighTouchGivesTheDailyBonusDoubledByAVideoThenTellsTheDaysSchedule()
 	{
 		Home(7, highTouchDone: false);
+		Save.UserData.HighTouchBonus = 60;
 		Event("会議", 11, 9);
 		Event("ジム", 11, 18);
 		Assert.Equal(GameScene.State.WakeUp, Scene_.GetState);
@@ -106,11 +107,12 @@ public class HomeWakeTests : HomeScreenTest
 		Player.Run(1.5f);
 		Assert.Contains("ハイタッチボーナス", Showing());
 		int coin = int.Parse(Showing().Single(t => t.StartsWith("動画を視聴することで")).Split('+')[1].Split('\n')[0]);
-		Assert.InRange(coin, 330 * 95 / 100, 330 * 125 / 100);
 
 		Tap("動画視聴して倍にする");
 		Assert.Contains(Showing(), t => t.StartsWith(CharaStateAwake.AdsMulText));
-		Assert.Equal(coin * 2, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+		var items = Save.ItemData;
+		Assert.Equal(coin * 2, items.GetItemCount(ItemInfo.Item.ID.Coin));
+		Assert.Equal(6, items.GetItemCount(ItemInfo.Item.ID.Study1) + items.GetItemCount(ItemInfo.Item.ID.Study2) + items.GetItemCount(ItemInfo.Item.ID.Study3));
 		Assert.Equal(new DateTime(2026, 12, 11, 7, 0, 0), Save.UserData.HighTouchBonusTime);
 
 		Tap("OK");
@@ -150,6 +152,7 @@ public class HomeWakeTests : HomeScreenTest
 		TapTalk();
 		Assert.Equal(GameScene.State.Normal, Scene_.GetState);
 		int coin = Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin);
+		Assert.InRange(coin, 330 * 95 / 100, 330 * 125 / 100);
 
 		Part<Alarm>().GoHighTouch();
 		TapTalk();

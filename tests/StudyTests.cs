@@ -158,7 +158,9 @@ public class StudyTests : SceneTest
 	[Fact]
 	public void AVideoDoublesTheRewardsAndTheyAreTakenOnce()
 	{
-		var execute = Study(Open(150), "数学", 1);
+		var root = Open(150, 2);
+		Textbook(root, 0).isOn = true;
+		var execute = Study(root, "数学", 1);
 		var coinRow = Get<StudyCheckRewardItem>(Shown(execute), "coinUI");
 		Assert.Same(Get<StudyResultDialog[]>(execute, "dialogs")[(int)StudyExecute.Result.Normal], Shown(execute));
 		int coin = int.Parse(Text(coinRow, "maxText"));
@@ -171,6 +173,7 @@ public class StudyTests : SceneTest
 		execute.OnEndStudy();
 		Player.Run(1f);
 		Assert.Equal(coin * 2, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
+		Assert.Equal(1, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Study1));
 	}
 
 	[Fact]
