@@ -15,7 +15,8 @@ public class StudyTests : SceneTest
 	}
 
 	// What the scene file holds: the three pages under their controller, the textbook toggles, the reward rows,
-	// the result effects (hidden) and dialogs, one fade shared by the check and execute pages.
+	// the result effects (hidden) and dialogs, one fade shared by the check and execute pages, the canvas's raycaster
+	// (off while the pages slide), the back buttons' images on the selection and check pages.
 	internal static void Wire(GameObject root)
 	{
 		var canvas = new GameObject("Canvas");
@@ -40,7 +41,19 @@ public class StudyTests : SceneTest
 		var books = Three<StudyConsumeItem>(select.gameObject, "book");
 		foreach (var book in books) Get<Toggle>(book, "input").onValueChanged.AddListener(book.OnValueChange);
 		Set(select, "consumeItems", books);
+		Set(controller, "raycaster", canvas.AddComponent<GraphicRaycaster>());
+		foreach (var page in new Page[] { select, check })
+		{
+			page.gameObject.AddComponent<Slid>();
+			SceneFiles.Back(Get<GameObject>(page, "backObject"));
+		}
 		canvas.SetActive(true);
+	}
+
+	// A page's animation slides it off the screen while its animator's IsEnable is off: nothing on it is hit then.
+	class Slid : MonoBehaviour, ICanvasRaycastFilter
+	{
+		public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return Get<Animator>(GetComponent<Page>(), "animator").GetBool("IsEnable"); }
 	}
 
 	/// <summary>Home with the bar unlocked (relation level 1, the bar's talk seen before); its tap opens "Study", whose first-visit tip is closed.</summary>
@@ -57,6 +70,7 @@ public class StudyTests : SceneTest
 		WaitLoaded();
 		Assert.Contains("教科と参考書を選んで、セイと一緒に勉強しましょう。\nシンクロ率が上がります。", Showing());
 		Tap("OK");
+		Assert.DoesNotContain("続ける", Showing());
 		return GameObject.Find("Study");
 	}
 
@@ -144,10 +158,15 @@ public class StudyTests : SceneTest
 		Assert.True(Get<Selectable>(math, "input").interactable);
 		Assert.False(Get<GameObject>(math, "cantObj").activeSelf);
 
-		// Back on the selection goes home without studying.
-		var back = Get<GameObject>(root.GetComponentInChildren<StudySelectPage>(), "backObject");
-		back.AddComponent<Image>();
-		back.transform.position = new Vector3(60f, 1850f, 0f);
+		// The back key goes from the confirmation to the selection, and from there home without studying.
+		math.OnClick();
+		var pages = root.GetComponentInChildren<StudyPageController>();
+		Assert.IsType<StudyCheckPage>(pages.NowPage);
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
+		Assert.IsType<StudySelectPage>(pages.NowPage);
+		Player.Run(1f);
+		Assert.Equal("Study", Scene);
 		Input.PressKey(KeyCode.Escape);
 		Player.Frame();
 		WaitLoaded();
