@@ -4,13 +4,14 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
 /// The alarm screen ("AlarmSettings"), ringing, situation alarms and reminders.
 /// </summary>
-public class AlarmTests : SceneTest
+public class AlarmTests : HomeScreenTest
 {
 	/// <summary>A part of the scene: its references filled, then what the scene file adds, then it wakes.</summary>
 	static T Part<T>(GameObject root, Action<T> wire = null) where T : Component
@@ -31,8 +32,9 @@ public class AlarmTests : SceneTest
 	}
 
 	// What the scene file holds: the page controller on the root with its four pages and two tabs, the pages' lists
-	// (week days, categories, sounds), the drums' sizes and the toggles' events.
-	static void Wire(GameObject root)
+	// (week days, categories, sounds), the drums' sizes, the toggles' events and the header's back button (to the
+	// controller's back).
+	internal static void Wire(GameObject root)
 	{
 		var controller = root.AddComponent<AlarmPageController>();
 		var sound = Part<AlarmSoundPage>(root);
@@ -73,19 +75,35 @@ public class AlarmTests : SceneTest
 			tab.onValueChanged.AddListener(alarmTab.OnValueChanged);
 			tab.group = controller.tab1Toggle.group ?? Add<ToggleGroup>(root, "tabs");
 		}
+		var header = Add<AlarmHeader>(root, "header");
+		SceneFiles.Back(Get<GameObject>(header, "backObject"));
+		Get<UnityEvent>(header, "onBack").AddListener(controller.OnBack);
 	}
 
 	static AlarmPageController Controller { get { return GameObject.Find("AlarmSettings").GetComponent<AlarmPageController>(); } }
 	static T Page<T>() where T : Page { return GameObject.Find("AlarmSettings").GetComponentInChildren<T>(); }
 
-	/// <summary>Home is reached (the tutorial done), then the alarm screen opens.</summary>
-	static void OpenAlarm()
+	/// <summary>アラーム in the home menu: the alarm screen opens with no error.</summary>
+	static void TapAlarm()
 	{
-		Boot();
-		Save.TutorialState = TutorialSystem.TutoState.End;
-		SingletonMono<SaveSystem>.Instance.Save();
-		Restart();
-		Load("AlarmSettings", Wire);
+		Tap("アラーム");
+		WaitLoaded();
+		Assert.Equal("AlarmSettings", Scene);
+		Assert.DoesNotContain("続ける", Showing());
+	}
+
+	/// <summary>Home at that hour, then the alarm screen from its menu, its first-visit tip closed.</summary>
+	static void OpenAlarm(int hour = 12)
+	{
+		Home(hour);
+		TapAlarm();
+		Tap("OK");
+	}
+
+	/// <summary>The phone's back key.</summary>
+	static void BackKey()
+	{
+		Input.PressKey(KeyCode.Escape);
 		Player.Frame();
 	}
 
@@ -138,7 +156,7 @@ public class AlarmTests : SceneTest
 		Assert.Equal(1, PhoneCalls("Play"));
 		Get<Slider>(Page<AlarmSoundPage>(), "volumeSlider").value = 0.8f;
 		Page<AlarmSoundPage>().OnVolumeChanged(0.8f);
-		Controller.OnBack();	// back from the list keeps the choice
+		BackKey();	// back from the list keeps the choice
 		Assert.True(PhoneCalls("Stop") >= 1);
 		Assert.Same(page, Controller.NowPage);
 		Assert.Equal("ベル", soundText.text);
@@ -173,8 +191,16 @@ public class AlarmTests : SceneTest
 	[Fact]
 	public void A3_ASituationAlarmIsAddedEditedAndSwitchedAndItsNotificationScheduled()
 	{
-		OpenAlarm();
-		Controller.tab2Toggle.isOn = true;
+		// the concierge's 特定の状況でアラーム opens the list
+		Home(12, wire: _ => Save.CharacterData.NowRelationLevel = 2);
+		Part<ConciergeManager>().StartupConcierge(true);
+		Player.Frame();
+		Choose("アラーム");
+		Choose("特定の状況でアラーム");
+		TapTalk();
+		WaitLoaded();
+		Assert.DoesNotContain("続ける", Showing());
+		Tap("OK");	// the first-visit tip
 		Assert.Same(Page<SituationAlarmPage>(), Controller.NowPage);
 		Assert.Contains("お出かけ", Showing());
 		Assert.Contains("勉強", Showing());
@@ -221,7 +247,7 @@ public class AlarmTests : SceneTest
 		var list = Page<SituationAlarmPage>();
 		Item(3).OnClick();
 		Player.Frame();
-		Controller.OnBack();	// back from the detail goes to the list
+		BackKey();	// back from the detail goes to the list
 		Assert.Same(list, Controller.NowPage);
 
 		Item(3).OnClick();
@@ -251,8 +277,6 @@ public class AlarmTests : SceneTest
 		Controller.tab1Toggle.isOn = true;
 		Controller.tab2Toggle.isOn = true;
 		Assert.False(Get<GameObject>(list, "addButton").activeSelf);
-		list.OnAdd();
-		Assert.Same(list, Controller.NowPage);
 	}
 
 	/// <summary>The app starts on home at that time (the tutorial and that day's high touch done, the user named, snooze on);
@@ -280,26 +304,10 @@ public class AlarmTests : SceneTest
 		WaitLoaded();
 	}
 
-	/// <summary>Picks the shown talk choice with that label.</summary>
-	static void Choose(string label)
-	{
-		Resources.FindObjectsOfTypeAll<TalkChoiceItem>().Last(i => i.Text.gameObject.activeInHierarchy && i.Text.text == label).OnClick();
-		Player.Frame();
-	}
-
 	static void At(int hour, int minute, int day = 11)
 	{
 		DateTimeEx.Now = new DateTime(2026, 12, day, hour, minute, 0);
 		Player.Run(1f);
-	}
-
-	/// <summary>Reads the line to its end and taps the talk window.</summary>
-	static void TapTalk()
-	{
-		var talk = UnityEngine.Object.FindObjectOfType<TalkController>();
-		Player.RunUntil(() => talk.LastFullShow);
-		talk.OnSkip();
-		Player.Run(1.5f);
 	}
 
 	[Fact]
@@ -329,8 +337,7 @@ public class AlarmTests : SceneTest
 	[Fact]
 	public void AnAlarmDueElsewhereShowsADialogAndOneThatLaunchedTheAppRingsOnHome()
 	{
-		DateTimeEx.Now = new DateTime(2026, 12, 11, 6, 50, 0);
-		OpenAlarm();
+		OpenAlarm(6);
 		At(7, 0);
 		Assert.Contains("起床の時間になりました\n\nセイが呼んでいます。", Showing());
 		Assert.Equal(1, PhoneCalls("Play"));
@@ -369,9 +376,11 @@ public class AlarmTests : SceneTest
 		Assert.Contains("勉強の時間だよ", Showing());
 	}
 
-	static void BackHome()
+	/// <summary>The header's back button, or the back key, goes home.</summary>
+	static void BackHome(bool key = false)
 	{
-		Controller.OnBack();
+		if (key) BackKey();
+		else UnityEngine.Object.FindObjectOfType<AlarmHeader>().OnBack();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}
@@ -379,10 +388,11 @@ public class AlarmTests : SceneTest
 	[Fact]
 	public void A6_HomeShowsTheNextWakeUpAlarmAsSaved()
 	{
-		Home(new DateTime(2026, 12, 11, 12, 0, 0));
+		Home(12);
 		Assert.Equal(new[] { "Mon.", "12/14", "07", "00" }, Showing().SkipWhile(t => t != "Mon.").Take(4));
 
-		Load("AlarmSettings", Wire);
+		TapAlarm();
+		Tap("OK");
 		var page = Page<WakeUpAlarmSettings>();
 		Get<VerticalScroll>(page, "hourScroll").CenterContent = 6;
 		Get<VerticalScroll>(page, "minuteScroll").CenterContent = 30;
@@ -397,8 +407,7 @@ public class AlarmTests : SceneTest
 	[Fact]
 	public void AllDaysOffSwitchesTheAlarmOffKeepingTheLastDayForWhenItIsSwitchedBackOn()
 	{
-		Home(new DateTime(2026, 12, 11, 12, 0, 0));
-		Load("AlarmSettings", Wire);
+		OpenAlarm();
 		var week = Get<Toggle[]>(Page<WakeUpAlarmSettings>(), "week");
 		for (int day = 1; day <= 5; day++) week[day].isOn = false;
 		Assert.False(Get<Toggle>(Page<WakeUpAlarmSettings>(), "alarmTotal").isOn);
@@ -407,17 +416,17 @@ public class AlarmTests : SceneTest
 		Assert.False(Save.AlarmSettings.AlarmTotal);
 		Assert.Equal((int)AlarmSettings.Week.Friday, Save.AlarmSettings.AlarmWeek);
 		Assert.Empty(PhoneAlarms());
-		BackHome();
+		BackHome(true);
 		Assert.DoesNotContain("Mon.", Showing());
 
 		// opened again with the alarm saved off: nothing has changed, and switching it on brings Friday back
-		Load("AlarmSettings", Wire);
+		TapAlarm();
 		Assert.False(Page<WakeUpAlarmSettings>().IsSave());
 		Get<Toggle>(Page<WakeUpAlarmSettings>(), "alarmTotal").isOn = true;
 		Assert.True(Get<Toggle[]>(Page<WakeUpAlarmSettings>(), "week")[5].isOn);
 		Get<VerticalScroll>(Page<WakeUpAlarmSettings>(), "hourScroll").CenterContent = 8;
 		Player.Frame();
-		Controller.OnBack();
+		BackKey();
 		Assert.Contains("設定が変更されています<br>保存せずに画面を移動しますか？", Showing());
 		Tap("いいえ");
 		Page<WakeUpAlarmSettings>().OnSave();

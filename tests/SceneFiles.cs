@@ -18,6 +18,7 @@ static class SceneFiles
 		{ "Game", Home },
 		{ "Tutorial", FirstRunSceneFiles.Tutorial },
 		{ "UserMaking", FirstRunSceneFiles.UserMaking },
+		{ "AlarmSettings", AlarmTests.Wire },
 		{ "Calendar", CalendarSceneTests.Wire },
 		{ "Memo", MemoSceneTests.Wire },
 		{ "Closet", ClosetTests.Wire },

@@ -111,16 +111,14 @@ public class SystemTests : AppTest
 	public void EscapeOnTheBackButtonGoesBackUnlessItIsCovered()
 	{
 		Boot();
-		Load("AlarmSettings");
-		// The scene file's header: a back button with an image, its onBack wired to leaving the screen.
-		var header = new GameObject("Header").AddComponent<AlarmHeader>();
-		var back = header.transform.Find("backObject").gameObject;
-		back.AddComponent<Image>();
-		back.transform.position = new Vector3(100f, 1800f, 0f);
+		Save.TutorialState = TutorialSystem.TutoState.End;
+		Load("Game");
+		Tap("アラーム");
+		WaitLoaded();
+		Tap("OK");
+		// something drawn over the alarm screen's back button
 		var cover = new GameObject("cover").AddComponent<Image>();
-		cover.transform.position = back.transform.position;
-		var onBack = (UnityEngine.Events.UnityEvent)typeof(AlarmHeader).GetField("onBack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(header);
-		onBack.AddListener(() => SingletonMono<SceneSystem>.Instance.Load(SceneSystem.Type.SCENE, "Game"));
+		cover.transform.position = Get<GameObject>(UnityEngine.Object.FindObjectOfType<AlarmHeader>(), "backObject").transform.position;
 
 		Input.PressKey(KeyCode.Escape);
 		Player.Frame();

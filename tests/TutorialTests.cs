@@ -9,8 +9,8 @@ using Xunit;
 
 /// <summary>
 /// What the first-run scene files hold beyond the stand-in's filling: the tutorial talk's two BGMs (start-up, after
-/// the reboot) and the profile form's three inputs (name, birthday drums, four job toggles). Every run on a new save
-/// comes here, so they are wired for the whole test run.
+/// the reboot), no home menu beside its relation manager, and the profile form's three inputs (name, birthday drums,
+/// four job toggles). Every run on a new save comes here, so they are wired for the whole test run.
 /// </summary>
 static class FirstRunSceneFiles
 {
@@ -21,6 +21,7 @@ static class FirstRunSceneFiles
 		var talk = root.GetComponentInChildren<TutorialTalk>(true);
 		var tags = new[] { SoundInfo.BgmTag.Tag.Turing_aquarium, SoundInfo.BgmTag.Tag.Electricity_falling_day };
 		AppTest.Set(talk, "soundBgm", tags.Select(tag => { var bgm = AppTest.Add<SoundBgm>(talk.gameObject, "bgm"); bgm.SetTag(tag); return bgm; }).ToArray());
+		Object.DestroyImmediate(AppTest.Get<Menu>(root.GetComponentInChildren<RelationManager>(true), "menu").gameObject);
 	}
 
 	internal static void UserMaking(GameObject root)
@@ -46,6 +47,7 @@ static class FirstRunSceneFiles
 
 public class TutorialTests : AppTest
 {
+	const string AlarmTip = "起きたい時間と曜日を設定しましょう。\nシチュエーションアラームでは予定に合わせたアラームも設定できます。";
 	static TutorialTalk Talk { get { return Object.FindObjectOfType<TutorialTalk>(); } }
 
 	static void Says(string line)
@@ -92,6 +94,7 @@ public class TutorialTests : AppTest
 		Boot();
 		Save.OptionData.TextManual = false;
 		Says("……起動完了。はじめまして、私はセイ。");
+		Assert.DoesNotContain("アラーム", Showing());	// no home menu in the tutorial
 		Arrives("UserMaking");
 		var form = GameObject.Find("UserMaking");
 		Type(form, "inputFamilyName", "星野");
@@ -110,12 +113,10 @@ public class TutorialTests : AppTest
 		TapScreen(TutorialSystem.TutoState.Alarm);
 		Says("まずは起きる時間を決めよう。アラームの画面を開くね。");
 		Arrives("AlarmSettings");
-
-		// the alarm screen's back button (its page controller and first page, as the scene file holds them)
-		var alarm = new GameObject("pages").AddComponent<AlarmPageController>();
-		Set(alarm, "pages", new[] { alarm.gameObject.AddComponent<Page>() });
+		Assert.DoesNotContain("続ける", Showing());
+		Assert.DoesNotContain(AlarmTip, Showing());
+		Input.PressKey(KeyCode.Escape);	// the back key
 		Player.Frame();
-		alarm.OnBack();
 		Says("アラーム、設定できたね。");
 		TapScreen(TutorialSystem.TutoState.ForSei1);
 		TapScreen(TutorialSystem.TutoState.Calender);
@@ -215,18 +216,17 @@ public class TutorialTests : AppTest
 	[Fact]
 	public void AnExtraTutorialIsShownOnTheFirstVisitAfterTheTutorialOnly()
 	{
-		const string text = "起きたい時間と曜日を設定しましょう。\nシチュエーションアラームでは予定に合わせたアラームも設定できます。";
 		Boot();
-		Load("AlarmSettings");
-		Assert.DoesNotContain(text, Showing());
-
 		Save.TutorialState = TutorialSystem.TutoState.End;
-		Load("AlarmSettings");
-		Assert.Contains(text, Showing());
+		Load("Game");
+		Tap("アラーム");
+		WaitLoaded();
+		Assert.Contains(AlarmTip, Showing());
 		Tap("OK");
 		Restart();
-		Load("AlarmSettings");
-		Assert.DoesNotContain(text, Showing());
+		Tap("アラーム");
+		WaitLoaded();
+		Assert.DoesNotContain(AlarmTip, Showing());
 		Assert.True(SingletonMono<TutorialSystem>.Instance.ChekcTutorialEx(TutorialInfo.Ex.TutoEx.Alarm));
 	}
 
