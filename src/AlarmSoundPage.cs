@@ -37,7 +37,7 @@ public class AlarmSoundPage : Page
 	{
 		get
 		{
-			// 表示前にも名前を引かれるので、使う時に読む
+			// 一覧を作る時に読む
 			if (soundInfo == null)
 			{
 				soundInfo = Resources.Load<SoundInfo>(SoundAssetPath);
@@ -56,7 +56,7 @@ public class AlarmSoundPage : Page
 	/// </summary>
 	public SoundInfo.Alarm.AlarmParam GetSoundInfo(int soundId)
 	{
-		return System.Array.Find(Info.AlarmSheet.Param, p => p.id == soundId) ?? Info.AlarmSheet.Param[0];
+		return SingletonMono<SoundSystem>.Instance.GetAlarmParam(soundId);
 	}
 
 	/// <summary>

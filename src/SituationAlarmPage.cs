@@ -106,7 +106,7 @@ public class SituationAlarmPage : Page
 	/// </summary>
 	public void OnAdd()
 	{
-		if (isChanging || SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings.Situation.Count >= AlarmSettings.SituationMaxCount)
+		if (isChanging)
 		{
 			return;
 		}

@@ -126,12 +126,19 @@ public class SoundSystem : SingletonMono<SoundSystem>
 		}
 		if (alarmSoundId != soundId)
 		{
-			var param = System.Array.Find(soundInfo.AlarmSheet.Param, p => p.id == soundId) ?? soundInfo.AlarmSheet.Param[0];
-			alarmSound.Load(param.path);
+			alarmSound.Load(GetAlarmParam(soundId).path);
 			alarmSoundId = soundId;
 		}
 		alarmSource.volume = volume;
 		alarmSound.Play();
+	}
+
+	/// <summary>
+	/// アラーム音の情報（無いIDは先頭の音）
+	/// </summary>
+	public SoundInfo.Alarm.AlarmParam GetAlarmParam(int soundId)
+	{
+		return System.Array.Find(soundInfo.AlarmSheet.Param, p => p.id == soundId) ?? soundInfo.AlarmSheet.Param[0];
 	}
 
 	public void StopAlarm()
