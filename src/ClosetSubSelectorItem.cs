@@ -28,8 +28,6 @@ public class ClosetSubSelectorItem : MonoBehaviour
 	private int no;
 	private Action<int> onSelect;
 
-	public int No { get { return no; } }
-
 	public void Init(int no, string icon, Action<int> onSelect, int coin, int sync, int exp)
 	{
 		this.no = no;
