@@ -6,10 +6,18 @@ using Xunit;
 /// <summary>
 /// The closet ("Closet"): try on and take off clothes, preview a skin, choose the voice, save, leave.
 /// </summary>
-public class ClosetTests : SceneTest
+public class ClosetTests : HomeScreenTest
 {
-	// What the scene file holds: the tabs call the item list, the level gauge has its bar, the next level's item its panel.
+	// What the scene file holds: the header with its back button's image, the bonus help panel, and what the shop shares.
 	internal static void Wire(GameObject root)
+	{
+		Lists(root);
+		SceneFiles.Back(Get<GameObject>(Add<ClosetHeader>(root, "header"), "backObject"));
+		Add<ClosetAboutBonus>(root, "aboutBonus");
+	}
+
+	// Shared with the shop: the tabs call the item list, the level gauge has its bar, the next level's item its panel.
+	internal static void Lists(GameObject root)
 	{
 		var tabs = root.GetComponentInChildren<TabSelector>();
 		var list = root.GetComponentsInChildren<MonoBehaviour>().First(c => c is ClosetSubSelector || c is ShopSubSelector);
@@ -39,18 +47,19 @@ public class ClosetTests : SceneTest
 		Player.Run(0.2f);
 	}
 
+	/// <summary>From home's menu; its first-visit tip is closed.</summary>
 	static void Open()
 	{
-		Boot();
-		Save.TutorialState = TutorialSystem.TutoState.End;
-		Load("Closet");
+		Tap("クローゼット");
+		WaitLoaded();
 		Tap("OK");
+		Assert.DoesNotContain("続ける", Showing());
 	}
 
 	[Fact]
 	public void TryingOnAHatASkinAndAVoiceThenSavingKeepsTheOutfitAndItsBonus()
 	{
-		Boot();
+		Home(12);
 		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Clothes, 14010);
 		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Skin, 20001);
 		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Function, 30020);
@@ -59,6 +68,9 @@ public class ClosetTests : SceneTest
 		Assert.Contains("+0%", Showing());
 		Closet.GetComponentInChildren<ClosetLevelDetail>().Show();
 		Assert.Contains("リボン", Showing());
+		var bonus = Closet.GetComponentInChildren<ClosetAboutBonus>();
+		bonus.Show();
+		Assert.True(Get<Animator>(bonus, "animator").GetBool("Enable"));
 		Assert.Equal(new[] { "服", "髪型", "瞳", "帽子", "スキン", "ボイス" }, Resources.FindObjectsOfTypeAll<TabSelectorItem>().Where(t => t.gameObject.activeInHierarchy).Select(t => Get<TextMeshProUGUI>(t, "title").text));
 
 		Tab("帽子");
@@ -88,21 +100,21 @@ public class ClosetTests : SceneTest
 	[Fact]
 	public void LeavingWithChangesAsksFirstAndYesDropsThem()
 	{
-		Boot();
+		Home(12);
 		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Clothes, 12010);
 		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Skin, 20001);
 		Open();
-		var header = Add<ClosetHeader>(Closet.gameObject, "header");
 		Tab("髪型");
 		Pick(1);
 		Tab("スキン");
 		Pick(1);
 
-		header.OnBack();
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
 		Assert.Contains("変更を破棄して<br>画面を移動します<br>本当によろしいですか？", Showing());
 		Tap("いいえ");
 		Assert.Equal("Closet", Scene);
-		header.OnBack();
+		Closet.GetComponentInChildren<ClosetHeader>().OnBack();
 		Tap("はい");
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
@@ -113,7 +125,7 @@ public class ClosetTests : SceneTest
 	[Fact]
 	public void NoneForAPartNotWornHairThatCannotComeOffAndATapWhileLoadingChangeNothing()
 	{
-		Boot();
+		Home(12);
 		Save.ProductData.AddItemUnlockKey(ProductInfo.Item.Contains.Clothes, 14010);
 		Open();
 		Tab("帽子");

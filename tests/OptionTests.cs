@@ -1,18 +1,33 @@
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
-public class OptionTests : SceneTest
+public class OptionTests : HomeScreenTest
 {
 
-	// What the Option scene file holds: the settings page with its two sounds, the about and developer pages, the
-	// profile page with its form.
+	// What the Option scene file holds: the settings page with its two sounds, its sliders and switches calling its
+	// handlers (a switch also its sound), the about and developer pages, the profile page with its form, the back
+	// buttons' images, and every page off the screen while slid out.
 	internal static void Wire(GameObject root)
 	{
 		var config = Add<ConfigPage>(root, "config");
 		Set(config, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
+		foreach (var (slider, handler) in new (string, UnityAction<float>)[] { ("bgmVolume", config.BGMOnValueChanged), ("seVolume", config.SEOnValueChanged), ("voiceVolume", config.VoiceOnValueChanged), ("textSpeed", config.TextOnValueChanged) })
+		{
+			Get<Slider>(config, slider).onValueChanged.AddListener(handler);
+		}
+		foreach (var toggle in new[] { "bgmCheck", "seCheck", "voiceCheck", "textManual", "energySaving", "vibration", "gyro" })
+		{
+			Get<Toggle>(config, toggle).onValueChanged.AddListener(config.PlaySe);
+		}
+		foreach (var (toggle, handler) in new (string, UnityAction<bool>)[] { ("bgmCheck", config.BGMOnValueChanged), ("seCheck", config.SEOnValueChanged), ("voiceCheck", config.VoiceOnValueChanged),
+			("energySaving", config.OnClickEnergySaving), ("vibration", config.OnClickVibration), ("gyro", config.OnClickGyro) })
+		{
+			Get<Toggle>(config, toggle).onValueChanged.AddListener(handler);
+		}
 		var aboutRect = Add<RectTransform>(root, "about");
 		var about = aboutRect.gameObject.AddComponent<AboutPage>();
 		Set(about, "tabTarget", aboutRect);
@@ -23,11 +38,24 @@ public class OptionTests : SceneTest
 		var profile = Add<UserMaking>(root, "profile");
 		Set(profile, "inputSaves", FirstRunSceneFiles.ProfileForm(profile));
 		SceneFiles.Back(Get<GameObject>(root.GetComponent<OptionScene>(), "backObject"));
+		foreach (var page in root.GetComponentsInChildren<OptionPage>(true))
+		{
+			page.gameObject.AddComponent<Slid>();
+			if (!(page is ConfigPage || page is UserMaking)) SceneFiles.Back(Get<GameObject>(page, "backObject"));
+		}
 	}
 
+	// A page's animation slides it off the screen while its animator's IsEnable is off: nothing on it is hit then.
+	class Slid : MonoBehaviour, ICanvasRaycastFilter
+	{
+		public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return Get<Animator>(GetComponent<PageAnimator>(), "animator").GetBool("IsEnable"); }
+	}
+
+	/// <summary>From home's menu.</summary>
 	static ConfigPage OpenOptions()
 	{
-		Load("Option");
+		Tap("オプション");
+		WaitLoaded();
 		return Object.FindObjectOfType<ConfigPage>();
 	}
 
@@ -41,8 +69,7 @@ public class OptionTests : SceneTest
 	[Fact]
 	public void EachOptionIsSavedOnLeavingAndCanBeSetBackToTheDefaults()
 	{
-		Boot();
-		Save.TutorialState = TutorialSystem.TutoState.End;
+		Home(12);
 		var config = OpenOptions();
 		Get<Slider>(config, "bgmVolume").value = 0.3f;
 		Get<Toggle>(config, "seCheck").isOn = false;
@@ -50,12 +77,12 @@ public class OptionTests : SceneTest
 		Get<Slider>(config, "textSpeed").value = 0.2f;
 		Get<Toggle>(config, "vibration").isOn = false;
 		Get<Toggle>(config, "gyro").isOn = false;
+		// a switch takes effect at once
 		Get<Toggle>(config, "energySaving").isOn = true;
-		config.OnClickEnergySaving(true);
 		Player.Frame();
 		Assert.Equal(30, Application.targetFrameRate);
 
-		// the home BGM: the list of songs, a preview, the choice shown on return
+		// the home BGM: the list of songs, a preview, the choice shown on return by the back key
 		config.OnBGMEdit();
 		var items = Object.FindObjectsOfType<BGMItem>().Where(i => i.gameObject.activeInHierarchy).ToArray();
 		Assert.Equal(new[] { "チューリングの水族館", "おやすみ、また明日", "電気が落ちる日" }, items.Select(i => i.Param.name));
@@ -63,8 +90,11 @@ public class OptionTests : SceneTest
 		items[2].GetComponentInChildren<Toggle>().isOn = true;
 		items[2].OnClick(true);
 		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip != null && a.clip.name.Contains("Electricity_falling_day"));
-		Object.FindObjectOfType<BGMPage>().OnBack();
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
 		Assert.Contains("電気が落ちる日", Showing());
+		Player.Run(1f);
+		Assert.Equal("Option", Scene);
 		Leave();
 
 		Restart();
@@ -82,8 +112,7 @@ public class OptionTests : SceneTest
 	[Fact]
 	public void SeiIsResetAfterTwoConfirmations()
 	{
-		Boot();
-		Save.TutorialState = TutorialSystem.TutoState.End;
+		Home(12);
 		Save.CharacterData.LevelUp();
 		Save.CharacterData.LevelUp();
 		Save.CharacterData.Personality = 2;
@@ -105,8 +134,7 @@ public class OptionTests : SceneTest
 	[Fact]
 	public void TheAboutAndDeveloperPagesShowTheVersionAndOpenTheStoreAndTheLinks()
 	{
-		Boot();
-		Save.TutorialState = TutorialSystem.TutoState.End;
+		Home(12);
 		OpenOptions();
 		Assert.Contains("\nアプリバージョン:1.0.2", Showing());
 		Object.FindObjectOfType<AboutPage>().OnClickReview();
@@ -115,7 +143,7 @@ public class OptionTests : SceneTest
 		development.OnClickTwitterUrl();
 		development.OnClickLineUrl();
 		development.OnClickHexaUrl();
-		// a sub page of the about tab, back to the about page with its text scrolled back to the top
+		// a sub page of the about tab, back by the back key to the about page with its text scrolled back to the top
 		var about = Object.FindObjectOfType<AboutPage>();
 		about.Enable(PageAnimator.FadeType.Immidiate);
 		about.OnClick();
@@ -123,9 +151,12 @@ public class OptionTests : SceneTest
 		item.OnClick();
 		var text = Get<RectTransform>(Object.FindObjectOfType<DisplayText>(), "content");
 		text.anchoredPosition = new Vector2(0f, 500f);
-		item.OnBack();
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
 		Assert.Equal(0f, text.anchoredPosition.y);
 		Assert.True(Get<Animator>(about, "animator").GetBool("IsEnable"));
+		Player.Run(1f);
+		Assert.Equal("Option", Scene);
 		Assert.Equal(new[] { "market://details?id=com.example.memoapp", "http://studio.example", "https://twitter.com/example_studio",
 			"https://line.me/R/ti/p/%40LINE_ACCOUNT_ID", "http://developer.example/" }, Application.OpenedURLs);
 	}
@@ -154,8 +185,7 @@ public class OptionTests : SceneTest
 	[Fact]
 	public void TheProfileIsEditedFromTheOptionsAndAnEmptyNameKeepsThePageOpen()
 	{
-		Boot();
-		Save.TutorialState = TutorialSystem.TutoState.End;
+		Home(12);
 		OpenOptions();
 		var profile = Object.FindObjectOfType<UserMaking>();
 		profile.OnClick();

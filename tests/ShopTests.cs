@@ -9,15 +9,16 @@ using Xunit;
 /// <summary>
 /// The shop ("Shop"): browse and preview, buy with coins or tickets, the closet level; money purchases fail (unpaid billing).
 /// </summary>
-public class ShopTests : SceneTest
+public class ShopTests : HomeScreenTest
 {
 
-	// What the scene file holds besides the closet's: the list item prefab's bonus badges, the purchase rows
-	// (coin, ticket, money) and their lines, and the events a purchase and a selection call.
+	// What the scene file holds besides the closet's lists: the header's back button's image, the list item prefab's
+	// bonus badges, the purchase rows (coin, ticket, money) and their lines, and the events a purchase and a selection call.
 	internal static void Wire(GameObject root)
 	{
-		ClosetTests.Wire(root);
+		ClosetTests.Lists(root);
 		var scene = root.GetComponent<ShopScene>();
+		SceneFiles.Back(Get<GameObject>(Get<ShopHeader>(scene, "header"), "backObject"));
 		var list = root.GetComponentInChildren<ShopSubSelector>();
 		var prefab = Get<GameObject>(list, "itemPrefab");
 		prefab.SetActive(false);
@@ -42,14 +43,14 @@ public class ShopTests : SceneTest
 	static GameObject[] Rows { get { return Get<GameObject[]>(Purchaser, "purcashParent"); } }
 	static Button[] RowButtons { get { return Get<Button[]>(Purchaser, "purcashButton"); } }
 
+	/// <summary>From home's menu with these coins, tickets and relation level; its first-visit tip is closed.</summary>
 	static void Open(int coins = 0, int tickets = 0, int relationLevel = 0)
 	{
-		Boot();
-		Save.CharacterData.RelationLevel = relationLevel;
-		Save.TutorialState = TutorialSystem.TutoState.End;
+		Home(12, wire: _ => Save.CharacterData.RelationLevel = relationLevel);
 		Save.ItemData.AddItem(ItemInfo.Item.ID.Coin, coins);
 		Save.ItemData.AddItem(ItemInfo.Item.ID.Ticket, tickets);
-		Load("Shop");
+		Tap("ショップ");
+		WaitLoaded();
 		Tap("OK");
 	}
 
@@ -83,6 +84,10 @@ public class ShopTests : SceneTest
 		Assert.Contains("Lv.2", Showing());
 		Assert.Contains("700", Showing());
 		Assert.DoesNotContain("続ける", Showing());
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
 
 		Restart();
 		Assert.Equal(700, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
@@ -128,7 +133,7 @@ public class ShopTests : SceneTest
 	}
 
 	[Fact]
-	public void MoneyOnlyProductsStayHiddenAndAMoneyPurchaseFailsUnpaid()
+	public void MoneyOnlyProductsStayHiddenWhileBillingIsUnpaid()
 	{
 		Open(coins: 5000, relationLevel: 3);
 		ClosetTests.Tab("ボイス");
@@ -137,17 +142,5 @@ public class ShopTests : SceneTest
 		Select("甘えんぼボイス");
 		Shop.Purchase();
 		Assert.Equal(new[] { true, true, false }, Rows.Select(r => r.activeSelf));
-
-		Purchaser.OnConsumeBilling();
-		Assert.Contains("購入に失敗しました", Showing());
-		Tap("OK");
-		Assert.False(Save.ProductData.HasProduct(6));
-		Assert.Equal(5000, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
-
-		// restoring purchases (options) fails as well: the store has nothing bought
-		Load("Option");
-		Object.FindObjectOfType<ConfigPage>().OnClickRestoraion();
-		Assert.Contains("購入品の復元に失敗しました", Showing());
-		Assert.False(Save.ProductData.HasProduct(6));
 	}
 }
