@@ -42,7 +42,6 @@ public class MemoUI : MonoBehaviour
 	}
 
 	public MemoEditUI memoEditUI;
-	public MemoSettingUI memoSettingUI;
 	public MemoUITweenManager UITweenManager;
 
 	// Tab
@@ -741,7 +740,7 @@ public class MemoUI : MonoBehaviour
 
 	public void OnChangeSetting()
 	{
-		memoSettingUI.Open();
+		UITweenManager.OpenSetting();
 	}
 
 	public void OnAdd()

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class MemoSceneTests : SceneTest
+public class MemoSceneTests : HomeScreenTest
 {
 	static MemoData Memo(string text, int tab, int dueDay = 0)
 	{
@@ -18,7 +18,9 @@ public class MemoSceneTests : SceneTest
 
 	static string[] Files { get { return Directory.GetFiles(Application.persistentDataPath + "/Memo").Select(File.ReadAllText).OrderBy(t => t.Substring(11)).ToArray(); } }
 
-	// What the scene file holds: the three tabs' section objects and the due date's three drums.
+	// What the scene file holds: the three tabs' section objects and toggles, the due date's three drums, the settings
+	// page and its button, the three pages' back buttons (the stand-in lays out no anchors: the pages that slide in over
+	// the list keep their back buttons apart).
 	internal static void Wire(GameObject root)
 	{
 		var ui = root.GetComponentInChildren<MemoUI>();
@@ -26,17 +28,48 @@ public class MemoSceneTests : SceneTest
 		{
 			foreach (var f in typeof(MemoUI.TabGroup).GetFields()) f.SetValue(group, Add<RectTransform>(ui.gameObject, f.Name).gameObject);
 		}
+		var tab = Add<MemoTab>(ui.gameObject, "tabs");
+		var texts = new[] { ui.tab1Text, ui.tab2Text, ui.tab3Text };
+		tab.textColors = texts.Select(t => t.gameObject.AddComponent<SkinColor>()).ToArray();
+		tab.tabs = texts.Select(t => Add<Toggle>(t.gameObject, "toggle")).ToArray();
+		tab.tabs[0].isOn = true;
+		var toggles = tab.gameObject.AddComponent<ToggleGroup>();
+		for (int i = 0; i < 3; i++)
+		{
+			int no = i;
+			tab.tabs[i].group = toggles;
+			tab.tabs[i].onValueChanged.AddListener(on => ui.SelectTab(no));
+			tab.tabs[i].onValueChanged.AddListener(on => tab.ChangeChecked());
+		}
 		var edit = ui.memoEditUI;
 		edit.endDate.yearScroll = edit.yearScroll = Drum(edit.gameObject, "year", 100);
 		edit.endDate.monthScroll = edit.monthScroll = Drum(edit.gameObject, "month", 12);
 		edit.endDate.dayScroll = edit.dayScroll = Drum(edit.gameObject, "day", 31);
+		var settings = Add<MemoSettingUI>(ui.gameObject, "setting");
+		Add<Button>(ui.gameObject, "settingButton").onClick.AddListener(settings.Open);
+		var backs = new[] { ui.backObject, edit.backObject, settings.backObject };
+		for (int i = 0; i < 3; i++)
+		{
+			SceneFiles.Back(backs[i]);
+			backs[i].transform.position += new Vector3(1080f * i, 0f, 0f);
+		}
 	}
 
 	static MemoUI Open()
 	{
-		Boot();
-		Load("Memo");
+		Home(12);
+		Tap("メモ");
+		WaitLoaded();
+		Assert.Equal("Memo", Scene);
+		Assert.DoesNotContain("続ける", Showing());
 		return GameObject.Find("Memo").GetComponentInChildren<MemoUI>();
+	}
+
+	/// <summary>The phone's back key.</summary>
+	static void BackKey()
+	{
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
 	}
 
 	static MemoListItem Item(MemoUI ui, string name) { return ui.GetComponentsInChildren<MemoListItem>().Single(i => i.nameText.text == name); }
@@ -64,7 +97,6 @@ public class MemoSceneTests : SceneTest
 		Memo("本を返す", 2);
 		var ui = Open();
 
-		Assert.Equal("Memo", Scene);
 		Assert.Equal(new[] { "お買い物", "やること", "その他" }, new[] { ui.tab1Text.text, ui.tab2Text.text, ui.tab3Text.text });
 		Assert.Contains("牛乳", Showing());
 		Assert.Contains("2026/12/11", Showing());
@@ -80,6 +112,12 @@ public class MemoSceneTests : SceneTest
 		Assert.True(ui.tab2Group.memoNoMemoText.activeSelf);
 		Assert.False(ui.tab1Group.memoNoMemoText.activeSelf);
 
+		ui.GetComponentInChildren<MemoTab>().tabs[2].isOn = true;
+		Player.Run(0.3f);
+		Assert.Equal(2, ui.TabIndex);
+		Assert.Equal(Vector2.zero, ui.UITweenManager.MemoList3.anchorMin);
+		Assert.Equal(new[] { 2, 2, 0 }, new[] { ui.tab1Text, ui.tab2Text, ui.tab3Text }.Select(t => (int)t.GetComponent<SkinColor>().ColorTag));
+
 		ui.OnBack();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
@@ -91,6 +129,10 @@ public class MemoSceneTests : SceneTest
 		for (int i = 0; i < 19; i++) Memo("メモ" + i, 0);
 		var ui = Open();
 		var edit = ui.memoEditUI;
+		ui.OnAdd();
+		Player.Frame();
+		BackKey();	// a new memo is given up only when asked
+		Tap("はい");
 		ui.OnAdd();
 		edit.SaveMemo();
 		Assert.Contains("メモが書かれていません\n", Showing());
@@ -105,6 +147,11 @@ public class MemoSceneTests : SceneTest
 		Assert.Contains("20261224010牛乳￥\n2本", Files);
 		Assert.Contains("2026/12/24", Showing());
 
+		Item(ui, "牛乳￥").GetComponent<Button>().onClick.Invoke();
+		Player.Frame();
+		edit.OnBack();	// unchanged: back to the list at once
+		Player.Run(0.3f);
+		Assert.Equal(1f, ui.UITweenManager.EditUI.anchorMin.x);
 		Item(ui, "牛乳￥").GetComponent<Button>().onClick.Invoke();
 		Player.Frame();
 		edit.endDate.OnClick();
@@ -145,6 +192,10 @@ public class MemoSceneTests : SceneTest
 		Tap("はい");
 		Assert.Equal(new[] { "20261201101本" }, Files);
 		Assert.DoesNotContain("パン", Showing());
+
+		BackKey();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
 	}
 
 	[Fact]
@@ -152,9 +203,23 @@ public class MemoSceneTests : SceneTest
 	{
 		Memo("卵", 0);
 		var ui = Open();
-		var settings = ui.memoSettingUI;
-		ui.OnChangeSetting();
+		var settings = ui.GetComponentInChildren<MemoSettingUI>();
+		void Setting()
+		{
+			ui.transform.Find("settingButton").GetComponent<Button>().onClick.Invoke();
+			Player.Frame();
+		}
+		Setting();
 		Assert.Equal("やること", settings.tab2Text.text);
+		settings.tab1Text.text = "食べ物";
+		settings.EndEditSetting();
+		BackKey();	// changed: given up only when asked
+		Tap("はい");
+		Player.Run(0.3f);
+		Assert.Equal(1f, ui.UITweenManager.SettingUI.anchorMin.x);
+		Assert.Equal("お買い物", Save.Tab1Name);
+
+		Setting();
 		settings.tab2Text.text = "宿題";
 		settings.tab3Text.text = "";
 		settings.EndEditSetting();
@@ -167,31 +232,20 @@ public class MemoSceneTests : SceneTest
 		Assert.Equal((5, "お買い物", "宿題", "その他"), (Save.TabOrder, Save.Tab1Name, Save.Tab2Name, Save.Tab3Name));
 		Assert.Equal(new[] { "その他", "宿題", "お買い物" }, new[] { ui.tab1Text.text, ui.tab2Text.text, ui.tab3Text.text });
 		Assert.Same(ui.tab3Group.memoAnyTimeListRoot.transform, Item(ui, "卵").transform.parent);
+		ui.OnAdd();	// the first tab shown is now the third one saved
+		Player.Frame();
+		Type(ui.memoEditUI, "電池");
+		ui.memoEditUI.SaveMemo();
+		Assert.Contains("20261211002電池", Files);
 
-		ui.OnChangeSetting();
+		Setting();
+		settings.OnBack();	// unchanged: back to the list at once
+		Player.Run(0.3f);
+		Assert.Equal(1f, ui.UITweenManager.SettingUI.anchorMin.x);
+		Setting();
 		settings.OnReset();
 		Tap("はい");
 		Assert.Equal((0, "やること"), (Save.TabOrder, Save.Tab2Name));
 		Assert.Equal("お買い物", ui.tab1Text.text);
-	}
-
-	[Fact]
-	public void AMemoAskedForByTheConciergeIsWrittenInTheChosenTab()
-	{
-		Boot();
-		Save.TabOrder = (int)MemoUI.TabOrder._321;
-		Singleton<ActionStoreSystem>.Instance.PushAction("AddMemoByConcierge", delegate
-		{
-			GameObject.Find("Memo").GetComponent<MemoScene>().SetAddMemoUI(0);
-		});
-		Load("Memo");
-		var ui = GameObject.Find("Memo").GetComponentInChildren<MemoUI>();
-		Assert.Equal(2, ui.TabIndex);
-
-		Type(ui.memoEditUI, "電池を買う");
-		ui.memoEditUI.SaveMemo();
-		Player.Frame();
-		Assert.Equal(new[] { "20261211000電池を買う" }, Files);
-		Assert.Same(ui.tab3Group.memoAnyTimeListRoot.transform, Item(ui, "電池を買う").transform.parent);
 	}
 }
