@@ -40,15 +40,9 @@ public class OptionTests : HomeScreenTest
 		SceneFiles.Back(Get<GameObject>(root.GetComponent<OptionScene>(), "backObject"));
 		foreach (var page in root.GetComponentsInChildren<OptionPage>(true))
 		{
-			page.gameObject.AddComponent<Slid>();
+			page.gameObject.AddComponent<SceneFiles.Slid>();
 			if (!(page is ConfigPage || page is UserMaking)) SceneFiles.Back(Get<GameObject>(page, "backObject"));
 		}
-	}
-
-	// A page's animation slides it off the screen while its animator's IsEnable is off: nothing on it is hit then.
-	class Slid : MonoBehaviour, ICanvasRaycastFilter
-	{
-		public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return Get<Animator>(GetComponent<PageAnimator>(), "animator").GetBool("IsEnable"); }
 	}
 
 	/// <summary>From home's menu.</summary>

@@ -58,6 +58,12 @@ static class SceneFiles
 		back.transform.position = new Vector3(100f, 1800f, 0f);
 	}
 
+	// A page's animation slides it off the screen while its animator's IsEnable is off: nothing on it is hit then.
+	internal class Slid : MonoBehaviour, ICanvasRaycastFilter
+	{
+		public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return AppTest.Get<Animator>(GetComponent<PageAnimator>(), "animator").GetBool("IsEnable"); }
+	}
+
 	[ModuleInitializer]
 	internal static void Init()
 	{

@@ -44,16 +44,10 @@ public class StudyTests : SceneTest
 		Set(controller, "raycaster", canvas.AddComponent<GraphicRaycaster>());
 		foreach (var page in new Page[] { select, check })
 		{
-			page.gameObject.AddComponent<Slid>();
+			page.gameObject.AddComponent<SceneFiles.Slid>();
 			SceneFiles.Back(Get<GameObject>(page, "backObject"));
 		}
 		canvas.SetActive(true);
-	}
-
-	// A page's animation slides it off the screen while its animator's IsEnable is off: nothing on it is hit then.
-	class Slid : MonoBehaviour, ICanvasRaycastFilter
-	{
-		public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return Get<Animator>(GetComponent<Page>(), "animator").GetBool("IsEnable"); }
 	}
 
 	/// <summary>Home with the bar unlocked (relation level 1, the bar's talk seen before); its tap opens "Study", whose first-visit tip is closed.</summary>
