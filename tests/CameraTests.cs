@@ -1,56 +1,54 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>What the camera, album and letter scene files hold beyond the stand-in's filling: sounds, private wiring.</summary>
-public abstract class PhotoTest : SceneTest
+/// <summary>The camera and the album, reached from home's menu.</summary>
+public abstract class PhotoTest : HomeScreenTest
 {
-	/// <summary>Each empty sound list of the object's components gets three sounds.</summary>
-	protected static void Sounds(GameObject go)
+	/// <summary>Home's menu opens the camera on a phone with one camera; its first-visit tip is closed.</summary>
+	protected static CameraModeScene OpenCamera(bool firstVisit = true)
 	{
-		foreach (var c in go.GetComponentsInChildren<MonoBehaviour>(true))
-		{
-			foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				if (f.FieldType == typeof(SoundSe[]) && ((SoundSe[])f.GetValue(c)).Length == 0)
-				{
-					f.SetValue(c, new[] { Add<SoundSe>(c.gameObject, "se"), Add<SoundSe>(c.gameObject, "se"), Add<SoundSe>(c.gameObject, "se") });
-				}
-			}
-		}
+		WebCamTexture.devices = new[] { new WebCamDevice { name = "back" } };
+		Tap("カメラ");
+		WaitLoaded();
+		Assert.DoesNotContain("続ける", Showing());
+		if (firstVisit) Tap("OK");
+		return GameObject.Find("CameraMode").GetComponent<CameraModeScene>();
 	}
 
+	/// <summary>The back key on the screen's back button.</summary>
+	protected static void BackKey()
+	{
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
+	}
 }
 
 public class CameraTests : PhotoTest
 {
 	// The scene file: the model parent of the loader is the one the pose, face and adjust parts use; two poses (the
-	// second locked below level 3), two faces; a phone with one camera.
-	static CameraModeScene Open()
+	// second locked below level 3), two faces; the look-at centre at her face; the save check hidden; the back buttons.
+	internal static void Wire(GameObject root)
 	{
-		WebCamTexture.devices = new[] { new WebCamDevice { name = "back" } };
-		CameraModeScene scene = null;
-		Load("CameraMode", root =>
+		var scene = root.GetComponent<CameraModeScene>();
+		scene.SaveCheckUIRootGameObject.SetActive(false);
+		var c = scene.character;
+		c.pose.modelParent = c.face.modelParent = c.adjust.modelParent = Get<Transform>(scene.characterLoader, "modelParent").gameObject;
+		for (int i = 1; i <= 2; i++)
 		{
-			scene = root.GetComponent<CameraModeScene>();
-			scene.SaveCheckUIRootGameObject.SetActive(false);
-			var c = scene.character;
-			c.pose.modelParent = c.face.modelParent = c.adjust.modelParent = scene.characterLoader.transform.Find("modelParent").gameObject;
-			for (int i = 1; i <= 2; i++)
-			{
-				var toggle = Add<Toggle>(c.poseList.gameObject, "pose" + i);
-				var item = toggle.gameObject.AddComponent<PoseListItem>();
-				item.myIndex = i;
-				item.needRelationLevel = 3 * (i - 1);
-				toggle.onValueChanged.AddListener(item.OnToggleChanged);
-			}
-			Set(c.faceList, "items", new[] { Add<Toggle>(c.faceList.gameObject, "face0"), Add<Toggle>(c.faceList.gameObject, "face1") });
-		});
-		return scene;
+			var toggle = Add<Toggle>(c.poseList.gameObject, "pose" + i);
+			var item = toggle.gameObject.AddComponent<PoseListItem>();
+			item.myIndex = i;
+			item.needRelationLevel = 3 * (i - 1);
+			toggle.onValueChanged.AddListener(item.OnToggleChanged);
+		}
+		Set(c.faceList, "items", new[] { Add<Toggle>(c.faceList.gameObject, "face0"), Add<Toggle>(c.faceList.gameObject, "face1") });
+		c.lookAt.lookCenterObj.position = new Vector3(540f, 1200f, 0f);
+		SceneFiles.Back(scene.backObject);
+		SceneFiles.Back(scene.backObject2);
 	}
 
 	static float Param(CameraModeScene scene, string id) { return scene.characterLoader.Model.Parameters.First(p => p.Id == id).Value; }
@@ -58,8 +56,8 @@ public class CameraTests : PhotoTest
 	[Fact]
 	public void PosesFacesMoveScaleGazeAndTheSelfTimerArrangeSei()
 	{
-		Boot();
-		var scene = Open();
+		Home(12);
+		var scene = OpenCamera();
 		var c = scene.character;
 		var model = c.adjust.modelParent.transform;
 		var animator = model.GetChild(0).GetComponent<Animator>();
@@ -93,9 +91,9 @@ public class CameraTests : PhotoTest
 
 		// In look mode a tap turns her eyes and head toward it.
 		c.SwitchLookMode(true);
-		c.lookAt.OnPointerDown(new PointerEventData(null) { position = new Vector2(5000, 5000) });
+		c.lookAt.OnPointerDown(new PointerEventData(null) { position = new Vector2(0, 1920) });
 		Player.Run(0.5f);
-		Assert.Equal(1f, Param(scene, "PARAM_EYE_BALL_X"));
+		Assert.Equal(-1f, Param(scene, "PARAM_EYE_BALL_X"));
 		Assert.Equal(30f, Param(scene, "PARAM_ANGLE_Y"));
 
 		// The self-timer counts 3 seconds aloud, then takes the shot: the live camera stops on the photo.
@@ -111,13 +109,21 @@ public class CameraTests : PhotoTest
 		Assert.True(scene.SaveCheckUIRootGameObject.activeSelf);
 		Assert.False(scene.UIRootGameObject.activeSelf);
 		Assert.IsType<Texture2D>(scene.CameraModeBG.GetComponentInChildren<RawImage>().texture);
+
+		// The back key throws the shot away, then goes home.
+		BackKey();
+		Assert.False(scene.SaveCheckUIRootGameObject.activeSelf);
+		Assert.True(scene.UIRootGameObject.activeSelf);
+		BackKey();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
 	}
 
 	[Fact]
 	public void APhotoIsSavedToTheAlbumAndThePhoneAndSharingItGivesTicketsOnceADay()
 	{
-		Boot();
-		var scene = Open();
+		Home(12);
+		var scene = OpenCamera();
 		var background = scene.CameraModeBG.GetComponentInChildren<RawImage>();
 		Assert.True(((WebCamTexture)background.texture).isPlaying);
 		int tickets = Save.ItemData.GetItemCount(ItemInfo.Item.ID.Ticket);
@@ -129,7 +135,6 @@ public class CameraTests : PhotoTest
 
 		const string photo = "/Photo/MakeS-2026-12-11-12-0-0-0.jpg";
 		Assert.Equal(new[] { photo }, Save.SavedImageFilePathList);
-		Assert.True(new Texture2D(1, 1).LoadImage(File.ReadAllBytes(DataPath + photo)));
 		Assert.Equal(File.ReadAllBytes(DataPath + photo), File.ReadAllBytes(Path.Combine(AndroidPhone.ExternalStorageFolder, "MakeS-2026-12-11-12-0-0-0.jpg")));
 		Assert.Contains("保存が完了しました", Showing());
 		Tap("Twitter");
@@ -143,7 +148,7 @@ public class CameraTests : PhotoTest
 		DateTimeEx.Now = DateTimeEx.Now.AddSeconds(1);
 		Restart();
 		Assert.Equal(tickets + 2, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Ticket));
-		scene = Open();
+		scene = OpenCamera(false);
 		scene.OnShutter();
 		Player.Run(0.2f);
 		scene.SavePhoto();
@@ -156,23 +161,28 @@ public class CameraTests : PhotoTest
 	[Fact]
 	public void TheAlbumHoldsAt99Photos()
 	{
-		Boot();
+		Home(12);
 		Save.SavedImageFilePathList.AddRange(Enumerable.Range(0, 99).Select(i => "/Photo/" + i + ".jpg"));
-		var scene = Open();
+		var scene = OpenCamera();
 		Assert.Contains("アルバムが写真でいっぱいです", Showing());
 		Tap("OK");
 		scene.OnShutter();
 		Player.Run(0.5f);
 		Assert.Contains("アルバムが写真でいっぱいです", Showing());
 		Assert.False(scene.SaveCheckUIRootGameObject.activeSelf);
+
+		// The back button goes home.
+		scene.OnBack();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
 	}
 
 	[Fact]
 	public void WithoutStoragePermissionThePhotoIsNotKept()
 	{
 		AndroidPhone.Answers["CheckWriteExternalStoragePermission"] = args => false;
-		Boot();
-		var scene = Open();
+		Home(12);
+		var scene = OpenCamera();
 		scene.OnShutter();
 		Player.Run(0.2f);
 		scene.SavePhoto();

@@ -24,6 +24,9 @@ static class SceneFiles
 		{ "Shop", ShopTests.Wire },
 		{ "Option", OptionTests.Wire },
 		{ "Study", StudyTests.Wire },
+		{ "CameraMode", CameraTests.Wire },
+		{ "Album", AlbumTests.Wire },
+		{ "Reminiscence", AlbumTests.Reminiscence },
 	};
 
 	// Home: the touch effects' arrays, the choice items' label and button inside their animated part, the events between
