@@ -9,9 +9,6 @@ using UnityEngine;
 /// </summary>
 public class IAPSystem : SingletonMono<IAPSystem>
 {
-	private List<string> boughtIds = new List<string>();
-	private Action<bool> buyEndCallback;
-
 	public bool IsInitialized { get; private set; }
 	public bool IsInitializing { get; private set; }
 	public bool IsPurchasing { get; private set; }
@@ -20,7 +17,7 @@ public class IAPSystem : SingletonMono<IAPSystem>
 	/// <summary>
 	/// 購入済みの商品
 	/// </summary>
-	public IEnumerable<string> BoughtIds { get { return boughtIds; } }
+	public IEnumerable<string> BoughtIds { get { return new string[0]; } }
 
 	/// <summary>
 	/// 初期化.ストアに商品が無いので失敗します（IsInitialized は false のまま）
@@ -35,7 +32,7 @@ public class IAPSystem : SingletonMono<IAPSystem>
 
 	public bool CheckProduct(string storeId)
 	{
-		return boughtIds.Contains(storeId);
+		return false;
 	}
 
 	/// <summary>
@@ -46,9 +43,11 @@ public class IAPSystem : SingletonMono<IAPSystem>
 		return string.Empty;
 	}
 
+	/// <summary>
+	/// 購入の終わりを待つ.購入中になることが無いので何もしません
+	/// </summary>
 	public void AddBuyEndCallback(Action<bool> cb)
 	{
-		buyEndCallback += cb;
 	}
 
 	/// <summary>
@@ -57,12 +56,6 @@ public class IAPSystem : SingletonMono<IAPSystem>
 	public void BuyProduct(string storeId, Action<bool> cb)
 	{
 		cb(false);
-		var end = buyEndCallback;
-		buyEndCallback = null;
-		if (end != null)
-		{
-			end(false);
-		}
 	}
 
 	/// <summary>

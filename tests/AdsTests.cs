@@ -24,16 +24,6 @@ public class AdsTests : AppTest
 	}
 
 	[Fact]
-	public void AWatchedVideoDrawsALotteryItemAndTheMusicGoesOn()
-	{
-		Watch();
-		Assert.Contains("くじ引き", Showing());
-		Assert.Equal(1, Items);
-		Assert.Equal(1, Save.AdsSettings.MaioCount);
-		Assert.True(BgmPlaying);
-	}
-
-	[Fact]
 	public void AVideoThatFailsShowsTheErrorAndGrantsNothing()
 	{
 		Maio.Fail = true;

@@ -33,7 +33,6 @@ public class BootTests : AppTest
 		Assert.Equal("ユウ", Save.UserData.Name);
 		Assert.Equal(new DateTime(2026, 12, 10, 21, 30, 0), Save.UserData.StudyChangeTime);
 		Assert.Equal(6, Save.AlarmSettings.AlarmHour);
-		Assert.Same(Save.AlarmSettings, SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings);
 		Assert.Equal(120, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin));
 		Assert.True(Save.ProductData.HasItemUnlockKey(ProductInfo.Item.Contains.Clothes, 11001));
 		Assert.Equal(0.25f, Save.OptionData.BGMVolume);

@@ -125,5 +125,6 @@ public class ConciergeTests : HomeScreenTest
 		Assert.Contains(Showing(), t => t.EndsWith("を手に入れました！"));
 		var items = Save.ItemData;
 		Assert.Equal(1, items.GetItemCount(ItemInfo.Item.ID.Study1) + items.GetItemCount(ItemInfo.Item.ID.Study2) + items.GetItemCount(ItemInfo.Item.ID.Study3));
+		Assert.Equal(1, Save.AdsSettings.MaioCount);
 	}
 }

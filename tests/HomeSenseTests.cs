@@ -5,9 +5,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-public class HomeSenseTests : CharaHomeTest
+public class HomeSenseTests : HomeScreenTest
 {
-	static float Param(string id) { return Find<CharacterLoader>().Model.Parameters.First(p => p.name == id).Value; }
+	static float Param(string id) { return Part<CharacterLoader>().Model.Parameters.First(p => p.name == id).Value; }
 	static PointerEventData Pointer(float x, float y, float dx = 0f) { return new PointerEventData(null) { position = new Vector2(x, y), delta = new Vector2(dx, 0f) }; }
 
 	[Fact]
@@ -15,16 +15,16 @@ public class HomeSenseTests : CharaHomeTest
 	{
 		User();
 		Resources.Load<GameObject>("Character/sei/sei").GetComponent<CubismModel>().AddParameter("PARAM_HAIR_FRONT", -1f, 1f, 0f);
-		Home(root =>
+		Load("Game", root =>
 		{
 			var hair = Add<CharaTouchObj>(root, "hair");
 			Set(hair, "parameterName", "PARAM_HAIR_FRONT");
-			Set(Find<Character>(), "touchObjs", new[] { hair });
-			Get<Transform>(Find<CharaLookAt>(), "lookCenterObj").position = new Vector3(Screen.width / 2f, Screen.height * 0.7f, 0f);
+			Set(Part<Character>(), "touchObjs", new[] { hair });
+			Get<Transform>(Part<CharaLookAt>(), "lookCenterObj").position = new Vector3(Screen.width / 2f, Screen.height * 0.7f, 0f);
 		});
 		Player.Run(4);
 
-		var lookAt = Find<CharaLookAt>();
+		var lookAt = Part<CharaLookAt>();
 		lookAt.OnPointerDown(Pointer(Screen.width, Screen.height));
 		Player.Run(1);
 		Assert.True(Param("PARAM_EYE_BALL_X") > 0.9f && Param("PARAM_EYE_BALL_Y") > 0.9f && Param("PARAM_ANGLE_X") > 25f);
@@ -33,8 +33,8 @@ public class HomeSenseTests : CharaHomeTest
 		Assert.True(Param("PARAM_EYE_BALL_X") < -0.9f && Param("PARAM_ANGLE_Y") < -25f);
 		lookAt.OnPointerUp(Pointer(0f, 0f));
 
-		var physics = Find<CharacterLoader>().Linker.Physics;
-		var pull = Find<CharaTouchObj>();
+		var physics = Part<CharacterLoader>().Linker.Physics;
+		var pull = Part<CharaTouchObj>();
 		pull.OnEnter(Pointer(300f, 600f, 10f));
 		Player.Frame();
 		Player.Frame();
@@ -52,11 +52,11 @@ public class HomeSenseTests : CharaHomeTest
 		User();
 		Home();
 		Player.Run(4);
-		var root = Get<Transform>(Find<Character>(), "rootTransform");
+		var root = Get<Transform>(Part<Character>(), "rootTransform");
 
 		Input.gyro.gravity = new Vector3(-0.8f, 0f, -0.6f);
 		Player.Run(0.5f);
-		Assert.Equal("わわっ、傾いてるよ", Says());
+		Assert.Equal("わわっ、傾いてるよ", Says);
 		Assert.True(root.localEulerAngles.z > 1f);
 		Player.Run(4);
 		Input.gyro.gravity = new Vector3(0f, 0f, -1f);
@@ -65,16 +65,16 @@ public class HomeSenseTests : CharaHomeTest
 
 		Input.gyro.gravity = new Vector3(0f, 0.9f, -0.4f);
 		Player.Run(0.5f);
-		Assert.Equal("さかさまだよ！", Says());
+		Assert.Equal("さかさまだよ！", Says);
 		Input.gyro.gravity = new Vector3(0f, 0f, -1f);
 		Player.Run(4);
 
 		Input.gyro.userAcceleration = new Vector3(2f, 0f, 0f);
 		Player.Run(0.5f);
-		Assert.Equal(38, Find<CharacterStateData>().Animator.GetInteger("SelectNo"));
+		Assert.Equal(38, Part<CharacterStateData>().Animator.GetInteger("SelectNo"));
 		Input.gyro.userAcceleration = Vector3.zero;
 		Player.Run(0.5f);
-		Assert.Equal("ふう、目が回った…", Says());
+		Assert.Equal("ふう、目が回った…", Says);
 	}
 
 	[Fact]
@@ -83,19 +83,19 @@ public class HomeSenseTests : CharaHomeTest
 		User(s => s.OptionData.Gyro = false);
 		Home();
 		Player.Run(4);
-		var root = Get<Transform>(Find<Character>(), "rootTransform");
+		var root = Get<Transform>(Part<Character>(), "rootTransform");
 
 		Input.gyro.gravity = new Vector3(-0.8f, 0f, -0.6f);
 		Player.Run(1);
-		Assert.False(Find<TalkController>().IsTalk);
+		Assert.False(Part<TalkController>().IsTalk);
 		Assert.Equal(0f, root.localEulerAngles.z);
 
 		Input.gyro.gravity = new Vector3(0f, 0f, -1f);
 		Save.OptionData.Gyro = true;
-		Touch(Find<CharaReaction>().OnLongTap, "Head", 0.5f);
+		Touch(Part<CharaReaction>().OnLongTap, "Head", 0.5f);
 		Input.gyro.gravity = new Vector3(0.8f, 0f, -0.6f);
 		Player.Run(1);
-		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says());
+		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says);
 		Assert.Equal(0f, root.localEulerAngles.z);
 	}
 
@@ -105,7 +105,7 @@ public class HomeSenseTests : CharaHomeTest
 		User();
 		Home();
 		Player.Run(4);
-		var animator = Find<CharacterStateData>().Animator;
+		var animator = Part<CharacterStateData>().Animator;
 
 		Microphone.Hear(Enumerable.Repeat(0.2f, 1024).ToArray());
 		Player.Frame();
@@ -114,8 +114,9 @@ public class HomeSenseTests : CharaHomeTest
 		animator.SetInteger("SelectNo", 0);
 		Microphone.Hear(new float[1024]);
 		Player.Frame();
+		UnityEngine.Random.InitState(0);
 		Microphone.Hear(Enumerable.Repeat(0.9f, 1024).ToArray());
 		Player.Frame();
-		Assert.Contains(animator.GetInteger("SelectNo"), new[] { 39, 40 });
+		Assert.Equal(40, animator.GetInteger("SelectNo"));
 	}
 }

@@ -3,10 +3,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class HomeTouchTests : CharaHomeTest
+public class HomeTouchTests : HomeScreenTest
 {
 	static int Coins { get { return Save.ItemData.GetItemCount(ItemInfo.Item.ID.Coin); } }
-	static CharaReaction Reaction { get { return Find<CharaReaction>(); } }
+	static CharaReaction Reaction { get { return Part<CharaReaction>(); } }
 
 	[Fact]
 	public void TouchingAPartAnswersAndRewardsUntilTheCoolTime()
@@ -18,26 +18,26 @@ public class HomeTouchTests : CharaHomeTest
 		Assert.InRange(Coins, 1, 2);
 		Assert.Contains("+" + Coins, Showing());
 		Player.Run(1);
-		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says());
+		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says);
 		Assert.Equal(1, Save.UserData.Sync);
 
 		Touch(Reaction.OnFlick, "Body");
-		Assert.Equal("わわっ、揺らさないで", Says());
+		Assert.Equal("わわっ、揺らさないで", Says);
 		Touch(d => { Reaction.OnSwipe(d); Reaction.OnSwipeEnd(d); }, "Arm");
-		Assert.Equal("くるくる…目が回るよ", Says());
+		Assert.Equal("くるくる…目が回るよ", Says);
 		Touch(Reaction.OnTap, "Head");
-		Assert.Equal("はじめまして…じゃないよね。ユウのこと、もっと知りたいな", Says());
+		Assert.Equal("はじめまして…じゃないよね。ユウのこと、もっと知りたいな", Says);
 		Player.Run(4);
 		Assert.Equal(1, Save.UserData.MainStory);
 
 		Touch(Reaction.OnLongTap, "Head");
-		Assert.Equal("ちょっと疲れちゃった。少し休憩するね", Says());
+		Assert.Equal("ちょっと疲れちゃった。少し休憩するね", Says);
 		Assert.Equal(1, Save.CharacterData.Relation);
 		Assert.Contains("10:00", Showing());
 
 		int coins = Coins;
 		Touch(Reaction.OnLongTap, "Head");
-		Assert.Equal("今はちょっと休ませて…", Says());
+		Assert.Equal("今はちょっと休ませて…", Says);
 		Assert.Equal(coins, Coins);
 		Assert.Equal(5, Save.UserData.Sync);
 	}
@@ -52,14 +52,14 @@ public class HomeTouchTests : CharaHomeTest
 		Player.Frame();
 		Assert.Contains("00:01", Showing());
 		Touch(Reaction.OnLongTap, "Head");
-		Assert.Equal("今はちょっと休ませて…", Says());
+		Assert.Equal("今はちょっと休ませて…", Says);
 		Assert.Equal(0, Coins);
 
 		DateTimeEx.Now = DateTimeEx.Now.AddSeconds(1);
 		Player.Frame();
 		Assert.Equal(0, Save.UserData.ReactionLimit);
 		Touch(Reaction.OnLongTap, "Head");
-		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says());
+		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says);
 		Assert.True(Coins > 0);
 	}
 
@@ -69,7 +69,7 @@ public class HomeTouchTests : CharaHomeTest
 		User(s => { s.UserData.ReactionLimit = 5; s.UserData.ReactionMaxtime = DateTimeEx.Now; });
 		Home();
 
-		Find<ReactionManager>().ShowAds();
+		Part<ReactionManager>().ShowAds();
 		Assert.Contains("動画視聴を行なうことで\nクールタイムを解除できます。\n\n本日あと３回まで\nキャッシュクリア可能。\n\nクールタイム\nあと10:00", Showing());
 		Tap("動画視聴");
 		Player.Run(1);
@@ -79,7 +79,7 @@ public class HomeTouchTests : CharaHomeTest
 
 		Tap("閉じる");
 		Touch(Reaction.OnLongTap, "Head");
-		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says());
+		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says);
 	}
 
 	[Fact]
@@ -87,7 +87,7 @@ public class HomeTouchTests : CharaHomeTest
 	{
 		User(s => { s.UserData.ReactionLimit = 5; s.UserData.ReactionMaxtime = DateTimeEx.Now; });
 		Home();
-		var reaction = Find<ReactionManager>();
+		var reaction = Part<ReactionManager>();
 
 		Maio.Fail = true;
 		UnityEngine.Advertisements.Advertisement.Fail = true;

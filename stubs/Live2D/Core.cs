@@ -2,7 +2,6 @@
 // each a child object named after its id, as in the SDK ("Parameters", "Parts", "Drawables"); nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
-using Live2D.Cubism.Rendering;
 
 namespace Live2D.Cubism.Core
 {
@@ -18,23 +17,6 @@ namespace Live2D.Cubism.Core
 			var p = Entry<CubismParameter>("Parameters", id);
 			p.MinimumValue = minimumValue; p.MaximumValue = maximumValue; p.Value = value;
 			return p;
-		}
-
-		/// <summary>Adds a part, as the model file would have it.</summary>
-		public CubismPart AddPart(string id, float opacity)
-		{
-			var p = Entry<CubismPart>("Parts", id);
-			p.Opacity = opacity;
-			return p;
-		}
-
-		/// <summary>Adds a drawable with its renderer, as the model file would have it.</summary>
-		public CubismDrawable AddDrawable(string id, params Vector3[] vertexPositions)
-		{
-			var d = Entry<CubismDrawable>("Drawables", id);
-			d.VertexPositions = vertexPositions;
-			d.gameObject.AddComponent<CubismRenderer>();
-			return d;
 		}
 
 		T[] Entries<T>(string group)
@@ -73,13 +55,11 @@ namespace Live2D.Cubism.Core
 
 	public class CubismPart : MonoBehaviour
 	{
-		public string Id { get { return name; } }
 		public float Opacity = 1f;
 	}
 
 	public class CubismDrawable : MonoBehaviour
 	{
-		public string Id { get { return name; } }
-		public Vector3[] VertexPositions { get; internal set; } = new Vector3[0];
+		public Vector3[] VertexPositions { get; } = new Vector3[0];
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine.Audio
 		internal AudioMixer(string name) { this.name = name; }
 
 		public bool SetFloat(string name, float value) { values[name] = value; return true; }
-		public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
 	}
 
 	public class AudioMixerGroup : Object

@@ -98,21 +98,19 @@ namespace UnityEngine.UI
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
 		public SliderEvent onValueChanged = new SliderEvent();
-		float valueField, minValueField, maxValueField = 1f;
+		float valueField;
 
-		/// <summary>Kept within minValue..maxValue; a change fires onValueChanged.</summary>
+		/// <summary>Kept within 0..1 (the default minValue..maxValue); a change fires onValueChanged.</summary>
 		public float value
 		{
 			get { return valueField; }
 			set
 			{
-				float v = Mathf.Clamp(value, minValueField, maxValueField);
+				float v = Mathf.Clamp01(value);
 				if (v == valueField) return;
 				valueField = v;
 				onValueChanged.Invoke(v);
 			}
 		}
-		public float minValue { get { return minValueField; } set { minValueField = value; this.value = valueField; } }
-		public float maxValue { get { return maxValueField; } set { maxValueField = value; this.value = valueField; } }
 	}
 }

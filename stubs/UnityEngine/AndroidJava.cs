@@ -13,14 +13,14 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			this.className = className;
-			AndroidPhone.Record(className, "<init>", args, false);
+			AndroidPhone.Record(className, "<init>", args);
 		}
 
-		public void Call(string methodName, params object[] args) { AndroidPhone.Answer<object>(className, methodName, args, false); }
-		public T Call<T>(string methodName, params object[] args) { return AndroidPhone.Answer<T>(className, methodName, args, false); }
-		public void CallStatic(string methodName, params object[] args) { AndroidPhone.Answer<object>(className, methodName, args, true); }
-		public T CallStatic<T>(string methodName, params object[] args) { return AndroidPhone.Answer<T>(className, methodName, args, true); }
-		public T GetStatic<T>(string fieldName) { return AndroidPhone.Answer<T>(className, fieldName, null, true); }
+		public void Call(string methodName, params object[] args) { AndroidPhone.Answer<object>(className, methodName, args); }
+		public T Call<T>(string methodName, params object[] args) { return AndroidPhone.Answer<T>(className, methodName, args); }
+		public void CallStatic(string methodName, params object[] args) { AndroidPhone.Answer<object>(className, methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { return AndroidPhone.Answer<T>(className, methodName, args); }
+		public T GetStatic<T>(string fieldName) { return AndroidPhone.Answer<T>(className, fieldName, null); }
 		public void Dispose() { }
 	}
 
@@ -35,11 +35,10 @@ namespace UnityEngine
 		public readonly string ClassName;
 		public readonly string Method;
 		public readonly object[] Args;
-		public readonly bool Static;
 
-		internal AndroidCall(string className, string method, object[] args, bool isStatic)
+		internal AndroidCall(string className, string method, object[] args)
 		{
-			ClassName = className; Method = method; Args = args; Static = isStatic;
+			ClassName = className; Method = method; Args = args;
 		}
 
 		public override string ToString() { return ClassName + "." + Method + "(" + string.Join(", ", Array.ConvertAll(Args, a => a == null ? "null" : a.ToString())) + ")"; }
@@ -76,22 +75,15 @@ namespace UnityEngine
 		}
 
 		// A plain phone: no current activity (so "currentActivity" has no entry), permissions granted, shares complete,
-		// a battery that discharges at 80%, and an external storage that really keeps files.
+		// and an external storage that really keeps files.
 		static void PlainAnswers()
 		{
 			Answers["CheckCameraPermission"] = args => true;
 			Answers["CheckWriteExternalStoragePermission"] = args => true;
-			Answers["CheckReadExternalStoragePermission"] = args => true;
 			Answers["ShareTwitter"] = args => true;
 			Answers["ShareLine"] = args => true;
 			Answers["ShareFacebook"] = args => true;
-			Answers["BatteryLevel"] = args => 80;
-			Answers["BatteryState"] = args => 2; // BatteryManager's "discharging"
-			Answers["GetExternalStorageDirectoryPath"] = args => Directory.CreateDirectory(ExternalStorageFolder).FullName;
-			Answers["SavePngImageFile"] = args => WriteFile((string)args[0], (byte[])args[1]);
 			Answers["SaveJpegImageFile"] = args => WriteFile((string)args[0], (byte[])args[1]);
-			Answers["ReadJpegImageFile"] = args => File.Exists(StoragePath((string)args[0])) ? File.ReadAllBytes(StoragePath((string)args[0])) : null;
-			Answers["DeleteFile"] = args => DeleteFile((string)args[0]);
 		}
 
 		static string StoragePath(string fileName) { return Path.Combine(ExternalStorageFolder, fileName); }
@@ -104,22 +96,14 @@ namespace UnityEngine
 			return true;
 		}
 
-		static bool DeleteFile(string fileName)
+		internal static void Record(string className, string method, object[] args)
 		{
-			string path = StoragePath(fileName);
-			if (!File.Exists(path)) return false;
-			File.Delete(path);
-			return true;
+			Calls.Add(new AndroidCall(className, method, args == null ? new object[0] : (object[])args.Clone()));
 		}
 
-		internal static void Record(string className, string method, object[] args, bool isStatic)
+		internal static T Answer<T>(string className, string method, object[] args)
 		{
-			Calls.Add(new AndroidCall(className, method, args == null ? new object[0] : (object[])args.Clone(), isStatic));
-		}
-
-		internal static T Answer<T>(string className, string method, object[] args, bool isStatic)
-		{
-			Record(className, method, args, isStatic);
+			Record(className, method, args);
 			if (!Answers.TryGetValue(method, out var answer)) return default(T);
 			try
 			{

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animator and its state types. There is no art: an animator keeps its parameters, and a state
 // that a trigger or Play asks for is reached at once and is at its end (normalizedTime 1, not in transition). A state at
-// its end answers IsName for the state last asked for, and IsTag for the resting tags the app's flows wait on.
+// its end answers IsName for the state last asked for, and IsTag for any tag.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,8 +14,6 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		// The tags of the states where a flow waits for an animation to finish: page "Loop", talk window "On", direction "End".
-		static readonly string[] restTags = { "Loop", "On", "End" };
 		readonly string stateName;
 		readonly float time;
 
@@ -27,14 +25,13 @@ namespace UnityEngine
 
 		public float normalizedTime { get { return time; } }
 		public bool IsName(string name) { return stateName == name; }
-		public bool IsTag(string tag) { return time >= 1f && System.Array.IndexOf(restTags, tag) >= 0; }
+		public bool IsTag(string tag) { return time >= 1f; }
 	}
 
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-		readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
 		RuntimeAnimatorController controller;
 		string state = "";
 
@@ -60,7 +57,7 @@ namespace UnityEngine
 		// The trigger is taken at once: the state it leads to (named after it) is reached.
 		public void SetTrigger(string name) { state = name; }
 		public void Play(string stateName) { state = stateName; }
-		public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
+		public void SetLayerWeight(int layerIndex, float weight) { }
 		// Every state is reached at once, so there is nothing left to evaluate.
 		public void Update(float deltaTime) { }
 		public bool IsInTransition(int layerIndex) { return false; }

@@ -4,8 +4,6 @@ namespace UnityEngine
 {
 	public sealed class Canvas : Behaviour
 	{
-		// The phone's screen. Screen (written elsewhere) was not in this worktree: these stand for Screen.width/height.
-
 		float scale = 1f;
 		public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
 		public float scaleFactor { get { return scale; } set { scale = value; } }

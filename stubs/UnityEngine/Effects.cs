@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.ParticleSystem (no particles: nothing to draw, keep or clear) and AnimationCurve
-// (keys joined by straight lines).
+// (no keys).
 using System;
 
 namespace UnityEngine
@@ -11,35 +11,10 @@ namespace UnityEngine
 		public void Clear() { }
 	}
 
-	[Serializable]
-	public struct Keyframe
-	{
-		public float time, value;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; }
-	}
-
+	// The scene's keys are not here: a curve without keys answers 0, as Unity's does.
 	[Serializable]
 	public class AnimationCurve
 	{
-		public Keyframe[] keys;
-
-		public AnimationCurve() : this(new Keyframe[0]) { }
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-
-		public float Evaluate(float time)
-		{
-			if (keys.Length == 0) return 0f;
-			if (time <= keys[0].time) return keys[0].value;
-			for (int i = 1; i < keys.Length; i++)
-			{
-				if (time <= keys[i].time)
-				{
-					var a = keys[i - 1];
-					var b = keys[i];
-					return b.time > a.time ? Mathf.LerpUnclamped(a.value, b.value, (time - a.time) / (b.time - a.time)) : b.value;
-				}
-			}
-			return keys[keys.Length - 1].value;
-		}
+		public float Evaluate(float time) { return 0f; }
 	}
 }

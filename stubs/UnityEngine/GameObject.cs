@@ -17,15 +17,10 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true)
 		{
 			scene = SceneManagement.SceneManager.activeScene;
 			Player.Register(this);
-		}
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (var t in components) AddComponent(t);
 		}
 		internal GameObject(string name, bool silent)
 		{
@@ -64,8 +59,6 @@ namespace UnityEngine
 			activeSelfValue = value;
 			Player.ActiveChanged(this, was);
 		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)

@@ -52,7 +52,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Called by Player.Reset: the host's and the user's part (DESIGN item 9) back to a fresh phone.
+		// Called by Player.Reset: the host's and the user's part back to a fresh phone.
 		internal static void Reset()
 		{
 			keysDown.Clear();

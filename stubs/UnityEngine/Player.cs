@@ -24,7 +24,7 @@ namespace UnityEngine
 		/// <summary>The step of one frame, in seconds.</summary>
 		public static float FrameStep = 1f / 30f;
 
-		class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
+		class Invocation { public MonoBehaviour owner; public string method; public float time; }
 
 		/// <summary>The assembly of the app's own scripts ("Game").</summary>
 		public static Assembly App { get { return app ?? (app = Assembly.Load("Game")); } }
@@ -319,14 +319,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (var co in coroutines)
-			{
-				if (co.owner == owner && (routine == null || co.stack.Contains(routine))) co.stopped = true;
-			}
-		}
-
 		static void RunCoroutines(bool endOfFrame)
 		{
 			foreach (var co in coroutines.ToArray())
@@ -360,9 +352,9 @@ namespace UnityEngine
 			co.done = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+			invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time });
 		}
 
 		static void RunInvokes()
@@ -371,8 +363,7 @@ namespace UnityEngine
 			{
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
 				if (i.time > Time.time) continue;
-				if (i.repeat < 0f) invokes.Remove(i);
-				else i.time += Mathf.Max(i.repeat, FrameStep);
+				invokes.Remove(i);
 				Send(i.owner, i.method);
 			}
 		}

@@ -56,7 +56,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] EncodeToJPG() { return EncodeToJPG(75); }
 		public byte[] EncodeToJPG(int quality)
 		{
 			var data = new byte[12 + pixels.Length * 4];
