@@ -62,10 +62,11 @@ public abstract class HomeScreenTest : SceneTest
 		Player.Run(1.5f);
 	}
 
-	/// <summary>Picks the shown talk choice with that label; the choices' closing animation ends.</summary>
+	/// <summary>Picks the talk choice with that label once it shows; the choices' closing animation ends.</summary>
 	protected static void Choose(string label)
 	{
-		var items = Part<TalkChoice>().GetComponentsInChildren<TalkChoiceItem>(true);
+		Assert.True(Player.RunUntil(() => Showing().Contains(label), 20f), label);
+		var items = UnityEngine.Object.FindObjectOfType<TalkChoice>().GetComponentsInChildren<TalkChoiceItem>(true);
 		items.Last(i => i.Text.gameObject.activeInHierarchy && i.Text.text == label).OnClick();
 		ChoicesClosed();
 		Player.Frame();
@@ -74,7 +75,7 @@ public abstract class HomeScreenTest : SceneTest
 	/// <summary>The closing animation of the choices that were put away ends.</summary>
 	protected static void ChoicesClosed()
 	{
-		foreach (var item in Part<TalkChoice>().GetComponentsInChildren<TalkChoiceItem>(true))
+		foreach (var item in UnityEngine.Object.FindObjectOfType<TalkChoice>().GetComponentsInChildren<TalkChoiceItem>(true))
 		{
 			if (!item.GetComponentInChildren<Animator>(true).GetBool("Enable")) item.OnEnd();
 		}

@@ -45,7 +45,7 @@ static class FirstRunSceneFiles
 	}
 }
 
-public class TutorialTests : AppTest
+public class TutorialTests : HomeScreenTest
 {
 	const string AlarmTip = "起きたい時間と曜日を設定しましょう。\nシチュエーションアラームでは予定に合わせたアラームも設定できます。";
 	static TutorialTalk Talk { get { return Object.FindObjectOfType<TutorialTalk>(); } }
@@ -70,14 +70,6 @@ public class TutorialTests : AppTest
 	{
 		Reaches(state);
 		Talk.TalkStart();
-		Player.Frame();
-	}
-
-	/// <summary>The user picks a choice offered under the talk.</summary>
-	static void Choose(string label)
-	{
-		Assert.True(Player.RunUntil(() => Showing().Contains(label), 20f), label);
-		Object.FindObjectsOfType<TalkChoiceItem>().Last(i => i.Text.text == label && i.Text.gameObject.activeInHierarchy).OnClick();
 		Player.Frame();
 	}
 
