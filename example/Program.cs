@@ -11,10 +11,11 @@ var model = Resources.Load<GameObject>("Character/sei/sei").GetComponent<CubismM
 foreach (var id in new[] { "PARAM_ANGLE_X", "PARAM_ANGLE_Y" }) model.AddParameter(id, -30f, 30f, 0f);
 foreach (var id in new[] { "PARAM_EYE_BALL_X", "PARAM_EYE_BALL_Y" }) model.AddParameter(id, -1f, 1f, 0f);
 
-// What the Tutorial scene file would hold: the tutorial talk's two BGMs (start-up, after the reboot).
+// What the Tutorial scene file would hold: the tutorial talk's two BGMs (start-up, after the reboot), no home menu.
 UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
 {
 	if (scene.name != "Tutorial") return;
+	UnityEngine.Object.DestroyImmediate(GameObject.Find("Tutorial").GetComponentInChildren<Menu>(true).gameObject);
 	var talk = GameObject.Find("Tutorial").GetComponentInChildren<TutorialTalk>(true);
 	var bgms = new[] { SoundInfo.BgmTag.Tag.Turing_aquarium, SoundInfo.BgmTag.Tag.Electricity_falling_day };
 	typeof(TutorialTalk).GetField("soundBgm", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(talk,
