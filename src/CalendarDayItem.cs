@@ -270,7 +270,7 @@ public class CalendarDayItem : MonoBehaviour
 		CalendarEventStoreData.EventData eventData = CalendarEventStoreData.EventData.Create (
 			stampItem.GetEventName (),	// 予定の名前はスタンプの名前と同じにする
 			24 * stampItem.StampListIndex + stampItem.MyIndex,	// IconIDは同じものが存在しないように計算して設定する
-			false, 	// 終日ではない（表示状態の初期値はtrue）
+			true, 	// 表示状態の初期値はtrueにする
 			year, month, day, Mathf.Min(now.Hour + 1, 23), 0, Mathf.Min(now.Hour + 1, 23), 0, false);
 
 		Singleton<CalendarSystem>.Instance.AddEvent (eventData);

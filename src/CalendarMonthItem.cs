@@ -548,6 +548,9 @@ public class CalendarMonthItem : MonoBehaviour
 	{
 		if(immediate)
 		{
+			thisYear = dateTime.Year;
+			thisMonth = dateTime.Month;
+			offsetWeekFromAhead = 0;
 			DateTime firstDay = new DateTime(dateTime.Year,dateTime.Month,1);
 			DateTime saturday = firstDay.AddDays(-(int)firstDay.DayOfWeek);
 			DateTime saturdayFit = saturday.AddDays(7*offsetWeekFromAhead);

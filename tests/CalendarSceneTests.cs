@@ -2,9 +2,10 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
-public class CalendarSceneTests : SceneTest
+public class CalendarSceneTests : HomeScreenTest
 {
 	static CalendarEventStoreData.EventData Event(string name, int day, bool weekly = false)
 	{
@@ -15,13 +16,19 @@ public class CalendarSceneTests : SceneTest
 
 	static CalendarEventStoreData.EventData[] Stored { get { return JsonUtility.FromJson<CalendarEventStoreData>(System.IO.File.ReadAllText(Application.persistentDataPath + "/Calendar/CalendarEventStoreData.ces")).eventList.ToArray(); } }
 
-	// What the scene file holds: the object names the concierge finds, the form's four time drums and two switches,
-	// the stamp pages, the calendar grid's size, the stamp settings' lists and tabs.
+	// What the scene file holds: the object names the concierge finds, the three pages side by side (the calendar, the
+	// stamp settings, the event form) with their back buttons, the form's four time drums and two switches, a second
+	// stamp viewer for the form, the stamp pages, a day cell's stamps, the calendar grid's size, the stamp settings'
+	// lists and tabs.
 	internal static void Wire(GameObject root)
 	{
 		var scene = root.GetComponent<CalendarScene>();
 		scene.calendarViewer.gameObject.name = "CalendarView";
+		var main = root.GetComponentInChildren<CalendarMainUI>();
+		var settings = root.GetComponentInChildren<CalendarStampSettingUI>();
 		var form = root.GetComponentInChildren<CalendarEventSettingUI>();
+		foreach (var page in new Component[] { main, settings, form }) page.transform.SetParent(root.transform, false);
+		form.eventViewer.transform.SetParent(main.transform, false);
 		form.gameObject.name = "EventSettingUI";
 		scene.calendarEventSettingUI = form.gameObject;
 		form.startTimeHour = Drum(form.gameObject, "startHour", 24);
@@ -35,17 +42,34 @@ public class CalendarSceneTests : SceneTest
 		form.endDateButton.endMinute = form.endTimeMinute;
 		form.everyWeekButton = Add<CalendarEventYesNoToggle>(form.gameObject, "everyWeek");
 		form.everyWeekButton.startHour = null;
-		scene.stampViewer.stampLists = Enumerable.Range(0, 4).Select(i => Add<RectTransform>(scene.stampViewer.gameObject, "page" + i)).ToArray();
+		scene.stampViewerForEdit = form.stampViewer = Add<StampViewer>(form.gameObject, "stampViewerForEdit");
+		foreach (var viewer in new[] { scene.stampViewer, scene.stampViewerForEdit }) viewer.stampLists = Enumerable.Range(0, 4).Select(i => Add<RectTransform>(viewer.gameObject, "page" + i)).ToArray();
 		scene.stampViewer.dropArea.viewerRect.sizeDelta = new Vector2(720f, 600f);
-		var settings = root.GetComponentInChildren<CalendarStampSettingUI>();
+		var cell = scene.calendarViewer.monthItem.dayItemPrefab.AddComponent<CalendarDayItem>();
+		cell.stampImages = Enumerable.Range(0, 3).Select(i => Add<RawImage>(cell.gameObject, "stamp" + i)).ToArray();
 		settings.stampEditList = Enumerable.Range(0, 4).Select(i => { var l = Add<StampEditList>(settings.gameObject, "list" + i); l.stampListIndex = i; return l; }).ToArray();
 		settings.stampEditListTab = Enumerable.Range(0, 4).Select(i => Add<StampEditListTab>(settings.gameObject, "tab" + i)).ToArray();
+		var tween = scene.stampViewer.UITweenManager;
+		tween.mainUI = (RectTransform)main.transform;
+		tween.stampSettingUI = (RectTransform)settings.transform;
+		tween.eventSettingUI = (RectTransform)form.transform;
+		tween.stampView = (RectTransform)scene.stampViewer.transform;
+		tween.stampViewForEdit = (RectTransform)scene.stampViewerForEdit.transform;
+		tween.stampList = scene.stampViewer.stampLists;
+		tween.stampListForEdit = scene.stampViewerForEdit.stampLists;
+		tween.stampEditList = settings.stampEditList.Select(l => (RectTransform)l.transform).ToArray();
+		foreach (var back in new[] { main.backObject, settings.backObject, form.backObject }) SceneFiles.Back(back);
 	}
 
-	static CalendarScene Open()
+	/// <summary>Home at that hour, then the menu's カレンダー.</summary>
+	static CalendarScene Open(int hour = 12)
 	{
-		Boot();
-		Load("Calendar");
+		Home(hour);
+		Tap("カレンダー");
+		WaitLoaded();
+		Assert.Equal("Calendar", Scene);
+		Assert.DoesNotContain("続ける", Showing());
+		Tap("OK"); // the first visit's guide
 		return GameObject.Find("Calendar").GetComponent<CalendarScene>();
 	}
 
@@ -59,7 +83,7 @@ public class CalendarSceneTests : SceneTest
 		return null;
 	}
 
-	static PointerEventData Pointer(float dx = 0f) { return new PointerEventData(null) { delta = new Vector2(dx, 0f) }; }
+	static PointerEventData Pointer(float dx = 0f, float dy = 0f) { return new PointerEventData(null) { delta = new Vector2(dx, dy) }; }
 
 	/// <summary>Drags a stamp of the open viewer and lets it go over the cell of the shown row (0-4) and weekday
 	/// (with the stand-in's camera the drop area's grid spans x 720-1440 and y 960 downwards, 120 a row).</summary>
@@ -73,7 +97,7 @@ public class CalendarSceneTests : SceneTest
 		Player.Frame();
 	}
 
-	static CalendarEventSettingUI Form { get { return GameObject.Find("EventSettingUI").GetComponent<CalendarEventSettingUI>(); } }
+	static CalendarEventSettingUI Form { get { return GameObject.Find("Calendar").GetComponentInChildren<CalendarEventSettingUI>(true); } }
 
 	static void SetTimes(int startHour, int startMinute, int endHour, int endMinute)
 	{
@@ -85,13 +109,19 @@ public class CalendarSceneTests : SceneTest
 		Player.Frame();
 	}
 
+	/// <summary>The back key, then the page's slide.</summary>
+	static void BackKey()
+	{
+		Input.PressKey(KeyCode.Escape);
+		Player.Run(0.5f);
+	}
+
 	[Fact]
-	public void TheCalendarOpensOnTodayShowsTheDaysEventsAndBrowsesWeeksAndMonths()
+	public void TheCalendarOpensOnTodayShowsTheDaysEventsBrowsesWeeksAndMonthsAndTheBackKeyGoesHome()
 	{
 		Event("会議", 11);
 		Event("ジム", 7, true);
 		Open();
-		Assert.Equal("Calendar", Scene);
 		Assert.Contains("2026", Showing());
 		Assert.Contains("12月", Showing());
 		Assert.Contains("会議", Showing());
@@ -116,7 +146,7 @@ public class CalendarSceneTests : SceneTest
 		Assert.True(Player.RunUntil(() => Showing().Contains("12月"), 3f));
 		Assert.Contains("会議", Showing());
 
-		GameObject.Find("Calendar").GetComponentInChildren<CalendarMainUI>().OnBack();
+		BackKey();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}
@@ -125,9 +155,10 @@ public class CalendarSceneTests : SceneTest
 	public void AnEventIsAddedWithTheFormRefusedWhenItEndsBeforeItStartsThenEditedAndDeleted()
 	{
 		var scene = Open();
+		var main = scene.gameObject.GetComponentInChildren<CalendarMainUI>();
 		Day(12, 24).OnClick();
-		scene.gameObject.GetComponentInChildren<CalendarMainUI>().OnAdd();
-		Player.Frame();
+		main.OnAdd();
+		Player.Run(0.5f);
 		Form.inputField.text = "旅行";
 		Form.endDateButton.OnClickNO();
 		SetTimes(10, 30, 9, 0);
@@ -138,37 +169,60 @@ public class CalendarSceneTests : SceneTest
 
 		SetTimes(10, 30, 11, 0);
 		Form.OnSave();
-		Player.Frame();
+		Player.Run(0.5f);
 		var saved = Assert.Single(Stored);
 		Assert.Equal(("旅行", 24, false, 10, 30, 11, 0), (saved.name, saved.day, saved.isEndDate, saved.startDateTimeHour, saved.startDateTimeMinute, saved.endDateTimeHour, saved.endDateTimeMinute));
 		Assert.Contains("10:30", Showing());
 
 		scene.gameObject.GetComponentInChildren<CalendarEventItem>().OpenEventSettingUI();
-		Player.Frame();
+		Player.Run(0.5f);
 		Assert.Equal("旅行", Form.inputField.text);
 		Form.inputField.text = "";
 		Form.OnSave();
-		Player.Frame();
+		Player.Run(0.5f);
 		Assert.Equal(saved.ID, Assert.Single(Stored).ID);
 		Assert.Equal("新規イベント", Stored[0].name);
 		Assert.Contains("新規イベント", Showing());
+
+		// the back key leaves the unchanged form for the calendar
+		scene.gameObject.GetComponentInChildren<CalendarEventItem>().OpenEventSettingUI();
+		Player.Run(0.5f);
+		Assert.False(main.gameObject.activeInHierarchy);
+		BackKey();
+		Assert.False(Form.gameObject.activeInHierarchy);
+		Assert.True(main.gameObject.activeInHierarchy);
 
 		scene.gameObject.GetComponentInChildren<CalendarEventItem>().OpenEventSettingUI();
 		Form.OnDelete();
 		Tap("はい");
 		Assert.Empty(Stored);
 		Assert.DoesNotContain("新規イベント", Showing());
+		Player.Run(0.5f);
+		main.OnBack();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
 	}
 
 	[Fact]
-	public void AStampDroppedOnADayBecomesAnEventAtTheNextHourUpToTenADay()
+	public void StampPagesTurnAndAStampDroppedOnADayBecomesAnAllDayEventShownThereUpToTenADay()
 	{
-		DateTimeEx.Now = new DateTime(2026, 12, 11, 23, 30, 0);
-		var scene = Open();
+		var scene = Open(23);
+		var pages = scene.stampViewer.stampLists;
+		scene.stampViewer.ChangeList(true);
+		Player.Run(0.2f);
+		scene.stampViewer.ChangeList(true);
+		Player.Run(0.2f);
+		Assert.Equal(0f, pages[2].anchoredPosition.x);
+		Assert.NotEqual(0f, pages[1].anchoredPosition.x);
+		scene.stampViewer.ChangeList(false);
+		Player.Run(0.2f);
+		Assert.Equal(0f, pages[1].anchoredPosition.x);
+
 		DropStamp(scene, 1, 1, 5);
 		var ev = Assert.Single(Stored);
-		Assert.Equal(("仕事", 1, 11, false, 23), (ev.name, ev.iconID, ev.day, ev.isEndDate, ev.startDateTimeHour));
+		Assert.Equal(("仕事", 1, 11, true, 23), (ev.name, ev.iconID, ev.day, ev.isEndDate, ev.startDateTimeHour));
 		Assert.Contains("仕事", Showing());
+		Assert.Equal(scene.stampViewer.GetStamp(1).iconImage.texture, Day(12, 11).stampImages[0].texture);
 
 		DropStamp(scene, 2, 3, 0);
 		Assert.Equal(new DateTime(2026, 12, 20), Month.SelectedDay);
@@ -181,67 +235,94 @@ public class CalendarSceneTests : SceneTest
 	}
 
 	[Fact]
-	public void AnEventsIconIsChosenFromTheStampsAndTheEventIsHiddenAndShownOnTheCalendar()
+	public void AnEventsIconIsChosenFromTheFormsStampsAndTheEventIsHiddenAndShownOnTheCalendar()
 	{
 		var scene = Open();
 		scene.gameObject.GetComponentInChildren<CalendarMainUI>().OnAdd();
+		Player.Run(0.5f);
 		Form.OnClickIcon();
-		StampListItem stamp = scene.stampViewer.GetStamp(2 * 24 + 3);
+		StampListItem stamp = scene.stampViewerForEdit.GetStamp(2 * 24 + 3);
 		stamp.OnClick();
 		Assert.Equal("stamp_2_03", Form.iconImage.texture.name);
 		Form.OnSave();
 		Player.Frame();
 		Assert.Equal(51, Assert.Single(Stored).iconID);
+		Assert.Equal("stamp_2_03", Day(12, 11).stampImages[0].texture.name);
 
 		var item = scene.gameObject.GetComponentInChildren<CalendarEventItem>();
 		Assert.Equal(stamp.iconImage.color, item.stampIconImage.color);
 		item.ChangeVisibleOnCalendar();
 		Assert.False(Stored[0].isVisibleOnCalendar);
 		Assert.NotEqual(stamp.iconImage.color, item.stampIconImage.color);
+		Assert.Null(Day(12, 11).stampImages[0].texture);
 		item.ChangeVisibleOnCalendar();
 		Assert.True(Stored[0].isVisibleOnCalendar);
+		Assert.Equal("stamp_2_03", Day(12, 11).stampImages[0].texture.name);
 	}
 
 	[Fact]
-	public void RenamedStampsAreSavedAndNameTheEventsTheyMake()
+	public void RenamedStampsAreSavedAndNameTheEventsTheyMakeAndTheBackKeyLeavesTheSettings()
 	{
 		var scene = Open();
-		scene.gameObject.GetComponentInChildren<CalendarMainUI>().OnStampSetting();
+		var main = scene.gameObject.GetComponentInChildren<CalendarMainUI>();
+		main.OnStampSetting();
+		Player.Run(0.5f);
 		var settings = scene.gameObject.GetComponentInChildren<CalendarStampSettingUI>();
 		var item = settings.stampEditList[0].stampEditListItemList[1];
 		Assert.Equal("仕事", item.Name);
 		item.inputField.text = "出勤";
 		settings.OnSave();
+		Player.Run(0.5f);
 		Assert.Equal("出勤", Save.StampList1Names[1]);
 
 		DropStamp(scene, 1, 1, 5);
 		Assert.Equal("出勤", Assert.Single(Stored).name);
+
+		main.OnStampSetting();
+		Player.Run(0.5f);
+		BackKey();
+		Assert.False(settings.gameObject.activeInHierarchy);
+		Assert.True(main.IsOpen);
+		Assert.Equal("Calendar", Scene);
 	}
 
 	[Fact]
-	public void AnEventPassedOnByTheConciergeOpensInTheFormAndIsSavedInPlace()
+	public void AnEventEditedFromTheConciergeOpensInTheFormOnItsMonthAndIsSavedInPlace()
 	{
 		var weekly = Event("ジム", 7, true);
-		Boot();
-		// as ConciergeManager does for the next event: a weekly one is a copy dated on its next day
-		var next = weekly.Clone();
-		next.day = 14;
-		Singleton<ActionStoreSystem>.Instance.PushAction("EditEventByConcierge", delegate
-		{
-			GameObject.Find("CalendarView").GetComponent<CalendarViewer>().SetDay(new DateTime(next.year, next.month, next.day), true);
-			GameObject objectEventSettingUI = GameObject.Find("EventSettingUI");
-			objectEventSettingUI.SetActive(true);
-			objectEventSettingUI.GetComponent<CalendarEventSettingUI>().Open(next.year, next.month, next.day, next);
-		});
-		Load("Calendar");
+		Home(12, wire: _ => Save.CharacterData.NowRelationLevel = 2);
+		// on the last day of the year (the wake alarm missed meanwhile is closed) the weekly event comes next on 4 January
+		DateTimeEx.Now = new DateTime(2026, 12, 31, 12, 0, 0);
+		Player.Frame();
+		Tap("OK");
+		Part<ConciergeManager>().StartupConcierge(true);
+		Player.Frame();
+		Choose("カレンダー");
+		Choose("これからの予定");
+		Assert.StartsWith("2027年1月4日", Says);
+		Player.Run(2.5f);
+		Choose("予定を編集する");
+		TapTalk();
+		WaitLoaded();
+		Assert.Equal("Calendar", Scene);
+		Assert.DoesNotContain("続ける", Showing());
 
 		Assert.Equal("ジム", Form.inputField.text);
-		Assert.Equal(new DateTime(2026, 12, 14), Month.SelectedDay);
+		Assert.Equal(new DateTime(2027, 1, 4), Month.SelectedDay);
+		Assert.Contains("2027", Showing());
 		Form.inputField.text = "ヨガ";
 		Form.OnSave();
 		Player.Frame();
 		var saved = Assert.Single(Stored);
-		Assert.Equal(("ヨガ", true), (saved.name, saved.isRepeatEveryWeek));
+		Assert.Equal((weekly.ID, "ヨガ", true), (saved.ID, saved.name, saved.isRepeatEveryWeek));
 		Assert.Contains("ヨガ", Showing());
+
+		// the rows dragged a week on still follow January
+		Month.OnDragStart(Pointer(0f, 10f));
+		foreach (float dy in new[] { 100f, 0f, 0f, 0f, 0f, 0f }) Month.OnDrag(Pointer(0f, dy));
+		Month.OnDragEnd(Pointer());
+		Player.Run(1f);
+		Assert.Contains("1月", Showing());
+		Assert.NotNull(Day(2, 13));
 	}
 }

@@ -18,21 +18,4 @@ public class CalendarTests : AppTest
 		Assert.Equal(30, events[0].startDateTimeMinute);
 		Assert.Empty(Singleton<CalendarSystem>.Instance.GetNormalEvent(new DateTime(2026, 12, 21)));
 	}
-
-	[Fact]
-	public void AnEventWithTheSameIdReplacesTheOldOneAndRemoveDeletesIt()
-	{
-		var ev = CalendarEventStoreData.EventData.Create("旅行", 0, false, 2026, 12, 24, 8, 0, 9, 0, false);
-		CalendarSystem calendar = Singleton<CalendarSystem>.Instance;
-		calendar.AddEvent(ev);
-		var edited = ev.Clone();
-		edited.ID = ev.ID;
-		edited.name = "旅行（変更）";
-		calendar.AddEvent(edited);
-
-		Assert.Equal(new[] { "旅行（変更）" }, calendar.GetNormalEvent(new DateTime(2026, 12, 24)).ConvertAll(e => e.name));
-		Assert.True(calendar.RemoveEvent(ev.ID));
-		Singleton<CalendarSystem>.CreateInstance();
-		Assert.Empty(Singleton<CalendarSystem>.Instance.GetNormalEvent(new DateTime(2026, 12, 24)));
-	}
 }

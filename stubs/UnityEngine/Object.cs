@@ -112,6 +112,13 @@ namespace UnityEngine
 					if (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) || f.Name == "gameObjectRef") continue;
 					object v = f.GetValue(from);
 					if (v is Object o && map.TryGetValue(o, out var mapped)) v = mapped;
+					else if (v is Object[] array)
+					{
+						// an array of references is the clone's own, its members within the copy mapped as Unity does
+						array = (Object[])array.Clone();
+						for (int i = 0; i < array.Length; i++) if (!ReferenceEquals(array[i], null) && map.TryGetValue(array[i], out var m)) array[i] = m;
+						v = array;
+					}
 					f.SetValue(to, v);
 				}
 			}
