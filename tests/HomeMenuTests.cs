@@ -100,21 +100,23 @@ public class HomeMenuTests : HomeScreenTest
 	}
 
 	[Fact]
-	public void TheMenuOpensTheOtherScreensAmongThemTheOptions()
+	public void EachLabelOfTheMenuOpensItsScreenAndTheBackKeyReturnsHome()
 	{
 		Home(12);
 		Assert.Contains("Lv.0", Showing());
-		Tap("オプション");
-		WaitLoaded();
-		Assert.Equal("Option", Scene);
-		Assert.DoesNotContain("続ける", Showing());
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
-		WaitLoaded();
-		Assert.Equal("Game", Scene);
-
-		Tap("カレンダー");
-		WaitLoaded();
-		Assert.Equal("Calendar", Scene);
+		// A screen's first visit shows its tip, which the user closes.
+		foreach (var (label, scene, tip) in new[] { ("アラーム", "AlarmSettings", true), ("カレンダー", "Calendar", true), ("メモ", "Memo", false), ("クローゼット", "Closet", true),
+			("ショップ", "Shop", true), ("カメラ", "CameraMode", true), ("アルバム", "Album", false), ("オプション", "Option", false) })
+		{
+			Tap(label);
+			WaitLoaded();
+			Assert.Equal(scene, Scene);
+			if (tip) Tap("OK");
+			Assert.DoesNotContain("続ける", Showing());
+			Input.PressKey(KeyCode.Escape);
+			Player.Frame();
+			WaitLoaded();
+			Assert.Equal("Game", Scene);
+		}
 	}
 }
