@@ -159,9 +159,10 @@ public class TutorialTests : HomeScreenTest
 		Assert.Equal(1, Save.CharacterData.RelationLevel);
 		Assert.True(SingletonMono<TutorialSystem>.Instance.IsTutorial);
 
-		// back from the shop (its header's back button): the last talk at home ends the tutorial
-		Load("Shop");
-		GameObject.Find("Shop").AddComponent<ShopHeader>().OnBack();
+		// to the shop from the menu and back (its header's back button): the last talk at home ends the tutorial
+		Tap("ショップ");
+		Arrives("Shop");
+		Object.FindObjectOfType<ShopHeader>().OnBack();
 		Arrives("Game");
 		Says("ショップ、見てくれた？これで説明はおしまい。これからよろしくね。");
 		Assert.False(SingletonMono<TutorialSystem>.Instance.IsTutorial);
