@@ -133,7 +133,7 @@ public class ShopTests : HomeScreenTest
 	}
 
 	[Fact]
-	public void MoneyOnlyProductsStayHiddenWhileBillingIsUnpaid()
+	public void MoneyOnlyProductsStayHiddenAndRestoringFailsWhileBillingIsUnpaid()
 	{
 		Open(coins: 5000, relationLevel: 3);
 		ClosetTests.Tab("ボイス");
@@ -142,5 +142,16 @@ public class ShopTests : HomeScreenTest
 		Select("甘えんぼボイス");
 		Shop.Purchase();
 		Assert.Equal(new[] { true, true, false }, Rows.Select(r => r.activeSelf));
+
+		// restoring purchases (options) fails: the store has nothing bought
+		Shop.GetComponentInChildren<ShopHeader>().OnBack();
+		WaitLoaded();
+		Tap("オプション");
+		WaitLoaded();
+		var config = Object.FindObjectOfType<ConfigPage>();
+		Assert.True(Get<GameObject>(config, "restoreButton").activeSelf);
+		config.OnClickRestoraion();
+		Assert.Contains("購入品の復元に失敗しました", Showing());
+		Assert.False(Save.ProductData.HasProduct(6));
 	}
 }
