@@ -50,7 +50,7 @@ public class TutorialTests : HomeScreenTest
 	const string AlarmTip = "起きたい時間と曜日を設定しましょう。\nシチュエーションアラームでは予定に合わせたアラームも設定できます。";
 	static TutorialTalk Talk { get { return Object.FindObjectOfType<TutorialTalk>(); } }
 
-	static void Says(string line)
+	static new void Says(string line)
 	{
 		Assert.True(Player.RunUntil(() => Showing().Contains(line), 20f), line);
 	}
