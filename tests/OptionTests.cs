@@ -9,8 +9,8 @@ public class OptionTests : HomeScreenTest
 {
 
 	// What the Option scene file holds: the settings page with its two sounds, its sliders and switches calling its
-	// handlers (a switch also its sound), the about and developer pages, the profile page with its form, the back
-	// buttons' images, and every page off the screen while slid out.
+	// handlers (a switch also its sound), the about and developer pages, the three pages' tabs, the profile page with
+	// its form, the back buttons' images, and every page off the screen while slid out.
 	internal static void Wire(GameObject root)
 	{
 		var config = Add<ConfigPage>(root, "config");
@@ -32,11 +32,22 @@ public class OptionTests : HomeScreenTest
 		var about = aboutRect.gameObject.AddComponent<AboutPage>();
 		Set(about, "tabTarget", aboutRect);
 		Set(about, "soundSe", new[] { Add<SoundSe>(root, "ok"), Add<SoundSe>(root, "cancel") });
-		Add<DevelopmentPage>(root, "development");
+		var development = Add<DevelopmentPage>(root, "development");
 		Add<ItemPage>(root, "item");
 		Add<DisplayText>(about.gameObject, "terms");
 		var profile = Add<UserMaking>(root, "profile");
 		Set(profile, "inputSaves", FirstRunSceneFiles.ProfileForm(profile));
+		// the tabs of the settings, about and developer pages: a switch each in one group, the settings' on
+		var tabs = Add<ToggleGroup>(root, "tabs");
+		foreach (var page in new OptionPage[] { config, about, development })
+		{
+			var tab = Add<OptionTab>(tabs.gameObject, "tab");
+			Set(tab, "optionPage", page);
+			var toggle = tab.gameObject.AddComponent<Toggle>();
+			toggle.isOn = page == config;
+			toggle.group = tabs;
+			toggle.onValueChanged.AddListener(tab.OnValueChanged);
+		}
 		SceneFiles.Back(Get<GameObject>(root.GetComponent<OptionScene>(), "backObject"));
 		foreach (var page in root.GetComponentsInChildren<OptionPage>(true))
 		{
@@ -51,6 +62,13 @@ public class OptionTests : HomeScreenTest
 		Tap("オプション");
 		WaitLoaded();
 		return Object.FindObjectOfType<ConfigPage>();
+	}
+
+	/// <summary>Taps the tab of that page.</summary>
+	static void Tab(OptionPage page)
+	{
+		Object.FindObjectsOfType<OptionTab>().Single(t => Get<OptionPage>(t, "optionPage") == page).GetComponent<Toggle>().isOn = true;
+		Player.Frame();
 	}
 
 	static void Leave()
@@ -139,7 +157,7 @@ public class OptionTests : HomeScreenTest
 		development.OnClickHexaUrl();
 		// a sub page of the about tab, back by the back key to the about page with its text scrolled back to the top
 		var about = Object.FindObjectOfType<AboutPage>();
-		about.Enable(PageAnimator.FadeType.Immidiate);
+		Tab(about);
 		about.OnClick();
 		var item = Object.FindObjectOfType<ItemPage>();
 		item.OnClick();
@@ -153,6 +171,13 @@ public class OptionTests : HomeScreenTest
 		Assert.Equal("Option", Scene);
 		Assert.Equal(new[] { "market://details?id=com.example.memoapp", "http://studio.example", "https://twitter.com/example_studio",
 			"https://line.me/R/ti/p/%40LINE_ACCOUNT_ID", "http://developer.example/" }, Application.OpenedURLs);
+		// the developer page's tab; its back key goes home
+		Tab(development);
+		Assert.False(Get<Animator>(about, "animator").GetBool("IsEnable"));
+		Input.PressKey(KeyCode.Escape);
+		Player.Frame();
+		WaitLoaded();
+		Assert.Equal("Game", Scene);
 	}
 
 	[Fact]
