@@ -100,13 +100,6 @@ public class AlarmTests : HomeScreenTest
 		Tap("OK");
 	}
 
-	/// <summary>The phone's back key.</summary>
-	static void BackKey()
-	{
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
-	}
-
 	/// <summary>The alarms the phone holds now: "id y/M/d H:m" of each SetAlarm after the last clearing.</summary>
 	static List<string> PhoneAlarms()
 	{

@@ -109,13 +109,6 @@ public class CalendarSceneTests : HomeScreenTest
 		Player.Frame();
 	}
 
-	/// <summary>The back key, then the page's slide.</summary>
-	static void BackKey()
-	{
-		Input.PressKey(KeyCode.Escape);
-		Player.Run(0.5f);
-	}
-
 	[Fact]
 	public void TheCalendarOpensOnTodayShowsTheDaysEventsBrowsesWeeksAndMonthsAndTheBackKeyGoesHome()
 	{
@@ -189,6 +182,7 @@ public class CalendarSceneTests : HomeScreenTest
 		Player.Run(0.5f);
 		Assert.False(main.gameObject.activeInHierarchy);
 		BackKey();
+		Player.Run(0.5f);	// the page slides out
 		Assert.False(Form.gameObject.activeInHierarchy);
 		Assert.True(main.gameObject.activeInHierarchy);
 
@@ -281,6 +275,7 @@ public class CalendarSceneTests : HomeScreenTest
 		main.OnStampSetting();
 		Player.Run(0.5f);
 		BackKey();
+		Player.Run(0.5f);	// the page slides out
 		Assert.False(settings.gameObject.activeInHierarchy);
 		Assert.True(main.IsOpen);
 		Assert.Equal("Calendar", Scene);

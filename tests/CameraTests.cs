@@ -18,13 +18,6 @@ public abstract class PhotoTest : HomeScreenTest
 		if (firstVisit) Tap("OK");
 		return GameObject.Find("CameraMode").GetComponent<CameraModeScene>();
 	}
-
-	/// <summary>The back key on the screen's back button.</summary>
-	protected static void BackKey()
-	{
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
-	}
 }
 
 public class CameraTests : PhotoTest

@@ -109,8 +109,7 @@ public class ClosetTests : HomeScreenTest
 		Tab("スキン");
 		Pick(1);
 
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
+		BackKey();
 		Assert.Contains("変更を破棄して<br>画面を移動します<br>本当によろしいですか？", Showing());
 		Tap("いいえ");
 		Assert.Equal("Closet", Scene);

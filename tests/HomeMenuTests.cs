@@ -113,8 +113,7 @@ public class HomeMenuTests : HomeScreenTest
 			Assert.Equal(scene, Scene);
 			if (tip) Tap("OK");
 			Assert.DoesNotContain("続ける", Showing());
-			Input.PressKey(KeyCode.Escape);
-			Player.Frame();
+			BackKey();
 			WaitLoaded();
 			Assert.Equal("Game", Scene);
 		}

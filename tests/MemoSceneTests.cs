@@ -65,13 +65,6 @@ public class MemoSceneTests : HomeScreenTest
 		return GameObject.Find("Memo").GetComponentInChildren<MemoUI>();
 	}
 
-	/// <summary>The phone's back key.</summary>
-	static void BackKey()
-	{
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
-	}
-
 	static MemoListItem Item(MemoUI ui, string name) { return ui.GetComponentsInChildren<MemoListItem>().Single(i => i.nameText.text == name); }
 
 	/// <summary>Taps the memo text, types on the keyboard that opens and closes it.</summary>

@@ -102,8 +102,7 @@ public class OptionTests : HomeScreenTest
 		items[2].GetComponentInChildren<Toggle>().isOn = true;
 		items[2].OnClick(true);
 		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip != null && a.clip.name.Contains("Electricity_falling_day"));
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
+		BackKey();
 		Assert.Contains("電気が落ちる日", Showing());
 		Player.Run(1f);
 		Assert.Equal("Option", Scene);
@@ -163,8 +162,7 @@ public class OptionTests : HomeScreenTest
 		item.OnClick();
 		var text = Get<RectTransform>(Object.FindObjectOfType<DisplayText>(), "content");
 		text.anchoredPosition = new Vector2(0f, 500f);
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
+		BackKey();
 		Assert.Equal(0f, text.anchoredPosition.y);
 		Assert.True(Get<Animator>(about, "animator").GetBool("IsEnable"));
 		Player.Run(1f);
@@ -174,8 +172,7 @@ public class OptionTests : HomeScreenTest
 		// the developer page's tab; its back key goes home
 		Tab(development);
 		Assert.False(Get<Animator>(about, "animator").GetBool("IsEnable"));
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
+		BackKey();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}

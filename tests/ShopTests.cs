@@ -84,8 +84,7 @@ public class ShopTests : HomeScreenTest
 		Assert.Contains("Lv.2", Showing());
 		Assert.Contains("700", Showing());
 		Assert.DoesNotContain("続ける", Showing());
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
+		BackKey();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 

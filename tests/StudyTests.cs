@@ -156,13 +156,11 @@ public class StudyTests : SceneTest
 		math.OnClick();
 		var pages = root.GetComponentInChildren<StudyPageController>();
 		Assert.IsType<StudyCheckPage>(pages.NowPage);
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
+		BackKey();
 		Assert.IsType<StudySelectPage>(pages.NowPage);
 		Player.Run(1f);
 		Assert.Equal("Study", Scene);
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
+		BackKey();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 		Assert.Equal(DateTime.MinValue, Save.UserData.StudyChangeTime);

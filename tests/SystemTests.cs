@@ -120,14 +120,12 @@ public class SystemTests : AppTest
 		var cover = new GameObject("cover").AddComponent<Image>();
 		cover.transform.position = Get<GameObject>(UnityEngine.Object.FindObjectOfType<AlarmHeader>(), "backObject").transform.position;
 
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
+		BackKey();
 		Assert.False(SingletonMono<LoadSystem>.Instance.IsLoadingUI);
 
 		UnityEngine.Object.Destroy(cover.gameObject);
 		Player.Frame();
-		Input.PressKey(KeyCode.Escape);
-		Player.Frame();
+		BackKey();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}

@@ -107,8 +107,7 @@ public class TutorialTests : HomeScreenTest
 		Arrives("AlarmSettings");
 		Assert.DoesNotContain("続ける", Showing());
 		Assert.DoesNotContain(AlarmTip, Showing());
-		Input.PressKey(KeyCode.Escape);	// the back key
-		Player.Frame();
+		BackKey();
 		Says("アラーム、設定できたね。");
 		TapScreen(TutorialSystem.TutoState.ForSei1);
 		TapScreen(TutorialSystem.TutoState.Calender);
@@ -209,9 +208,7 @@ public class TutorialTests : HomeScreenTest
 	[Fact]
 	public void AnExtraTutorialIsShownOnTheFirstVisitAfterTheTutorialOnly()
 	{
-		Boot();
-		Save.TutorialState = TutorialSystem.TutoState.End;
-		Load("Game");
+		Home(12);
 		Tap("アラーム");
 		WaitLoaded();
 		Assert.Contains(AlarmTip, Showing());
