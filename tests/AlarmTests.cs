@@ -76,7 +76,7 @@ public class AlarmTests : HomeScreenTest
 			tab.group = controller.tab1Toggle.group ?? Add<ToggleGroup>(root, "tabs");
 		}
 		var header = Add<AlarmHeader>(root, "header");
-		SceneFiles.Back(Get<GameObject>(header, "backObject"));
+		SceneFiles.Back(Get<GameObject>(header, "backObject"), header.OnBack);
 		Get<UnityEvent>(header, "onBack").AddListener(controller.OnBack);
 	}
 
@@ -373,7 +373,7 @@ public class AlarmTests : HomeScreenTest
 	static void BackHome(bool key = false)
 	{
 		if (key) BackKey();
-		else UnityEngine.Object.FindObjectOfType<AlarmHeader>().OnBack();
+		else Click(Get<GameObject>(UnityEngine.Object.FindObjectOfType<AlarmHeader>(), "backObject"));
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}

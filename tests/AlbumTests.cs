@@ -52,9 +52,9 @@ public class AlbumTests : PhotoTest
 		items[1].nameText.text = "最後の進化";
 		items[1].needRelationLevel = 12;
 		Sounds(root);
-		SceneFiles.Back(Get<GameObject>(scene, "backObject"));
-		SceneFiles.Back(Get<GameObject>(detail, "backObject"));
-		SceneFiles.Back(Get<GameObject>(letterUI, "backObject"));
+		SceneFiles.Back(Get<GameObject>(scene, "backObject"), scene.OnChangeScene);
+		SceneFiles.Back(Get<GameObject>(detail, "backObject"), detail.Disable);
+		SceneFiles.Back(Get<GameObject>(letterUI, "backObject"), letterUI.Close);
 		// The letter page lies a screen to the right until it slides in: its back button is not over the album's.
 		page.position += new Vector3(Screen.width, 0f, 0f);
 	}
@@ -62,7 +62,8 @@ public class AlbumTests : PhotoTest
 	// The reminiscence's scene file: its back button's image.
 	internal static void Reminiscence(GameObject root)
 	{
-		SceneFiles.Back(Get<GameObject>(root.GetComponent<ReminiscenceScene>(), "backObject"));
+		var scene = root.GetComponent<ReminiscenceScene>();
+		SceneFiles.Back(Get<GameObject>(scene, "backObject"), scene.OnBack);
 	}
 
 	/// <summary>Each empty sound list of the object's components gets three sounds.</summary>
@@ -177,7 +178,7 @@ public class AlbumTests : PhotoTest
 		Assert.Equal(Screen.width, letters[2].letterUI.UITweenManager.letterUI.anchoredPosition.x);
 		WaitLoaded();
 		Assert.Equal("Album", Scene);
-		scene.OnChangeScene();
+		Click(Get<GameObject>(scene, "backObject"));
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 		Restart();

@@ -58,7 +58,9 @@ public class CalendarSceneTests : HomeScreenTest
 		tween.stampList = scene.stampViewer.stampLists;
 		tween.stampListForEdit = scene.stampViewerForEdit.stampLists;
 		tween.stampEditList = settings.stampEditList.Select(l => (RectTransform)l.transform).ToArray();
-		foreach (var back in new[] { main.backObject, settings.backObject, form.backObject }) SceneFiles.Back(back);
+		SceneFiles.Back(main.backObject, main.OnBack);
+		SceneFiles.Back(settings.backObject, settings.OnBack);
+		SceneFiles.Back(form.backObject, form.OnBack);
 	}
 
 	/// <summary>Home at that hour, then the menu's カレンダー.</summary>
@@ -187,12 +189,13 @@ public class CalendarSceneTests : HomeScreenTest
 		Assert.True(main.gameObject.activeInHierarchy);
 
 		scene.gameObject.GetComponentInChildren<CalendarEventItem>().OpenEventSettingUI();
+		Player.Run(0.5f);	// the page slides in
 		Form.OnDelete();
 		Tap("はい");
 		Assert.Empty(Stored);
 		Assert.DoesNotContain("新規イベント", Showing());
 		Player.Run(0.5f);
-		main.OnBack();
+		Click(main.backObject);
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}

@@ -40,8 +40,8 @@ public class CameraTests : PhotoTest
 		}
 		Set(c.faceList, "items", new[] { Add<Toggle>(c.faceList.gameObject, "face0"), Add<Toggle>(c.faceList.gameObject, "face1") });
 		c.lookAt.lookCenterObj.position = new Vector3(540f, 1200f, 0f);
-		SceneFiles.Back(scene.backObject);
-		SceneFiles.Back(scene.backObject2);
+		SceneFiles.Back(scene.backObject, scene.OnBack);
+		SceneFiles.Back(scene.backObject2, scene.FailedOrCancelSavePhoto);
 	}
 
 	static float Param(CameraModeScene scene, string id) { return scene.characterLoader.Model.Parameters.First(p => p.Id == id).Value; }
@@ -165,7 +165,7 @@ public class CameraTests : PhotoTest
 		Assert.False(scene.SaveCheckUIRootGameObject.activeSelf);
 
 		// The back button goes home.
-		scene.OnBack();
+		Click(scene.backObject);
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}

@@ -12,7 +12,8 @@ public class ClosetTests : HomeScreenTest
 	internal static void Wire(GameObject root)
 	{
 		Lists(root);
-		SceneFiles.Back(Get<GameObject>(Add<ClosetHeader>(root, "header"), "backObject"));
+		var header = Add<ClosetHeader>(root, "header");
+		SceneFiles.Back(Get<GameObject>(header, "backObject"), header.OnBack);
 		Add<ClosetAboutBonus>(root, "aboutBonus");
 	}
 
@@ -113,7 +114,7 @@ public class ClosetTests : HomeScreenTest
 		Assert.Contains("変更を破棄して<br>画面を移動します<br>本当によろしいですか？", Showing());
 		Tap("いいえ");
 		Assert.Equal("Closet", Scene);
-		Closet.GetComponentInChildren<ClosetHeader>().OnBack();
+		Click(Get<GameObject>(Closet.GetComponentInChildren<ClosetHeader>(), "backObject"));
 		Tap("はい");
 		WaitLoaded();
 		Assert.Equal("Game", Scene);

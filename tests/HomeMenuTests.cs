@@ -100,7 +100,7 @@ public class HomeMenuTests : HomeScreenTest
 	}
 
 	[Fact]
-	public void EachLabelOfTheMenuOpensItsScreenAndTheBackKeyReturnsHome()
+	public void EachLabelOfTheMenuOpensItsScreenAndTheBackKeyOrButtonReturnsHome()
 	{
 		Home(12);
 		Assert.Contains("Lv.0", Showing());
@@ -113,7 +113,9 @@ public class HomeMenuTests : HomeScreenTest
 			Assert.Equal(scene, Scene);
 			if (tip) Tap("OK");
 			Assert.DoesNotContain("続ける", Showing());
-			BackKey();
+			// the back button of the last, the back key of the others
+			if (scene == "Option") Click(Get<GameObject>(UnityEngine.Object.FindObjectOfType<OptionScene>(), "backObject"));
+			else BackKey();
 			WaitLoaded();
 			Assert.Equal("Game", Scene);
 		}

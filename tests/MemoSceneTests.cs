@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -48,9 +49,10 @@ public class MemoSceneTests : HomeScreenTest
 		var settings = Add<MemoSettingUI>(ui.gameObject, "setting");
 		Add<Button>(ui.gameObject, "settingButton").onClick.AddListener(settings.Open);
 		var backs = new[] { ui.backObject, edit.backObject, settings.backObject };
+		var onBacks = new UnityAction[] { ui.OnBack, edit.OnBack, settings.OnBack };
 		for (int i = 0; i < 3; i++)
 		{
-			SceneFiles.Back(backs[i]);
+			SceneFiles.Back(backs[i], onBacks[i]);
 			backs[i].transform.position += new Vector3(1080f * i, 0f, 0f);
 		}
 	}
@@ -111,7 +113,7 @@ public class MemoSceneTests : HomeScreenTest
 		Assert.Equal(Vector2.zero, ui.UITweenManager.MemoList3.anchorMin);
 		Assert.Equal(new[] { 2, 2, 0 }, new[] { ui.tab1Text, ui.tab2Text, ui.tab3Text }.Select(t => (int)t.GetComponent<SkinColor>().ColorTag));
 
-		ui.OnBack();
+		Click(ui.backObject);
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}
@@ -142,7 +144,7 @@ public class MemoSceneTests : HomeScreenTest
 
 		Item(ui, "牛乳￥").GetComponent<Button>().onClick.Invoke();
 		Player.Frame();
-		edit.OnBack();	// unchanged: back to the list at once
+		Click(edit.backObject);	// unchanged: back to the list at once
 		Player.Run(0.3f);
 		Assert.Equal(1f, ui.UITweenManager.EditUI.anchorMin.x);
 		Item(ui, "牛乳￥").GetComponent<Button>().onClick.Invoke();
@@ -232,7 +234,7 @@ public class MemoSceneTests : HomeScreenTest
 		Assert.Contains("20261211002電池", Files);
 
 		Setting();
-		settings.OnBack();	// unchanged: back to the list at once
+		Click(settings.backObject);	// unchanged: back to the list at once
 		Player.Run(0.3f);
 		Assert.Equal(1f, ui.UITweenManager.SettingUI.anchorMin.x);
 		Setting();

@@ -48,11 +48,12 @@ public class OptionTests : HomeScreenTest
 			toggle.group = tabs;
 			toggle.onValueChanged.AddListener(tab.OnValueChanged);
 		}
-		SceneFiles.Back(Get<GameObject>(root.GetComponent<OptionScene>(), "backObject"));
+		var scene = root.GetComponent<OptionScene>();
+		SceneFiles.Back(Get<GameObject>(scene, "backObject"), scene.OnChangeScene);
 		foreach (var page in root.GetComponentsInChildren<OptionPage>(true))
 		{
 			page.gameObject.AddComponent<SceneFiles.Slid>();
-			if (!(page is ConfigPage || page is UserMaking)) SceneFiles.Back(Get<GameObject>(page, "backObject"));
+			if (!(page is ConfigPage || page is UserMaking)) SceneFiles.Back(Get<GameObject>(page, "backObject"), page is ItemPage item ? item.OnBack : page is BGMPage bgm ? bgm.OnBack : scene.OnChangeScene);
 		}
 	}
 
@@ -73,7 +74,7 @@ public class OptionTests : HomeScreenTest
 
 	static void Leave()
 	{
-		Object.FindObjectOfType<OptionScene>().OnChangeScene();
+		Click(Get<GameObject>(Object.FindObjectOfType<OptionScene>(), "backObject"));
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}

@@ -54,10 +54,12 @@ static class SceneFiles
 		root.GetComponentInChildren<RewardDialog>(true).dialogObject.SetActive(false);
 	}
 
-	/// <summary>A back button's image, on top at its place in the header's corner: what the back key's raycast hits.</summary>
-	internal static void Back(GameObject back)
+	/// <summary>A back button, on top at its place in the header's corner: its image is what the back key's raycast hits,
+	/// its click calls the handler that the back key calls.</summary>
+	internal static void Back(GameObject back, UnityAction onClick)
 	{
 		back.AddComponent<Image>();
+		back.AddComponent<Button>().onClick.AddListener(onClick);
 		back.transform.position = new Vector3(100f, 1800f, 0f);
 	}
 

@@ -18,7 +18,8 @@ public class ShopTests : HomeScreenTest
 	{
 		ClosetTests.Lists(root);
 		var scene = root.GetComponent<ShopScene>();
-		SceneFiles.Back(Get<GameObject>(Get<ShopHeader>(scene, "header"), "backObject"));
+		var header = Get<ShopHeader>(scene, "header");
+		SceneFiles.Back(Get<GameObject>(header, "backObject"), header.OnBack);
 		var list = root.GetComponentInChildren<ShopSubSelector>();
 		var prefab = Get<GameObject>(list, "itemPrefab");
 		prefab.SetActive(false);
@@ -126,7 +127,7 @@ public class ShopTests : HomeScreenTest
 		Assert.False(RowButtons[0].interactable);
 		Purchaser.OnCancel();
 
-		Shop.GetComponentInChildren<ShopHeader>().OnBack();
+		Click(Get<GameObject>(Shop.GetComponentInChildren<ShopHeader>(), "backObject"));
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}
@@ -143,7 +144,7 @@ public class ShopTests : HomeScreenTest
 		Assert.Equal(new[] { true, true, false }, Rows.Select(r => r.activeSelf));
 
 		// restoring purchases (options) fails: the store has nothing bought
-		Shop.GetComponentInChildren<ShopHeader>().OnBack();
+		Click(Get<GameObject>(Shop.GetComponentInChildren<ShopHeader>(), "backObject"));
 		WaitLoaded();
 		Tap("オプション");
 		WaitLoaded();

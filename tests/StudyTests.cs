@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -42,10 +43,10 @@ public class StudyTests : SceneTest
 		foreach (var book in books) Get<Toggle>(book, "input").onValueChanged.AddListener(book.OnValueChange);
 		Set(select, "consumeItems", books);
 		Set(controller, "raycaster", canvas.AddComponent<GraphicRaycaster>());
-		foreach (var page in new Page[] { select, check })
+		foreach (var (page, onBack) in new (Page, UnityAction)[] { (select, select.OnBack), (check, check.OnBack) })
 		{
 			page.gameObject.AddComponent<SceneFiles.Slid>();
-			SceneFiles.Back(Get<GameObject>(page, "backObject"));
+			SceneFiles.Back(Get<GameObject>(page, "backObject"), onBack);
 		}
 		canvas.SetActive(true);
 	}

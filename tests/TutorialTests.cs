@@ -161,7 +161,7 @@ public class TutorialTests : HomeScreenTest
 		// to the shop from the menu and back (its header's back button): the last talk at home ends the tutorial
 		Tap("ショップ");
 		Arrives("Shop");
-		Object.FindObjectOfType<ShopHeader>().OnBack();
+		Click(Get<GameObject>(Object.FindObjectOfType<ShopHeader>(), "backObject"));
 		Arrives("Game");
 		Says("ショップ、見てくれた？これで説明はおしまい。これからよろしくね。");
 		Assert.False(SingletonMono<TutorialSystem>.Instance.IsTutorial);
