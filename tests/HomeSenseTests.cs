@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Live2D.Cubism.Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -14,14 +13,7 @@ public class HomeSenseTests : HomeScreenTest
 	public void EyesFollowATouchAndAPulledPartFollowsTheFinger()
 	{
 		User();
-		Resources.Load<GameObject>("Character/sei/sei").GetComponent<CubismModel>().AddParameter("PARAM_HAIR_FRONT", -1f, 1f, 0f);
-		Load("Game", root =>
-		{
-			var hair = Add<CharaTouchObj>(root, "hair");
-			Set(hair, "parameterName", "PARAM_HAIR_FRONT");
-			Set(Part<Character>(), "touchObjs", new[] { hair });
-			Get<Transform>(Part<CharaLookAt>(), "lookCenterObj").position = new Vector3(Screen.width / 2f, Screen.height * 0.7f, 0f);
-		});
+		Home();
 		Player.Run(4);
 
 		var lookAt = Part<CharaLookAt>();

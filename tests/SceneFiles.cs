@@ -31,7 +31,8 @@ static class SceneFiles
 	};
 
 	// Home: the touch effects' arrays, the choice items' label and button inside their animated part, the events between
-	// the alarm bar, the alarm, its notification, the relation gauge and the character, the reward dialog closed.
+	// the alarm bar, the alarm, its notification, the relation gauge and the character, the reward dialog closed, the
+	// part of セイ that a finger pulls (her front hair) and the centre her eyes turn from (her face).
 	static void Home(GameObject root)
 	{
 		foreach (var item in root.GetComponentsInChildren<TalkChoiceItem>(true))
@@ -48,10 +49,15 @@ static class SceneFiles
 		var reaction = root.GetComponentInChildren<CharaReaction>(true);
 		AppTest.Set(reaction, "tapEffects", new[] { 0, 1, 2, 3 }.Select(i => AppTest.Add<ParticleSystem>(reaction.gameObject, "tap" + i)).ToArray());
 		var alarm = root.GetComponentInChildren<Alarm>(true);
+		var character = root.GetComponentInChildren<Character>(true);
 		AppTest.Get<UnityEvent>(root.GetComponentInChildren<AlarmBar>(true), "onPress").AddListener(alarm.OnPress);
 		AppTest.Get<Alarm.AlarmEvent>(alarm, "onAlarm").AddListener(root.GetComponentInChildren<AlarmNotification>(true).OnAlarm);
-		AppTest.Get<UnityEvent>(root.GetComponentInChildren<RelationManager>(true), "onEvolution").AddListener(root.GetComponentInChildren<Character>(true).OnEvolution);
+		AppTest.Get<UnityEvent>(root.GetComponentInChildren<RelationManager>(true), "onEvolution").AddListener(character.OnEvolution);
 		root.GetComponentInChildren<RewardDialog>(true).dialogObject.SetActive(false);
+		var hair = AppTest.Add<CharaTouchObj>(character.gameObject, "hair");
+		AppTest.Set(hair, "parameterName", "PARAM_HAIR_FRONT");
+		AppTest.Set(character, "touchObjs", new[] { hair });
+		AppTest.Get<Transform>(root.GetComponentInChildren<CharaLookAt>(true), "lookCenterObj").position = new Vector3(Screen.width / 2f, Screen.height * 0.7f, 0f);
 	}
 
 	/// <summary>A back button, on top at its place in the header's corner: its image is what the back key's raycast hits,
