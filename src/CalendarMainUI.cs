@@ -8,6 +8,9 @@ public class CalendarMainUI : MonoBehaviour
 	// カレンダーの日付情報
 	public CalendarMonthItem monthItem;
 
+	// 貼る用のスタンプビュー
+	public StampViewer stampViewer;
+
 	// 予定設定UI
 	public CalendarEventSettingUI eventSettingUI;
 
@@ -51,5 +54,20 @@ public class CalendarMainUI : MonoBehaviour
 	public void OnStampSetting()
 	{
 		stampSettingUI.Open();
+	}
+
+	/// <summary>
+	/// スタンプボタン（スタンプビューの開閉）
+	/// </summary>
+	public void OnStamp()
+	{
+		if (stampViewer.IsOpen)
+		{
+			stampViewer.Close(false, true);
+		}
+		else
+		{
+			stampViewer.Open(false, true);
+		}
 	}
 }

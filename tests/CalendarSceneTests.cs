@@ -19,7 +19,7 @@ public class CalendarSceneTests : HomeScreenTest
 	// What the scene file holds: the object names the concierge finds, the three pages side by side (the calendar, the
 	// stamp settings, the event form) with their back buttons, the form's four time drums and two switches, a second
 	// stamp viewer for the form, the stamp pages, a day cell's stamps, the calendar grid's size, the stamp settings'
-	// lists and tabs.
+	// lists and tabs, the calendar's stamp button opening and closing its viewer, the drop area off until a drag.
 	internal static void Wire(GameObject root)
 	{
 		var scene = root.GetComponent<CalendarScene>();
@@ -61,18 +61,25 @@ public class CalendarSceneTests : HomeScreenTest
 		SceneFiles.Back(main.backObject, main.OnBack);
 		SceneFiles.Back(settings.backObject, settings.OnBack);
 		SceneFiles.Back(form.backObject, form.OnBack);
+		Add<Button>(main.gameObject, "stampButton").onClick.AddListener(main.OnStamp);
+		scene.stampViewer.dropArea.enabled = false;
 	}
 
 	/// <summary>Home at that hour, then the menu's カレンダー.</summary>
 	static CalendarScene Open(int hour = 12)
 	{
 		Home(hour);
+		Enter();
+		Tap("OK"); // the first visit's guide
+		return GameObject.Find("Calendar").GetComponent<CalendarScene>();
+	}
+
+	static void Enter()
+	{
 		Tap("カレンダー");
 		WaitLoaded();
 		Assert.Equal("Calendar", Scene);
 		Assert.DoesNotContain("続ける", Showing());
-		Tap("OK"); // the first visit's guide
-		return GameObject.Find("Calendar").GetComponent<CalendarScene>();
 	}
 
 	static CalendarMonthItem Month { get { return GameObject.Find("CalendarView").GetComponent<CalendarViewer>().monthItem; } }
@@ -112,7 +119,7 @@ public class CalendarSceneTests : HomeScreenTest
 	}
 
 	[Fact]
-	public void TheCalendarOpensOnTodayShowsTheDaysEventsBrowsesWeeksAndMonthsAndTheBackKeyGoesHome()
+	public void TheCalendarOpensOnTodayShowsTheDaysEventsBrowsesWeeksAndMonthsTheBackKeyGoesHomeAndItReopensUnderAFinger()
 	{
 		Event("会議", 11);
 		Event("ジム", 7, true);
@@ -144,6 +151,8 @@ public class CalendarSceneTests : HomeScreenTest
 		BackKey();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
+		Input.mousePosition = new Vector3(1000f, 800f); // over the calendar while it loads
+		Enter();
 	}
 
 	[Fact]
@@ -201,7 +210,7 @@ public class CalendarSceneTests : HomeScreenTest
 	}
 
 	[Fact]
-	public void StampPagesTurnAndAStampDroppedOnADayBecomesAnAllDayEventShownThereUpToTenADay()
+	public void StampPagesTurnAndAStampDroppedOnADayBecomesAnAllDayEventShownThereUpToTenADayTheStampButtonReopeningTheViewer()
 	{
 		var scene = Open(23);
 		var pages = scene.stampViewer.stampLists;
@@ -225,6 +234,9 @@ public class CalendarSceneTests : HomeScreenTest
 		Assert.Equal(new DateTime(2026, 12, 20), Month.SelectedDay);
 		Assert.Contains("会議", Showing());
 
+		// a tap on a day closes the viewer, the stamp button opens it again
+		Day(12, 14).OnClick();
+		Click(GameObject.Find("stampButton"));
 		for (int i = 0; i < 9; i++) Event("予定" + i, 11);
 		DropStamp(scene, 3, 1, 5);
 		Assert.Contains("１日の登録上限を超えています\nこれ以上は登録できません", Showing());
