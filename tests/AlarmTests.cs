@@ -31,13 +31,33 @@ public class AlarmTests : HomeScreenTest
 		return Enumerable.Range(0, count).Select(i => { var t = Add<Toggle>(parent, name + i); t.group = group; return t; }).ToArray();
 	}
 
+	// Unity copies a prefab with the listeners on its own controls, retargeted to the copy; the stand-in's copy drops
+	// them. This part, held by the item prefabs, is copied with them and wires each copy as it wakes (GetComponents:
+	// a stand-in object's GetComponent would make the item it lacks).
+	class ItemEvents : MonoBehaviour
+	{
+		void Awake()
+		{
+			foreach (var sound in GetComponents<AlarmSoundItem>()) Get<Toggle>(sound, "toggle").onValueChanged.AddListener(sound.OnClick);
+			foreach (var situation in GetComponents<SituationAlarmItem>())
+			{
+				Get<Toggle>(situation, "enable").onValueChanged.AddListener(situation.OnToggle);
+				Get<Button>(situation, "checkBox").onClick.AddListener(situation.OnClickCheckBox);
+			}
+		}
+	}
+
 	// What the scene file holds: the page controller on the root with its four pages and two tabs, the pages' lists
-	// (week days, categories, sounds), the drums' sizes, the toggles' events and the header's back button (to the
-	// controller's back).
+	// (week days, categories, sounds), the drums' sizes, the toggles' and the volume slider's events, the item prefabs'
+	// (a sound's toggle, a situation's switch and check box) and the header's back button (to the controller's back).
 	internal static void Wire(GameObject root)
 	{
 		var controller = root.AddComponent<AlarmPageController>();
-		var sound = Part<AlarmSoundPage>(root);
+		var sound = Part<AlarmSoundPage>(root, p =>
+		{
+			Get<AlarmSoundItem>(p, "itemPrefab").gameObject.AddComponent<ItemEvents>();
+			Get<Slider>(p, "volumeSlider").onValueChanged.AddListener(p.OnVolumeChanged);
+		});
 		var wake = Part<WakeUpAlarmSettings>(root, p =>
 		{
 			var week = Toggles(p.gameObject, "week", 7, false);
@@ -64,8 +84,9 @@ public class AlarmTests : HomeScreenTest
 		});
 		var list = Part<SituationAlarmPage>(root, p =>
 		{
-			var check = Add<Image>(Get<SituationAlarmItem>(p, "itemPrefab").transform.Find("checkBox").gameObject, "Image");
-			check.gameObject.SetActive(false);
+			var item = Get<SituationAlarmItem>(p, "itemPrefab");
+			item.gameObject.AddComponent<ItemEvents>();
+			Add<Image>(item.transform.Find("checkBox").gameObject, "Image").gameObject.SetActive(false);
 		});
 		Set(controller, "pages", new Page[] { wake, list, info, sound });
 		controller.tab1Toggle.isOn = true;
@@ -131,6 +152,16 @@ public class AlarmTests : HomeScreenTest
 
 	static int PhoneCalls(string method) { return AndroidPhone.CallsTo(method).Count; }
 
+	/// <summary>On the sound page the user taps that sound and sets the volume, each previewed, then goes back with them.</summary>
+	static void PickSound(string name, float volume)
+	{
+		int plays = PhoneCalls("Play");
+		Get<Toggle>(UnityEngine.Object.FindObjectsOfType<AlarmSoundItem>().Single(i => i.Param.name == name), "toggle").isOn = true;
+		Get<Slider>(Page<AlarmSoundPage>(), "volumeSlider").value = volume;
+		Assert.Equal(plays + 2, PhoneCalls("Play"));
+		BackKey();
+	}
+
 	[Fact]
 	public void A2_AnAlarmSoundIsPreviewedChosenWithItsVolumeAndSaved()
 	{
@@ -142,22 +173,15 @@ public class AlarmTests : HomeScreenTest
 		Assert.Equal(AlarmPageController.PageType.Sound, (AlarmPageController.PageType)Array.IndexOf(Get<Page[]>(Controller, "pages"), Controller.NowPage));
 		Assert.Contains("電子音", Showing());
 
-		// the user picks "ベル" (its toggle calls the item), hears it and raises the volume
-		var bell = UnityEngine.Object.FindObjectsOfType<AlarmSoundItem>().Single(i => i.Param.name == "ベル");
-		Get<Toggle>(bell, "toggle").isOn = true;
-		bell.OnClick(true);
-		Assert.Equal(1, PhoneCalls("Play"));
-		Get<Slider>(Page<AlarmSoundPage>(), "volumeSlider").value = 0.8f;
-		Page<AlarmSoundPage>().OnVolumeChanged(0.8f);
-		BackKey();	// back from the list keeps the choice
+		PickSound("ベル", 0.8f);	// back from the list keeps the choice
 		Assert.True(PhoneCalls("Stop") >= 1);
 		Assert.Same(page, Controller.NowPage);
 		Assert.Equal("ベル", soundText.text);
 		Assert.Equal(0, Save.AlarmSettings.SoundId);
 
 		page.OnSave();
-		Assert.Equal(1, Save.AlarmSettings.SoundId);
-		Assert.Equal(0.8f, Save.AlarmSettings.Volume);
+		Restart();
+		Assert.Equal((1, 0.8f), (Save.AlarmSettings.SoundId, Save.AlarmSettings.Volume));
 	}
 
 	/// <summary>The notifications the phone holds now: "id H:mm text" of each SetNotification after the last clearing.</summary>
@@ -176,7 +200,6 @@ public class AlarmTests : HomeScreenTest
 	static void Toggle(SituationAlarmItem item, bool on)
 	{
 		Get<Toggle>(item, "enable").isOn = on;
-		item.OnToggle(on);
 		Player.Frame();
 		Player.Frame();
 	}
@@ -205,13 +228,14 @@ public class AlarmTests : HomeScreenTest
 		Assert.Equal("終電時刻を設定", Get<TextMeshProUGUI>(info, "informationText").text);
 		Get<VerticalScroll>(info, "hour").CenterContent = 23;
 		Get<VerticalScroll>(info, "minute").CenterContent = 15;
-		Player.Frame();
+		info.OnSoundEdit();
+		PickSound("電子音", 0.3f);
 		info.OnDecide();
 		Tap("OK");
 		Assert.Same(Page<SituationAlarmPage>(), Controller.NowPage);
 		var added = Save.AlarmSettings.Situation[2];
 		Assert.True(added.Enable);
-		Assert.Equal(AlarmSettings.SituCategory.LastTrain, added.Category);
+		Assert.Equal((AlarmSettings.SituCategory.LastTrain, 2, 0.3f), (added.Category, added.SoundId, added.Volume));
 		Assert.Equal(new[] { "12 23:15 「終電」に間に合うための出発時間になりました" }, PhoneNotifications());
 
 		// the user switches on "お出かけ", then moves "終電" to 23:40
@@ -256,8 +280,7 @@ public class AlarmTests : HomeScreenTest
 
 		// several at once: check boxes on the first two
 		list.OnDeleteMode();
-		Item(0).OnClickCheckBox();
-		Item(1).OnClickCheckBox();
+		foreach (var item in new[] { Item(0), Item(1) }) Click(Get<Button>(item, "checkBox").gameObject);
 		list.OnDelete();
 		Tap("はい");
 		Assert.Equal(AlarmSettings.SituCategory.Task, Save.AlarmSettings.Situation.Single().Category);
