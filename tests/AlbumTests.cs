@@ -23,7 +23,8 @@ public class AlbumTests : PhotoTest
 	}
 
 	// The scene file: sounds, the photo prefab (no check box shown), the detail view (closed) with its three pages, the
-	// pages' animator beside it, the letter page with its letters, two reminiscences (the second locked), the back buttons.
+	// pages' animator beside it, the tabs (a toggle each in one group, the album's on) turning their pages in, the
+	// letter page, the letters and reminiscences on their pages opening at a tap, the back buttons.
 	internal static void Wire(GameObject root)
 	{
 		var scene = root.GetComponent<AlbumScene>();
@@ -34,23 +35,41 @@ public class AlbumTests : PhotoTest
 		detail.gameObject.SetActive(false);
 		var tween = Get<AlbumUITweenManager>(lineUp, "UITweenManager");
 		tween.transform.SetParent(root.transform, false);
-		var page = tween.letterUI;
-		var letterUI = Add<LetterUI>(page.gameObject, "letter");
-		letterUI.letterBody = new[] { "", "", "<name>へ\r\nいつもありがとう" };
 		var tab = Get<AlbumTab>(scene, "tabList");
-		tab.letterItems = Enumerable.Range(0, 3).Select(i => Add<Button>(tab.gameObject, "letter").gameObject.AddComponent<LetterItem>()).ToArray();
+		var tabs = Add<ToggleGroup>(tab.gameObject, "tabs");
+		var toggles = new[] { tab.albumTab, tab.reminiscenceTab, tab.letterTab };
+		tab.albumTab.isOn = true;
 		for (int i = 0; i < 3; i++)
 		{
-			tab.letterItems[i].myIndex = i;
-			tab.letterItems[i].needRelationLevel = 11;
-			tab.letterItems[i].nameText.text = "<fname><name>さんへ";
+			int no = i;
+			toggles[i].group = tabs;
+			toggles[i].onValueChanged.AddListener(on => { if (on) tween.ChangeTab(no); });
 		}
-		var items = Enumerable.Range(0, 2).Select(i => Add<Button>(tab.gameObject, "reminiscence").gameObject.AddComponent<ReminiscenceItem>()).ToArray();
-		items[0].nameText.text = "はじめての進化";
-		items[0].needRelationLevel = 2;
-		items[0].myIndex = 1;
-		items[1].nameText.text = "最後の進化";
-		items[1].needRelationLevel = 12;
+		// the tab that a replay's return turns on is the bar's own
+		Set(scene, "reminiscenceTab", tab.reminiscenceTab);
+		var page = tween.letterUI;
+		var letterUI = Add<LetterUI>(page.gameObject, "letter");
+		letterUI.letterBody = new[] { "<name>へ\r\nはじめての手紙です", "<name>へ\r\nずっとそばにいるね", "<name>へ\r\nいつもありがとう" };
+		tab.letterItems = new LetterItem[3];
+		for (int i = 0; i < 3; i++)
+		{
+			var letter = tab.letterItems[i] = Item<LetterItem>(tween.letterListUI, "letter");
+			letter.myIndex = i;
+			letter.needRelationLevel = 11;
+			letter.nameText.text = "<fname><name>さんへ";
+			letter.GetComponent<Button>().onClick.AddListener(letter.Open);
+		}
+		// the evolutions (1-9, the last 10) at the level she had, open from the next; the memories from 11 (100-102: the
+		// talks MEMORY0-2, 101 going on with 3-5, its update error)
+		foreach (int i in Enumerable.Range(1, 10).Concat(Enumerable.Range(100, 3)))
+		{
+			var item = Item<ReminiscenceItem>(tween.reminiscenceListUI, "reminiscence");
+			item.myIndex = i;
+			item.needRelationLevel = i < 100 ? i + 1 : 11;
+			if (i < 100) item.relationLevelAtTheTime = i;
+			item.nameText.text = i < 10 ? "進化" + i : i == 10 ? "最後の進化" : "思い出" + (i - 99);
+			item.GetComponent<Button>().onClick.AddListener(item.Open);
+		}
 		Sounds(root);
 		SceneFiles.Back(Get<GameObject>(scene, "backObject"), scene.OnChangeScene);
 		SceneFiles.Back(Get<GameObject>(detail, "backObject"), detail.Disable);
@@ -58,6 +77,9 @@ public class AlbumTests : PhotoTest
 		// The letter page lies a screen to the right until it slides in: its back button is not over the album's.
 		page.position += new Vector3(Screen.width, 0f, 0f);
 	}
+
+	/// <summary>A list item: a button on that page carrying T.</summary>
+	static T Item<T>(Component page, string name) where T : Component { return Add<Button>(page.gameObject, name).gameObject.AddComponent<T>(); }
 
 	// The reminiscence's scene file: its back button's image.
 	internal static void Reminiscence(GameObject root)
@@ -161,12 +183,16 @@ public class AlbumTests : PhotoTest
 		var scene = Open();
 		var tab = Get<AlbumTab>(scene, "tabList");
 		var letters = tab.letterItems;
+		var pages = scene.GetComponentInChildren<AlbumUITweenManager>();
 
-		// The heavy letter is not bought: it stays locked.
+		// The letter tab brings the letters in. The heavy letter is not bought: it stays locked.
+		Tap(tab.letterTab);
+		Assert.False(tab.albumTab.isOn);
+		Assert.Equal(0f, pages.letterListUI.anchoredPosition.x);
 		Assert.Equal("？？？？？", letters[1].nameText.text);
 		Assert.False(letters[1].GetComponent<Button>().interactable);
 		Assert.True(letters[2].newNotification.activeSelf);
-		letters[2].Open();
+		Click(letters[2].gameObject);
 		Assert.Contains("佐藤ユウさんへ", Showing());
 		Assert.Contains("ユウへ\nいつもありがとう", Showing());
 		Assert.False(letters[2].newNotification.activeSelf);
@@ -175,7 +201,7 @@ public class AlbumTests : PhotoTest
 		Player.Run(0.5f);
 		BackKey();
 		Player.Run(0.5f);
-		Assert.Equal(Screen.width, letters[2].letterUI.UITweenManager.letterUI.anchoredPosition.x);
+		Assert.Equal(Screen.width, pages.letterUI.anchoredPosition.x);
 		WaitLoaded();
 		Assert.Equal("Album", Scene);
 		Click(Get<GameObject>(scene, "backObject"));
@@ -186,36 +212,46 @@ public class AlbumTests : PhotoTest
 	}
 
 	[Fact]
-	public void AReminiscenceReplaysTheEvolutionTalkAtItsLevelAndReturnsToTheAlbumALockedOneDoesNot()
+	public void AReminiscenceReplaysItsTalkAtItsLevelAndReturnsToTheAlbumOnItsTabALockedOneDoesNot()
 	{
+		// Below level 11 the last evolution is locked.
 		Home(12);
-		Save.CharacterData.RelationLevel = Save.CharacterData.NowRelationLevel = 11;
-		var items = Get<AlbumTab>(Open(), "tabList").GetComponentsInChildren<ReminiscenceItem>();
-		Assert.Equal("？？？？？", items[1].nameText.text);
-		Assert.False(items[1].GetComponent<Button>().interactable);
+		Save.CharacterData.RelationLevel = 10;
+		var last = Open().GetComponentsInChildren<ReminiscenceItem>()[9];
+		Assert.Equal("？？？？？", last.nameText.text);
+		Assert.False(last.GetComponent<Button>().interactable);
+		BackKey();
+		WaitLoaded();
 
-		items[0].Open();
-		Assert.Contains("はじめての進化\n\n回想を行ないますか？", Showing());
+		// At level 11 the reminiscence tab brings the list in; the first evolution replays at its level.
+		Save.CharacterData.RelationLevel = Save.CharacterData.NowRelationLevel = 11;
+		var scene = Open();
+		Tap(Get<AlbumTab>(scene, "tabList").reminiscenceTab);
+		Assert.Equal(0f, scene.GetComponentInChildren<AlbumUITweenManager>().reminiscenceListUI.anchoredPosition.x);
+		Click(scene.GetComponentsInChildren<ReminiscenceItem>()[0].gameObject);
+		Assert.Contains("進化1\n\n回想を行ないますか？", Showing());
 		Tap("はい");
 		WaitLoaded();
 		Assert.Equal("Reminiscence", Scene);
 		Assert.Equal(1, Save.CharacterData.NowRelationLevel);
-		Assert.Contains("はじめての進化", Showing());
+		Assert.Contains("進化1", Showing());
 		Player.Run(3f);
 		Assert.Contains("あれ…なにか変わった気がする", Showing());
 
-		// A tap ends the talk; the scene fades out and the album opens on the reminiscence tab, the level as it was.
+		// A tap ends the talk; the scene fades out and the album opens on the reminiscence page, the level as it was.
 		Resources.FindObjectsOfTypeAll<TalkController>().Single().OnSkip();
 		Assert.True(Player.RunUntil(() => Scene == "Album"));
 		WaitLoaded();
 		Assert.Equal(11, Save.CharacterData.NowRelationLevel);
-		var scene = GameObject.Find("Album").GetComponent<AlbumScene>();
-		Assert.True(Get<Toggle>(scene, "reminiscenceTab").isOn);
+		scene = GameObject.Find("Album").GetComponent<AlbumScene>();
+		Assert.Equal(0f, scene.GetComponentInChildren<AlbumUITweenManager>().reminiscenceListUI.anchoredPosition.x);
 
-		// The back key leaves a reminiscence at once, the same way.
-		Get<AlbumTab>(scene, "tabList").GetComponentsInChildren<ReminiscenceItem>()[0].Open();
+		// The second memory plays its own lines; the back key leaves it at once, the same way.
+		Click(scene.GetComponentsInChildren<ReminiscenceItem>()[11].gameObject);
 		Tap("はい");
 		WaitLoaded();
+		Player.Run(3f);
+		Assert.Contains("初めて会った日のこと", Showing());
 		BackKey();
 		WaitLoaded();
 		Assert.Equal("Album", Scene);

@@ -18,16 +18,27 @@ public abstract class PhotoTest : HomeScreenTest
 		if (firstVisit) Tap("OK");
 		return GameObject.Find("CameraMode").GetComponent<CameraModeScene>();
 	}
+
+	/// <summary>Taps that toggle: it flips as its group lets it.</summary>
+	protected static void Tap(Toggle toggle)
+	{
+		toggle.isOn = !toggle.isOn;
+		Player.Frame();
+	}
 }
 
 public class CameraTests : PhotoTest
 {
 	// The scene file: the model parent of the loader is the one the pose, face and adjust parts use; two poses (the
-	// second locked below level 3), two faces; the look-at centre at her face; the save check hidden; the back buttons.
+	// second locked below level 3), two faces in a group that may be all off; the look-at centre at her face; the save
+	// check, the self-timer footer (its count on it) and the share reward dialog hidden; the back buttons.
 	internal static void Wire(GameObject root)
 	{
 		var scene = root.GetComponent<CameraModeScene>();
 		scene.SaveCheckUIRootGameObject.SetActive(false);
+		scene.selfTimerText.transform.SetParent(scene.selfTimerFooter.transform, false);
+		scene.selfTimerFooter.SetActive(false);
+		scene.shareRewardDialog.dialogObject.SetActive(false);
 		var c = scene.character;
 		c.pose.modelParent = c.face.modelParent = c.adjust.modelParent = Get<Transform>(scene.characterLoader, "modelParent").gameObject;
 		for (int i = 1; i <= 2; i++)
@@ -38,7 +49,9 @@ public class CameraTests : PhotoTest
 			item.needRelationLevel = 3 * (i - 1);
 			toggle.onValueChanged.AddListener(item.OnToggleChanged);
 		}
-		Set(c.faceList, "items", new[] { Add<Toggle>(c.faceList.gameObject, "face0"), Add<Toggle>(c.faceList.gameObject, "face1") });
+		var faces = Add<ToggleGroup>(c.faceList.gameObject, "faces");
+		faces.allowSwitchOff = true;
+		Set(c.faceList, "items", new[] { 0, 1 }.Select(i => { var t = Add<Toggle>(faces.gameObject, "face" + i); t.group = faces; return t; }).ToArray());
 		c.lookAt.lookCenterObj.position = new Vector3(540f, 1200f, 0f);
 		SceneFiles.Back(scene.backObject, scene.OnBack);
 		SceneFiles.Back(scene.backObject2, scene.FailedOrCancelSavePhoto);
@@ -51,21 +64,29 @@ public class CameraTests : PhotoTest
 	{
 		Home(12);
 		var scene = OpenCamera();
+		Assert.False(scene.selfTimerFooter.activeSelf || scene.shareRewardDialog.dialogObject.activeSelf);
 		var c = scene.character;
 		var model = c.adjust.modelParent.transform;
 		var animator = model.GetChild(0).GetComponent<Animator>();
 		var poses = c.poseList.GetComponentsInChildren<PoseListItem>();
 		Assert.False(poses[1].GetComponent<Toggle>().enabled);
 
-		// A pose is kept as the last one chosen; a face is shown while its item is on.
+		// A pose is kept as the last one chosen; a face is shown while its item is on, one at a time.
 		c.SwitchPoseMode(true);
-		poses[0].GetComponent<Toggle>().isOn = true;
+		Tap(poses[0].GetComponent<Toggle>());
 		Assert.Equal(1, animator.GetInteger("SelectNo"));
 		Assert.Equal(1, Save.LastSelectedPoseIndex);
 		Assert.Contains(1, Save.AlreadySelectedPoseItemIndexList);
 		c.SwitchFaceMode(true);
-		c.faceList.GetComponentsInChildren<Toggle>()[1].isOn = true;
+		var faces = c.faceList.GetComponentsInChildren<Toggle>();
+		Tap(faces[1]);
 		Assert.Equal(1, animator.GetInteger("SubSelectNo"));
+		Tap(faces[0]);
+		Assert.Equal(0, animator.GetInteger("SubSelectNo"));
+		Assert.False(faces[1].isOn);
+		// Tapped off, no face is on: her own one comes back.
+		Tap(faces[0]);
+		Assert.DoesNotContain(faces, f => f.isOn);
 
 		// Drag moves Sei, a pinch scales her (at most 2 times).
 		c.SwitchAdjustMode(true);
@@ -89,7 +110,7 @@ public class CameraTests : PhotoTest
 		Assert.Equal(-1f, Param(scene, "PARAM_EYE_BALL_X"));
 		Assert.Equal(30f, Param(scene, "PARAM_ANGLE_Y"));
 
-		// The self-timer counts 3 seconds aloud, then takes the shot: the live camera stops on the photo.
+		// The self-timer counts 3 seconds aloud, then takes the shot, its count gone: the live camera stops on the photo.
 		scene.timerButton.ChangeTimer();
 		Assert.Equal("3", scene.timerButton.text.text);
 		scene.OnShutter();
@@ -100,6 +121,7 @@ public class CameraTests : PhotoTest
 		Assert.False(scene.SaveCheckUIRootGameObject.activeSelf);
 		Player.Run(2f);
 		Assert.True(scene.SaveCheckUIRootGameObject.activeSelf);
+		Assert.DoesNotContain("1", Showing());
 		Assert.False(scene.UIRootGameObject.activeSelf);
 		Assert.IsType<Texture2D>(scene.CameraModeBG.GetComponentInChildren<RawImage>().texture);
 
