@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -23,8 +24,8 @@ public class AlbumTests : PhotoTest
 	}
 
 	// The scene file: sounds, the photo prefab (no check box shown), the detail view (closed) with its three pages, the
-	// pages' animator beside it, the tabs (a toggle each in one group, the album's on) turning their pages in, the
-	// letter page, the letters and reminiscences on their pages opening at a tap, the back buttons.
+	// pages' animator beside it, the tabs (a toggle each in one group, the album's on) turning their pages in and
+	// recolouring the bar, the photo list's select, cancel and delete buttons (on the photo tab only), the letter page, the letters and reminiscences on their pages opening at a tap, the back buttons.
 	internal static void Wire(GameObject root)
 	{
 		var scene = root.GetComponent<AlbumScene>();
@@ -44,7 +45,15 @@ public class AlbumTests : PhotoTest
 			int no = i;
 			toggles[i].group = tabs;
 			toggles[i].onValueChanged.AddListener(on => { if (on) tween.ChangeTab(no); });
+			toggles[i].onValueChanged.AddListener(on => tab.CheckHasNew());
 		}
+		// the bar's select, cancel and delete buttons are the photo list's, shown on the photo tab
+		foreach (var (button, field, onClick) in new (string, string, UnityAction)[] { ("selectButton", "garbage", lineUp.OnGarbage), ("cancelButton", "cancelButton", lineUp.OnCancel), ("deleteButton", "deleteButton", lineUp.Dialog) })
+		{
+			Set(tab, button, Get<GameObject>(lineUp, field));
+			Get<GameObject>(lineUp, field).AddComponent<Button>().onClick.AddListener(onClick);
+		}
+		tab.albumTab.onValueChanged.AddListener(tab.SetSelectDeleteVisibility);
 		// the tab that a replay's return turns on is the bar's own
 		Set(scene, "reminiscenceTab", tab.reminiscenceTab);
 		var page = tween.letterUI;
@@ -153,9 +162,9 @@ public class AlbumTests : PhotoTest
 		Assert.False(detail.gameObject.activeSelf);
 		Assert.False(File.Exists(DataPath + paths[0]));
 		Assert.Equal(new[] { paths[3], paths[2], paths[1] }, items.Select(i => i.RelativePath));
-		lineUp.OnGarbage();
+		Click(Get<GameObject>(lineUp, "garbage"));
 		items[0].OnChosen();
-		lineUp.Dialog();
+		Click(Get<GameObject>(lineUp, "deleteButton"));
 		Tap("はい");
 		Assert.Equal(new[] { paths[1], paths[2] }, Save.SavedImageFilePathList);
 		Assert.Equal(2, items.Count);
@@ -187,7 +196,7 @@ public class AlbumTests : PhotoTest
 
 		// The letter tab brings the letters in. The heavy letter is not bought: it stays locked.
 		Tap(tab.letterTab);
-		Assert.False(tab.albumTab.isOn);
+		Assert.False(tab.albumTab.isOn || tab.selectButton.activeSelf);
 		Assert.Equal(0f, pages.letterListUI.anchoredPosition.x);
 		Assert.Equal("？？？？？", letters[1].nameText.text);
 		Assert.False(letters[1].GetComponent<Button>().interactable);

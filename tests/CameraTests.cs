@@ -31,7 +31,7 @@ public class CameraTests : PhotoTest
 {
 	// The scene file: the model parent of the loader is the one the pose, face and adjust parts use; two poses (the
 	// second locked below level 3), two faces in a group that may be all off; the look-at centre at her face; the save
-	// check, the self-timer footer (its count on it) and the share reward dialog hidden; the back buttons.
+	// check, the self-timer footer (its count on it) and the share reward dialog (its close button) hidden; the back buttons.
 	internal static void Wire(GameObject root)
 	{
 		var scene = root.GetComponent<CameraModeScene>();
@@ -39,6 +39,7 @@ public class CameraTests : PhotoTest
 		scene.selfTimerText.transform.SetParent(scene.selfTimerFooter.transform, false);
 		scene.selfTimerFooter.SetActive(false);
 		scene.shareRewardDialog.dialogObject.SetActive(false);
+		Add<Button>(scene.shareRewardDialog.dialogObject, "close").onClick.AddListener(scene.shareRewardDialog.OnButton);
 		var c = scene.character;
 		c.pose.modelParent = c.face.modelParent = c.adjust.modelParent = Get<Transform>(scene.characterLoader, "modelParent").gameObject;
 		for (int i = 1; i <= 2; i++)
@@ -155,7 +156,8 @@ public class CameraTests : PhotoTest
 		Tap("Twitter");
 		Assert.Equal(DataPath + photo, AndroidPhone.CallsTo("ShareTwitter").Single().Args[1]);
 		Tap("OK");
-		Assert.True(scene.shareRewardDialog.dialogObject.activeSelf);
+		Click(scene.shareRewardDialog.dialogObject.transform.Find("close").gameObject);
+		Assert.False(scene.shareRewardDialog.dialogObject.activeSelf);
 		Assert.True(((WebCamTexture)background.texture).isPlaying);
 		Assert.True(scene.UIRootGameObject.activeSelf);
 
