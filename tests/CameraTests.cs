@@ -85,9 +85,11 @@ public class CameraTests : PhotoTest
 		Tap(faces[0]);
 		Assert.Equal(0, animator.GetInteger("SubSelectNo"));
 		Assert.False(faces[1].isOn);
+		Assert.Equal(1f, animator.GetLayerWeight(1));
 		// Tapped off, no face is on: her own one comes back.
 		Tap(faces[0]);
 		Assert.DoesNotContain(faces, f => f.isOn);
+		Assert.Equal(0f, animator.GetLayerWeight(1));
 
 		// Drag moves Sei, a pinch scales her (at most 2 times).
 		c.SwitchAdjustMode(true);

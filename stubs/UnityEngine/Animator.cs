@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Animator and its state types. There is no art: an animator keeps its parameters, and a state
-// that a trigger or Play asks for is reached at once and is at its end (normalizedTime 1, not in transition). A state at
-// its end answers IsName for the state last asked for, and IsTag for any tag.
+// Stand-in for UnityEngine.Animator and its state types. There is no art: an animator keeps its parameters and layer
+// weights, and a state that a trigger or Play asks for is reached at once and is at its end (normalizedTime 1, not in
+// transition). A state at its end answers IsName for the state last asked for, and IsTag for any tag.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,6 +32,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+		readonly Dictionary<int, float> weights = new Dictionary<int, float>();
 		RuntimeAnimatorController controller;
 		string state = "";
 
@@ -57,7 +58,8 @@ namespace UnityEngine
 		// The trigger is taken at once: the state it leads to (named after it) is reached.
 		public void SetTrigger(string name) { state = name; }
 		public void Play(string stateName) { state = stateName; }
-		public void SetLayerWeight(int layerIndex, float weight) { }
+		public float GetLayerWeight(int layerIndex) { return weights.TryGetValue(layerIndex, out var w) ? w : 0f; }
+		public void SetLayerWeight(int layerIndex, float weight) { weights[layerIndex] = weight; }
 		// Every state is reached at once, so there is nothing left to evaluate.
 		public void Update(float deltaTime) { }
 		public bool IsInTransition(int layerIndex) { return false; }
