@@ -41,6 +41,7 @@ public class AlarmTests : HomeScreenTest
 			foreach (var sound in GetComponents<AlarmSoundItem>()) Get<Toggle>(sound, "toggle").onValueChanged.AddListener(sound.OnClick);
 			foreach (var situation in GetComponents<SituationAlarmItem>())
 			{
+				GetComponent<Button>().onClick.AddListener(situation.OnClick);
 				Get<Toggle>(situation, "enable").onValueChanged.AddListener(situation.OnToggle);
 				Get<Button>(situation, "checkBox").onClick.AddListener(situation.OnClickCheckBox);
 			}
@@ -48,8 +49,9 @@ public class AlarmTests : HomeScreenTest
 	}
 
 	// What the scene file holds: the page controller on the root with its four pages and two tabs, the pages' lists
-	// (week days, categories, sounds), the drums' sizes, the toggles' and the volume slider's events, the item prefabs'
-	// (a sound's toggle, a situation's switch and check box) and the header's back button (to the controller's back).
+	// (week days, categories, sounds), the drums' sizes, the toggles' and the volume slider's events, the pages' buttons,
+	// the item prefabs' (a sound's toggle, a situation's button, switch and check box) and the header's back button (to
+	// the controller's back).
 	internal static void Wire(GameObject root)
 	{
 		var controller = root.AddComponent<AlarmPageController>();
@@ -85,9 +87,19 @@ public class AlarmTests : HomeScreenTest
 		var list = Part<SituationAlarmPage>(root, p =>
 		{
 			var item = Get<SituationAlarmItem>(p, "itemPrefab");
+			item.gameObject.AddComponent<Button>();
 			item.gameObject.AddComponent<ItemEvents>();
 			Add<Image>(item.transform.Find("checkBox").gameObject, "Image").gameObject.SetActive(false);
 		});
+		Add<Button>(wake.gameObject, "soundButton").onClick.AddListener(wake.OnSoundEdit);
+		Add<Button>(wake.gameObject, "saveButton").onClick.AddListener(wake.OnSave);
+		Add<Button>(info.gameObject, "soundButton").onClick.AddListener(info.OnSoundEdit);
+		Add<Button>(info.gameObject, "decideButton").onClick.AddListener(info.OnDecide);
+		Add<Button>(list.gameObject, "deleteModeButton").onClick.AddListener(list.OnDeleteMode);
+		foreach (var (button, onClick) in new (GameObject, UnityAction)[] { (Get<GameObject>(info, "deleteButon"), info.OnDelete), (Get<GameObject>(list, "addButton"), list.OnAdd), (Get<GameObject>(list, "deleteButton"), list.OnDelete) })
+		{
+			button.AddComponent<Button>().onClick.AddListener(onClick);
+		}
 		Set(controller, "pages", new Page[] { wake, list, info, sound });
 		controller.tab1Toggle.isOn = true;
 		foreach (var tab in new[] { controller.tab1Toggle, controller.tab2Toggle })
@@ -139,7 +151,7 @@ public class AlarmTests : HomeScreenTest
 		Get<Toggle[]>(page, "week")[6].isOn = true;	// Saturday
 		Get<Toggle>(page, "snooze").isOn = true;
 		Player.Frame();
-		page.OnSave();
+		Press(page, "saveButton");
 
 		var settings = Save.AlarmSettings;
 		Assert.Equal(6, settings.AlarmHour);
@@ -151,6 +163,9 @@ public class AlarmTests : HomeScreenTest
 	}
 
 	static int PhoneCalls(string method) { return AndroidPhone.CallsTo(method).Count; }
+
+	/// <summary>Taps that button of the page.</summary>
+	static void Press(Component page, string button) { Click(page.transform.Find(button)?.gameObject ?? Get<GameObject>(page, button)); }
 
 	/// <summary>On the sound page the user taps that sound and sets the volume, each previewed, then goes back with them.</summary>
 	static void PickSound(string name, float volume)
@@ -169,7 +184,7 @@ public class AlarmTests : HomeScreenTest
 		var page = Page<WakeUpAlarmSettings>();
 		var soundText = Get<TextMeshProUGUI>(page, "soundText");
 		Assert.Equal("セイの目覚まし", soundText.text);
-		page.OnSoundEdit();
+		Press(page, "soundButton");
 		Assert.Equal(AlarmPageController.PageType.Sound, (AlarmPageController.PageType)Array.IndexOf(Get<Page[]>(Controller, "pages"), Controller.NowPage));
 		Assert.Contains("電子音", Showing());
 
@@ -179,7 +194,7 @@ public class AlarmTests : HomeScreenTest
 		Assert.Equal("ベル", soundText.text);
 		Assert.Equal(0, Save.AlarmSettings.SoundId);
 
-		page.OnSave();
+		Press(page, "saveButton");
 		Restart();
 		Assert.Equal((1, 0.8f), (Save.AlarmSettings.SoundId, Save.AlarmSettings.Volume));
 	}
@@ -221,16 +236,16 @@ public class AlarmTests : HomeScreenTest
 		Assert.Contains("お出かけ", Showing());
 		Assert.Contains("勉強", Showing());
 
-		Page<SituationAlarmPage>().OnAdd();
+		Press(Page<SituationAlarmPage>(), "addButton");
 		var info = Page<SituationAlarmSettingsPage>();
 		Assert.Same(info, Controller.NowPage);
 		Get<Toggle[]>(info, "situation")[1].isOn = true;	// 終電
 		Assert.Equal("終電時刻を設定", Get<TextMeshProUGUI>(info, "informationText").text);
 		Get<VerticalScroll>(info, "hour").CenterContent = 23;
 		Get<VerticalScroll>(info, "minute").CenterContent = 15;
-		info.OnSoundEdit();
+		Press(info, "soundButton");
 		PickSound("電子音", 0.3f);
-		info.OnDecide();
+		Press(info, "decideButton");
 		Tap("OK");
 		Assert.Same(Page<SituationAlarmPage>(), Controller.NowPage);
 		var added = Save.AlarmSettings.Situation[2];
@@ -241,13 +256,13 @@ public class AlarmTests : HomeScreenTest
 		// the user switches on "お出かけ", then moves "終電" to 23:40
 		Toggle(Item(0), true);
 		Assert.Equal(new[] { "10 0:00 「お出かけ」の時間になりました", "12 23:15 「終電」に間に合うための出発時間になりました" }, PhoneNotifications());
-		Item(2).OnClick();
+		Click(Item(2).gameObject);
 		Assert.Same(info, Controller.NowPage);
 		Assert.False(info.IsSave());
 		Get<VerticalScroll>(info, "minute").CenterContent = 40;
 		Player.Frame();
 		Assert.True(info.IsSave());
-		info.OnDecide();
+		Press(info, "decideButton");
 		Tap("OK");
 		Assert.Equal(40, added.Minute);
 		Assert.Contains("12 23:40 「終電」に間に合うための出発時間になりました", PhoneNotifications());
@@ -262,16 +277,16 @@ public class AlarmTests : HomeScreenTest
 			Save.AlarmSettings.Situation.Add(new AlarmSettings.SituationAlarm(category) { Hour = 18, Enable = true });
 		Controller.tab2Toggle.isOn = true;
 		var list = Page<SituationAlarmPage>();
-		Item(3).OnClick();
+		Click(Item(3).gameObject);
 		Player.Frame();
 		BackKey();	// back from the detail goes to the list
 		Assert.Same(list, Controller.NowPage);
 
-		Item(3).OnClick();
-		Page<SituationAlarmSettingsPage>().OnDelete();
+		Click(Item(3).gameObject);
+		Press(Page<SituationAlarmSettingsPage>(), "deleteButon");
 		Tap("いいえ");
 		Assert.Equal(4, Save.AlarmSettings.Situation.Count);
-		Page<SituationAlarmSettingsPage>().OnDelete();
+		Press(Page<SituationAlarmSettingsPage>(), "deleteButon");
 		Tap("はい");
 		Assert.Contains("アラームを削除しました", Showing());
 		Tap("OK");
@@ -279,9 +294,9 @@ public class AlarmTests : HomeScreenTest
 		Assert.Equal(new[] { "12 18:00 「タスク」終了の時間になりました" }, PhoneNotifications());
 
 		// several at once: check boxes on the first two
-		list.OnDeleteMode();
+		Press(list, "deleteModeButton");
 		foreach (var item in new[] { Item(0), Item(1) }) Click(Get<Button>(item, "checkBox").gameObject);
-		list.OnDelete();
+		Press(list, "deleteButton");
 		Tap("はい");
 		Assert.Equal(AlarmSettings.SituCategory.Task, Save.AlarmSettings.Situation.Single().Category);
 		Assert.Equal(new[] { "10 18:00 「タスク」終了の時間になりました" }, PhoneNotifications());
@@ -414,7 +429,7 @@ public class AlarmTests : HomeScreenTest
 		Get<VerticalScroll>(page, "minuteScroll").CenterContent = 30;
 		Get<Toggle[]>(page, "week")[6].isOn = true;
 		Player.Frame();
-		page.OnSave();
+		Press(page, "saveButton");
 		Tap("OK");
 		BackHome();
 		Assert.Equal(new[] { "Sat.", "12/12", "06", "30" }, Showing().SkipWhile(t => t != "Sat.").Take(4));
@@ -427,7 +442,7 @@ public class AlarmTests : HomeScreenTest
 		var week = Get<Toggle[]>(Page<WakeUpAlarmSettings>(), "week");
 		for (int day = 1; day <= 5; day++) week[day].isOn = false;
 		Assert.False(Get<Toggle>(Page<WakeUpAlarmSettings>(), "alarmTotal").isOn);
-		Page<WakeUpAlarmSettings>().OnSave();
+		Press(Page<WakeUpAlarmSettings>(), "saveButton");
 		Tap("OK");
 		Assert.False(Save.AlarmSettings.AlarmTotal);
 		Assert.Equal((int)AlarmSettings.Week.Friday, Save.AlarmSettings.AlarmWeek);
@@ -445,7 +460,7 @@ public class AlarmTests : HomeScreenTest
 		BackKey();
 		Assert.Contains("設定が変更されています<br>保存せずに画面を移動しますか？", Showing());
 		Tap("いいえ");
-		Page<WakeUpAlarmSettings>().OnSave();
+		Press(Page<WakeUpAlarmSettings>(), "saveButton");
 		Assert.Equal(new[] { "5 2026/12/18 8:00" }, PhoneAlarms());
 	}
 }
