@@ -128,12 +128,12 @@ public class AlbumTests : PhotoTest
 	{
 		Home(12);
 		TakePhotos();
-		var camera = OpenCamera();
-		camera.OnShutter();
+		OpenCamera();
+		Press("shutterButton");
 		Player.Run(0.2f);
-		camera.SavePhoto();
+		Press("savePhotoButton");
 		Tap("OK");
-		camera.OnClickAlbumButton();
+		Press("albumButton");
 		WaitLoaded();
 		var paths = Save.SavedImageFilePathList.ToArray();
 		var scene = GameObject.Find("Album").GetComponent<AlbumScene>();

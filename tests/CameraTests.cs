@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -17,6 +18,14 @@ public abstract class PhotoTest : HomeScreenTest
 		Assert.DoesNotContain("続ける", Showing());
 		if (firstVisit) Tap("OK");
 		return GameObject.Find("CameraMode").GetComponent<CameraModeScene>();
+	}
+
+	/// <summary>Taps the camera screen's button or switch of that name.</summary>
+	protected static void Press(string name)
+	{
+		var toggle = GameObject.Find(name).GetComponent<Toggle>();
+		if (toggle) Tap(toggle);
+		else Click(GameObject.Find(name));
 	}
 
 	/// <summary>Taps that toggle: it flips as its group lets it.</summary>
@@ -54,6 +63,19 @@ public class CameraTests : PhotoTest
 		faces.allowSwitchOff = true;
 		Set(c.faceList, "items", new[] { 0, 1 }.Select(i => { var t = Add<Toggle>(faces.gameObject, "face" + i); t.group = faces; return t; }).ToArray());
 		c.lookAt.lookCenterObj.position = new Vector3(540f, 1200f, 0f);
+		// the mode switches, one of each pair at a time, and the footer's and the save check's buttons
+		foreach (var (pair, mode, handler) in new (string, string, UnityAction<bool>)[] { ("adjustModes", "adjustMode", c.SwitchAdjustMode), ("adjustModes", "lookMode", c.SwitchLookMode), ("motionModes", "poseMode", c.SwitchPoseMode), ("motionModes", "faceMode", c.SwitchFaceMode) })
+		{
+			var group = GameObject.Find(pair)?.GetComponent<ToggleGroup>() ?? Add<ToggleGroup>(scene.UIRootGameObject, pair);
+			group.allowSwitchOff = true;
+			var toggle = Add<Toggle>(group.gameObject, mode);
+			toggle.group = group;
+			toggle.onValueChanged.AddListener(handler);
+		}
+		scene.timerButton.gameObject.AddComponent<Button>().onClick.AddListener(scene.timerButton.ChangeTimer);
+		Add<Button>(scene.defaultFooter, "shutterButton").onClick.AddListener(scene.OnShutter);
+		Add<Button>(scene.defaultFooter, "albumButton").onClick.AddListener(scene.OnClickAlbumButton);
+		Add<Button>(scene.SaveCheckUIRootGameObject, "savePhotoButton").onClick.AddListener(scene.SavePhoto);
 		SceneFiles.Back(scene.backObject, scene.OnBack);
 		SceneFiles.Back(scene.backObject2, scene.FailedOrCancelSavePhoto);
 	}
@@ -73,12 +95,12 @@ public class CameraTests : PhotoTest
 		Assert.False(poses[1].GetComponent<Toggle>().enabled);
 
 		// A pose is kept as the last one chosen; a face is shown while its item is on, one at a time.
-		c.SwitchPoseMode(true);
+		Press("poseMode");
 		Tap(poses[0].GetComponent<Toggle>());
 		Assert.Equal(1, animator.GetInteger("SelectNo"));
 		Assert.Equal(1, Save.LastSelectedPoseIndex);
 		Assert.Contains(1, Save.AlreadySelectedPoseItemIndexList);
-		c.SwitchFaceMode(true);
+		Press("faceMode");
 		var faces = c.faceList.GetComponentsInChildren<Toggle>();
 		Tap(faces[1]);
 		Assert.Equal(1, animator.GetInteger("SubSelectNo"));
@@ -92,7 +114,7 @@ public class CameraTests : PhotoTest
 		Assert.Equal(0f, animator.GetLayerWeight(1));
 
 		// Drag moves Sei, a pinch scales her (at most 2 times).
-		c.SwitchAdjustMode(true);
+		Press("adjustMode");
 		Input.Touches.Add(new Touch { phase = TouchPhase.Began, position = new Vector2(500, 800) });
 		Player.Frame();
 		c.adjust.OnPointerDrag(new PointerEventData(null) { position = new Vector2(600, 850) });
@@ -107,16 +129,16 @@ public class CameraTests : PhotoTest
 		Input.Touches.Clear();
 
 		// In look mode a tap turns her eyes and head toward it.
-		c.SwitchLookMode(true);
+		Press("lookMode");
 		c.lookAt.OnPointerDown(new PointerEventData(null) { position = new Vector2(0, 1920) });
 		Player.Run(0.5f);
 		Assert.Equal(-1f, Param(scene, "PARAM_EYE_BALL_X"));
 		Assert.Equal(30f, Param(scene, "PARAM_ANGLE_Y"));
 
 		// The self-timer counts 3 seconds aloud, then takes the shot, its count gone: the live camera stops on the photo.
-		scene.timerButton.ChangeTimer();
+		Click(scene.timerButton.gameObject);
 		Assert.Equal("3", scene.timerButton.text.text);
-		scene.OnShutter();
+		Press("shutterButton");
 		Assert.Equal("3", scene.selfTimerText.text);
 		Player.Run(1.2f);
 		Assert.Equal("2", scene.selfTimerText.text);
@@ -145,11 +167,11 @@ public class CameraTests : PhotoTest
 		var background = scene.CameraModeBG.GetComponentInChildren<RawImage>();
 		Assert.True(((WebCamTexture)background.texture).isPlaying);
 		int tickets = Save.ItemData.GetItemCount(ItemInfo.Item.ID.Ticket);
-		scene.OnShutter();
+		Press("shutterButton");
 		Player.Run(0.2f);
 		Assert.Single(AndroidPhone.CallsTo("PlayShutterSound"));
-		scene.SavePhoto();
-		scene.SavePhoto();
+		Press("savePhotoButton");
+		Press("savePhotoButton");
 
 		const string photo = "/Photo/MakeS-2026-12-11-12-0-0-0.jpg";
 		Assert.Equal(new[] { photo }, Save.SavedImageFilePathList);
@@ -168,9 +190,9 @@ public class CameraTests : PhotoTest
 		Restart();
 		Assert.Equal(tickets + 2, Save.ItemData.GetItemCount(ItemInfo.Item.ID.Ticket));
 		scene = OpenCamera(false);
-		scene.OnShutter();
+		Press("shutterButton");
 		Player.Run(0.2f);
-		scene.SavePhoto();
+		Press("savePhotoButton");
 		Tap("Line");
 		Tap("OK");
 		Assert.Equal(2, Save.SavedImageFilePathList.Count);
@@ -185,7 +207,7 @@ public class CameraTests : PhotoTest
 		var scene = OpenCamera();
 		Assert.Contains("アルバムが写真でいっぱいです", Showing());
 		Tap("OK");
-		scene.OnShutter();
+		Press("shutterButton");
 		Player.Run(0.5f);
 		Assert.Contains("アルバムが写真でいっぱいです", Showing());
 		Assert.False(scene.SaveCheckUIRootGameObject.activeSelf);
@@ -202,9 +224,9 @@ public class CameraTests : PhotoTest
 		AndroidPhone.Answers["CheckWriteExternalStoragePermission"] = args => false;
 		Home(12);
 		var scene = OpenCamera();
-		scene.OnShutter();
+		Press("shutterButton");
 		Player.Run(0.2f);
-		scene.SavePhoto();
+		Press("savePhotoButton");
 		Assert.Contains("保存に失敗しました", Showing());
 		Assert.Equal("ストレージへのアクセスが\n許可されていません", AndroidPhone.CallsTo("PopupMessage").Single().Args[0]);
 		Assert.Empty(Save.SavedImageFilePathList);
