@@ -23,9 +23,10 @@ public class AlbumTests : PhotoTest
 		}
 	}
 
-	// The scene file: sounds, the photo prefab (no check box shown), the detail view (closed) with its three pages, the
-	// pages' animator beside it, the tabs (a toggle each in one group, the album's on) turning their pages in and
-	// recolouring the bar, the photo list's select, cancel and delete buttons (on the photo tab only), the letter page, the letters and reminiscences on their pages opening at a tap, the back buttons.
+	// The scene file: sounds, the photo prefab (no check box shown), the detail view (closed) with its three pages and
+	// its delete button, the pages' animator beside it, the tabs (a toggle each in one group, the album's on) turning
+	// their pages in and recolouring the bar, the photo list's select, cancel and delete buttons (on the photo tab
+	// only), the letter page, the letters and reminiscences on their pages opening at a tap, the back buttons.
 	internal static void Wire(GameObject root)
 	{
 		var scene = root.GetComponent<AlbumScene>();
@@ -33,6 +34,7 @@ public class AlbumTests : PhotoTest
 		lineUp.transform.Find("photoPrefab").GetComponent<PhotoItem>().ChangeSelectMode(PhotoItem.Mode.Detail);
 		var detail = Get<DetailView>(lineUp, "detailView");
 		Set(detail, "detailViewItem", new[] { Add<DetailViewItem>(detail.gameObject, "left"), Add<DetailViewItem>(detail.gameObject, "center"), Add<DetailViewItem>(detail.gameObject, "right") });
+		Add<Button>(detail.gameObject, "deleteButton").onClick.AddListener(detail.Dialog);
 		detail.gameObject.SetActive(false);
 		var tween = Get<AlbumUITweenManager>(lineUp, "UITweenManager");
 		tween.transform.SetParent(root.transform, false);
@@ -157,7 +159,7 @@ public class AlbumTests : PhotoTest
 		Assert.Equal(Red, Shown(pages[1].PhotoImage));
 
 		// Delete the one shown, then select the newest one and delete it.
-		detail.Dialog();
+		Click(detail.transform.Find("deleteButton").gameObject);
 		Tap("はい");
 		Assert.False(detail.gameObject.activeSelf);
 		Assert.False(File.Exists(DataPath + paths[0]));
