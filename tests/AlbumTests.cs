@@ -234,20 +234,20 @@ public class AlbumTests : PhotoTest
 		BackKey();
 		WaitLoaded();
 
-		// At level 11 the reminiscence tab brings the list in; the first evolution replays at its level.
+		// At level 11 the reminiscence tab brings the list in; the second evolution replays its level's line.
 		Save.CharacterData.RelationLevel = Save.CharacterData.NowRelationLevel = 11;
 		var scene = Open();
 		Tap(Get<AlbumTab>(scene, "tabList").reminiscenceTab);
 		Assert.Equal(0f, scene.GetComponentInChildren<AlbumUITweenManager>().reminiscenceListUI.anchoredPosition.x);
-		Click(scene.GetComponentsInChildren<ReminiscenceItem>()[0].gameObject);
-		Assert.Contains("進化1\n\n回想を行ないますか？", Showing());
+		Click(scene.GetComponentsInChildren<ReminiscenceItem>()[1].gameObject);
+		Assert.Contains("進化2\n\n回想を行ないますか？", Showing());
 		Tap("はい");
 		WaitLoaded();
 		Assert.Equal("Reminiscence", Scene);
-		Assert.Equal(1, Save.CharacterData.NowRelationLevel);
-		Assert.Contains("進化1", Showing());
+		Assert.Equal(2, Save.CharacterData.NowRelationLevel);
+		Assert.Contains("進化2", Showing());
 		Player.Run(3f);
-		Assert.Contains("あれ…なにか変わった気がする", Showing());
+		Assert.Contains("ユウのこと、もっと知りたくなったよ", Showing());
 
 		// A tap ends the talk; the scene fades out and the album opens on the reminiscence page, the level as it was.
 		Resources.FindObjectsOfTypeAll<TalkController>().Single().OnSkip();
