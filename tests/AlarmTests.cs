@@ -165,7 +165,7 @@ public class AlarmTests : HomeScreenTest
 	static int PhoneCalls(string method) { return AndroidPhone.CallsTo(method).Count; }
 
 	/// <summary>Taps that button of the page.</summary>
-	static void Press(Component page, string button) { Click(page.transform.Find(button)?.gameObject ?? Get<GameObject>(page, button)); }
+	static void Press(Component page, string button) { Click(page.transform.Find(button).gameObject); }
 
 	/// <summary>On the sound page the user taps that sound and sets the volume, each previewed, then goes back with them.</summary>
 	static void PickSound(string name, float volume)

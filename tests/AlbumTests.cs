@@ -52,8 +52,9 @@ public class AlbumTests : PhotoTest
 		// the bar's select, cancel and delete buttons are the photo list's, shown on the photo tab
 		foreach (var (button, field, onClick) in new (string, string, UnityAction)[] { ("selectButton", "garbage", lineUp.OnGarbage), ("cancelButton", "cancelButton", lineUp.OnCancel), ("deleteButton", "deleteButton", lineUp.Dialog) })
 		{
-			Set(tab, button, Get<GameObject>(lineUp, field));
-			Get<GameObject>(lineUp, field).AddComponent<Button>().onClick.AddListener(onClick);
+			var go = Get<GameObject>(lineUp, field);
+			Set(tab, button, go);
+			go.AddComponent<Button>().onClick.AddListener(onClick);
 		}
 		tab.albumTab.onValueChanged.AddListener(tab.SetSelectDeleteVisibility);
 		// the tab that a replay's return turns on is the bar's own

@@ -23,9 +23,9 @@ public abstract class PhotoTest : HomeScreenTest
 	/// <summary>Taps the camera screen's button or switch of that name.</summary>
 	protected static void Press(string name)
 	{
-		var toggle = GameObject.Find(name).GetComponent<Toggle>();
-		if (toggle) Tap(toggle);
-		else Click(GameObject.Find(name));
+		var control = GameObject.Find(name);
+		if (control.GetComponent<Toggle>() is Toggle toggle) Tap(toggle);
+		else Click(control);
 	}
 
 	/// <summary>Taps that toggle: it flips as its group lets it.</summary>
@@ -64,10 +64,11 @@ public class CameraTests : PhotoTest
 		Set(c.faceList, "items", new[] { 0, 1 }.Select(i => { var t = Add<Toggle>(faces.gameObject, "face" + i); t.group = faces; return t; }).ToArray());
 		c.lookAt.lookCenterObj.position = new Vector3(540f, 1200f, 0f);
 		// the mode switches, one of each pair at a time, and the footer's and the save check's buttons
-		foreach (var (pair, mode, handler) in new (string, string, UnityAction<bool>)[] { ("adjustModes", "adjustMode", c.SwitchAdjustMode), ("adjustModes", "lookMode", c.SwitchLookMode), ("motionModes", "poseMode", c.SwitchPoseMode), ("motionModes", "faceMode", c.SwitchFaceMode) })
+		var adjustModes = Add<ToggleGroup>(scene.UIRootGameObject, "adjustModes");
+		var motionModes = Add<ToggleGroup>(scene.UIRootGameObject, "motionModes");
+		adjustModes.allowSwitchOff = motionModes.allowSwitchOff = true;
+		foreach (var (group, mode, handler) in new (ToggleGroup, string, UnityAction<bool>)[] { (adjustModes, "adjustMode", c.SwitchAdjustMode), (adjustModes, "lookMode", c.SwitchLookMode), (motionModes, "poseMode", c.SwitchPoseMode), (motionModes, "faceMode", c.SwitchFaceMode) })
 		{
-			var group = GameObject.Find(pair)?.GetComponent<ToggleGroup>() ?? Add<ToggleGroup>(scene.UIRootGameObject, pair);
-			group.allowSwitchOff = true;
 			var toggle = Add<Toggle>(group.gameObject, mode);
 			toggle.group = group;
 			toggle.onValueChanged.AddListener(handler);
