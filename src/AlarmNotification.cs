@@ -64,10 +64,10 @@ public class AlarmNotification : MonoBehaviour
                 gameObject.SetActive(false);
                 timeInfo.RefreshNotification();
             }
-            if (previous != gameObject.activeSelf)
-            {
-                LayoutRebuilder.ForceRebuildLayoutImmediate(transform.parent as RectTransform);
-            }
+        }
+        if (previous != gameObject.activeSelf)
+        {
+            LayoutRebuilder.ForceRebuildLayoutImmediate(transform.parent as RectTransform);
         }
     }
 

@@ -365,7 +365,7 @@ public class AlarmSystem : SingletonMono<AlarmSystem>
 			{
 				// 時刻に起床
 				// 起床表示するか
-				if(settings.IsAlarmOn (nowTime.DayOfWeek))
+				if(settings.IsAlarmOn (wakeTime.DayOfWeek))
 				{
 					callList.Add(true);
 				}
@@ -374,7 +374,7 @@ public class AlarmSystem : SingletonMono<AlarmSystem>
 					callList.Add(false);
 				}
 
-				calledList.Add((int)nowTime.DayOfWeek);
+				calledList.Add((int)wakeTime.DayOfWeek);
 			}
 		}
 		else

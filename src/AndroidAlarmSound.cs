@@ -15,6 +15,7 @@ public class AndroidAlarmSound : AndroidAdapter, IAlarmSound
 
         Debug.Log("leng:" + wav.bytes.Length);
         CallMethod("Load", wav.bytes);
+        wav.Dispose();
     }
 
     public void Release()

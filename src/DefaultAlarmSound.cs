@@ -23,6 +23,7 @@ public class DefaultAlarmSound : IAlarmSound
         var wav = new WWW(path);
         while (!wav.isDone) { }
         audioClip = wav.GetAudioClip();
+        wav.Dispose();
     }
 
     public void Release()

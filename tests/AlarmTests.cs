@@ -382,6 +382,22 @@ public class AlarmTests : HomeScreenTest
 	}
 
 	[Fact]
+	public void AnAlarmReachedAcrossMidnightRingsForItsOwnDay()
+	{
+		OpenAlarm(23);	// Friday; Saturday is off
+		var page = Page<WakeUpAlarmSettings>();
+		Get<VerticalScroll>(page, "hourScroll").CenterContent = 23;
+		Get<VerticalScroll>(page, "minuteScroll").CenterContent = 55;
+		Player.Frame();
+		Press(page, "saveButton");
+		Tap("OK");
+		At(23, 54);
+		At(0, 1, 12);
+		Assert.Contains("起床の時間になりました\n\nセイが呼んでいます。", Showing());
+		Assert.Equal(1, PhoneCalls("Play"));
+	}
+
+	[Fact]
 	public void A5_SeiRemindsBeforeASituationAlarmAndWhenItIsDueADialogRingsAndSheSaysIt()
 	{
 		Home(new DateTime(2026, 12, 11, 23, 0, 0), null, () => Save.AlarmSettings.Situation[1].Enable = true);	// 勉強 at 0:00
