@@ -47,7 +47,7 @@ public class ClosetDescription : MonoBehaviour
                 voicePlayer.Play(playVoiceIds);
             }
         }
-        if ( motionIds != null )
+        if ( motionIds != null && motionIds.Length > 0 )
         {
             int randomNumber = Random.Range(0, motionIds.Length);
             character.Linker.Animator.SetInteger("SelectNo", motionIds[randomNumber]);

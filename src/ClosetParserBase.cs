@@ -86,11 +86,11 @@ public abstract class ClosetParserBase
 
     protected void UpdateCanFuncs()
     {
-        InitSkins();
+        InitFunctions(null);
     }
     
     protected void UpdateCanSkins()
     {
-        InitFunctions(null);
+        InitSkins();
     }
 }
