@@ -29,7 +29,7 @@ public class ActionStoreSystem : Singleton<ActionStoreSystem>
 	{
 		try
 		{
-			actionDictionary.Add ( keyString, action );
+			actionDictionary [ keyString ] = action;
 		}
 		catch
 		{

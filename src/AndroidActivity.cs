@@ -4,7 +4,7 @@ using System;
     public class AndroidActivity : AndroidAdapter {
         public AndroidActivity() {
             try {
-                AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                using AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 Initialize(player.GetStatic<AndroidJavaObject>("currentActivity"));
             } catch (Exception) {
                 Debug.LogWarning("AndroidActivity初期化失敗");

@@ -108,8 +108,8 @@ public class ConfigPage : OptionPage
     {
         inputDisable.enabled = false;
         inputAnimator.SetBool("Enable", false);
-        Enable(FadeType.Immidiate);
         initialY = layoutRoot.anchoredPosition.y;
+        Enable(FadeType.Immidiate);
     }
 
     public override Animator Enable(FadeType type)

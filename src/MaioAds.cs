@@ -44,7 +44,7 @@ public class MaioAds : IAdsService
 
 	private void Reset()
 	{
-		isInitialized = true;
+		isInitialized = false;
 		isInitializeError = false;
 		
 		Maio.Start(MaioMediaId);
@@ -74,7 +74,7 @@ public class MaioAds : IAdsService
 	
 	private void OnInitializedEvent()
 	{
-		isInitialized = false;
+		isInitialized = true;
 	}
 	
 	private void OnFinishedAd(string zoneId, int playtime, bool skipped, string rewardParam)
@@ -92,7 +92,10 @@ public class MaioAds : IAdsService
 	
 	private void OnFailedEvent(string zoneId, Maio.FailReason reason)
 	{
-		isInitializeError = true;
+		if (!isInitialized)
+		{
+			isInitializeError = true;
+		}
 		if (isPlay)
 		{
 			if(adEndCallback != null)

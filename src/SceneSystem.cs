@@ -522,7 +522,7 @@ public class SceneSystem : SingletonMono<SceneSystem> {
             protected override void OnUnloadStart()
 			{
 				// こちらは処理を待たずにアンロード開始していいと思います。
-				if (obj != null && State == LoadSate.END)
+				if (obj != null && State == LoadSate.LOADING)
 				{
 					DestroyImmediate(obj);
 					obj = null;

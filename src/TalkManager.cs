@@ -649,7 +649,7 @@ public class TalkManager : MonoBehaviour
         source.Play();
 
         var volume = (option.VoiceCheck == false) ? 0f : option.VoiceVolume;
-        var result = (volume <= 0f) ? -80f : Mathf.Log(volume) * 20f;
+        var result = (volume <= 0f) ? -80f : Mathf.Log10(volume) * 20f;
         source.outputAudioMixerGroup.audioMixer.SetFloat("VoiceVolume", result);
     }
 
@@ -666,7 +666,7 @@ public class TalkManager : MonoBehaviour
         source.Play();
 
         var volume = (option.VoiceCheck == false) ? 0f : option.VoiceVolume;
-        var result = (volume <= 0f) ? -80f : Mathf.Log(volume) * 20f;
+        var result = (volume <= 0f) ? -80f : Mathf.Log10(volume) * 20f;
         source.outputAudioMixerGroup.audioMixer.SetFloat("VoiceVolume", result);
     }
 

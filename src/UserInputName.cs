@@ -63,7 +63,7 @@ public class UserInputName : InputSave
 
         nowName = input.text;
 
-        var color = fNameText.color;
+        var color = nameText.color;
         color.a = 1.0f;
         nameText.color = color;
     }

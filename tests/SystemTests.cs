@@ -129,4 +129,18 @@ public class SystemTests : AppTest
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
 	}
+
+	[Fact]
+	public void APrefabSceneIsDestroyedWhenAnotherTakesItsPlace()
+	{
+		Boot();
+		foreach (var name in new[] { "Panel", "Panel2" })
+		{
+			SingletonMono<SceneSystem>.Instance.Load(SceneSystem.Type.PREFAB, name);
+			WaitLoaded();
+		}
+		Assert.Equal("Panel2", Scene);
+		Assert.Null(GameObject.Find("Panel(Clone)"));
+		Assert.NotNull(GameObject.Find("Panel2(Clone)"));
+	}
 }
