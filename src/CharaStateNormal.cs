@@ -463,6 +463,7 @@ public class CharaStateNormal : CharaStateBase
         {
             // 傾き再生中をfalseに
             this.nowGyro = false;
+            StateData.GyroState = CharacterStateData.GyroStateEnum.None;
         }, true);
 
         // 傾き反応は無効に
@@ -520,7 +521,10 @@ public class CharaStateNormal : CharaStateBase
         if (IsInputRectCanHit())
         {
             // 振動して動いてびっくり
-            StateData.TalkManager.Play(CharaInfo.Talk.Identifier.Gyro, 3, false, null, true);
+            StateData.TalkManager.Play(CharaInfo.Talk.Identifier.Gyro, 3, false, () =>
+            {
+                StateData.GyroState = CharacterStateData.GyroStateEnum.None;
+            }, true);
         }        
     }
 
@@ -602,5 +606,7 @@ public class CharaStateNormal : CharaStateBase
         // 振動状態も止める
         StateData.Animator.SetTrigger("ShakeEnd");
         this.nowShaking = false;
+        StateData.TalkManager.SetSuppressTalkFlag(false);
+        StateData.GyroState = CharacterStateData.GyroStateEnum.None;
     }
 }

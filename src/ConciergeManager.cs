@@ -108,6 +108,7 @@ public class ConciergeManager : MonoBehaviour {
 		talkChoice.Play (textInfo.initialSelections, textInfo.initialSelections, ChoicedFirstCommand);
 		talkChoice.AddCallback (OnConciereTalkEnd);
 		rayReciever.raycastTarget = true;
+		suppressReaction = false;
 
 		if (character != null) {
 			character.OnStartupConcierge ();

@@ -114,8 +114,25 @@ public class ConciergeTests : HomeScreenTest
 	}
 
 	[Fact]
+	public void OpenedWhileThePhoneShakesSheStillAnswersTheChoices()
+	{
+		User(s => s.CharacterData.NowRelationLevel = 2);
+		Home();
+		Player.Run(4);
+		Input.gyro.userAcceleration = new Vector3(2f, 0f, 0f);
+		Player.Run(0.5f);
+		Concierge.StartupConcierge(true);
+		Player.Frame();
+		Input.gyro.userAcceleration = Vector3.zero;
+		Choose("カレンダー");
+		Assert.Equal("予定のことだね", Says);
+		Assert.Equal(CharacterStateData.GyroStateEnum.None, Part<CharacterStateData>().GyroState);
+	}
+
+	[Fact]
 	public void TheVideoLotteryDrawsAnItemAndSavesIt()
 	{
+		Event("ランチ", 11, 13);
 		Open();
 		Choose("写真とセイ");
 		Choose("動画でくじを引く");
@@ -126,5 +143,15 @@ public class ConciergeTests : HomeScreenTest
 		var items = Save.ItemData;
 		Assert.Equal(1, items.GetItemCount(ItemInfo.Item.ID.Study1) + items.GetItemCount(ItemInfo.Item.ID.Study2) + items.GetItemCount(ItemInfo.Item.ID.Study3));
 		Assert.Equal(1, Save.AdsSettings.MaioCount);
+
+		Tap("OK");
+		Concierge.StartupConcierge(true);
+		Player.Frame();
+		Choose("カレンダー");
+		Choose("本日の予定");
+		Player.Run(1.5f);
+		Concierge.OnTap();
+		Player.Frame();
+		Assert.Equal("今日の予定はこれで全部だよ", Says);
 	}
 }

@@ -67,6 +67,8 @@ public class HomeSenseTests : HomeScreenTest
 		Input.gyro.userAcceleration = Vector3.zero;
 		Player.Run(0.5f);
 		Assert.Equal("ふう、目が回った…", Says);
+		Player.Run(4);
+		Assert.Equal(CharacterStateData.GyroStateEnum.None, Part<CharacterStateData>().GyroState);
 	}
 
 	[Fact]
