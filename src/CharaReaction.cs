@@ -313,7 +313,7 @@ public class CharaReaction : MonoBehaviour
 			bool beforeCooltime = reactionManager.IsCooltime;
 			reactionManager.AddReaction();
 			homeDirector.AddCallbackToLastDirection(() => {
-				var mustExp = SingletonMono<DataCarrier>.Instance.GetNowTalk().mustExp;
+				var mustExp = SingletonMono<DataCarrier>.Instance.GetNowTalk()?.mustExp;
 				if (saveData.CharacterData.Relation >= mustExp && beforeRelation < mustExp)
 				{
 					playIdent = CharaInfo.Talk.Identifier.UIEvent;

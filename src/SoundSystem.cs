@@ -55,7 +55,7 @@ public class SoundSystem : SingletonMono<SoundSystem>
 	/// </summary>
 	public void SetVolume(Division division, float volume)
 	{
-		bgmSource.outputAudioMixerGroup.audioMixer.SetFloat(division + "Volume", (volume <= 0f) ? -80f : Mathf.Log(volume) * 20f);
+		bgmSource.outputAudioMixerGroup.audioMixer.SetFloat(division + "Volume", (volume <= 0f) ? -80f : Mathf.Log10(volume) * 20f);
 	}
 
 	public void PlayBgm(SoundInfo.BgmTag.Tag tag, float volume)

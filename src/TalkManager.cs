@@ -171,7 +171,8 @@ public class TalkManager : MonoBehaviour
             TalkInfo talkSheet = Resources.Load<TalkInfo>("Assets/TalkInfo(" + talk[i] + "-" + personalityNum + ")");   // 指定性格の会話データを取得
             if (talkSheet == null)      // 指定性格の会話データが無いならば性格指定無しのデータを取得
                 talkSheet = Resources.Load<TalkInfo>("Assets/TalkInfo(" + talk[i] + ")");
-            talkSheet = Instantiate(talkSheet);
+            if (talkSheet)
+                talkSheet = Instantiate(talkSheet);
 
             if (talkSheet)
             {
@@ -306,7 +307,7 @@ public class TalkManager : MonoBehaviour
         if (!suppressTalk)
         {
             var exeResult = ExecuteSerif(serif.key);
-            if (ShowSelf(exeResult, autoEnd, false))
+            if (exeResult != null && ShowSelf(exeResult, autoEnd, false))
             {
                 inputDisableImage.enabled = !uiInput;
                 endCallback = callBack;
@@ -649,7 +650,7 @@ public class TalkManager : MonoBehaviour
         source.Play();
 
         var volume = (option.VoiceCheck == false) ? 0f : option.VoiceVolume;
-        var result = (volume <= 0f) ? -80f : Mathf.Log(volume) * 20f;
+        var result = (volume <= 0f) ? -80f : Mathf.Log10(volume) * 20f;
         source.outputAudioMixerGroup.audioMixer.SetFloat("VoiceVolume", result);
     }
 
@@ -666,7 +667,7 @@ public class TalkManager : MonoBehaviour
         source.Play();
 
         var volume = (option.VoiceCheck == false) ? 0f : option.VoiceVolume;
-        var result = (volume <= 0f) ? -80f : Mathf.Log(volume) * 20f;
+        var result = (volume <= 0f) ? -80f : Mathf.Log10(volume) * 20f;
         source.outputAudioMixerGroup.audioMixer.SetFloat("VoiceVolume", result);
     }
 
