@@ -171,7 +171,8 @@ public class TalkManager : MonoBehaviour
             TalkInfo talkSheet = Resources.Load<TalkInfo>("Assets/TalkInfo(" + talk[i] + "-" + personalityNum + ")");   // 指定性格の会話データを取得
             if (talkSheet == null)      // 指定性格の会話データが無いならば性格指定無しのデータを取得
                 talkSheet = Resources.Load<TalkInfo>("Assets/TalkInfo(" + talk[i] + ")");
-            talkSheet = Instantiate(talkSheet);
+            if (talkSheet)
+                talkSheet = Instantiate(talkSheet);
 
             if (talkSheet)
             {
@@ -306,7 +307,7 @@ public class TalkManager : MonoBehaviour
         if (!suppressTalk)
         {
             var exeResult = ExecuteSerif(serif.key);
-            if (ShowSelf(exeResult, autoEnd, false))
+            if (exeResult != null && ShowSelf(exeResult, autoEnd, false))
             {
                 inputDisableImage.enabled = !uiInput;
                 endCallback = callBack;
