@@ -27,6 +27,7 @@ public class MemoIOSystem : Singleton<MemoIOSystem>
 
         string fileName = memoData.ID.ToString() + ".memo";
         string filePath = Path.Combine(Directory, fileName);
+        bool isExist = File.Exists(filePath);
 
         try
         {
@@ -41,7 +42,10 @@ public class MemoIOSystem : Singleton<MemoIOSystem>
         catch (Exception e)
         {
             Debug.Log(e.Message);
-            DeleteMemo(fileName);
+            if (!isExist)
+            {
+                DeleteMemo(fileName);
+            }
             return null;
         }
 

@@ -151,6 +151,11 @@ public class MemoSceneTests : HomeScreenTest
 		Player.Frame();
 		edit.endDate.OnClick();
 		Type(edit, "牛乳");
+		string file = Directory.GetFiles(Application.persistentDataPath + "/Memo").Single(f => File.ReadAllText(f).Contains("牛乳"));
+		using (File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None)) edit.SaveMemo();	// the file busy: the memo is kept as it was
+		Assert.Contains("メモの保存に失敗しました\n", Showing());
+		Tap("OK");
+		Assert.Contains("20261224010牛乳￥\n2本", Files);
 		edit.SaveMemo();
 		Player.Frame();
 		Assert.Equal(20, Files.Length);
