@@ -241,7 +241,7 @@ public class CalendarDayItem : MonoBehaviour
 
 		// イベントがない場合は予定マークを表示しないようにする
 		// 祝日だった場合は必ず表示する
-		bool isAnyEvent = 0 < eventDataList.Count || 0 < repeatEventList.Count;
+		bool isAnyEvent = eventDataList.Exists(e => e.isVisibleOnCalendar) || repeatEventList.Exists(e => e.isVisibleOnCalendar);
 		var eventMarkImageColor = hasEventMarkImage.color;
 		eventMarkImageColor.a = isHoliday || isAnyEvent ? 255 : 0;
 		hasEventMarkImage.color = eventMarkImageColor;
@@ -386,7 +386,7 @@ public class CalendarDayItem : MonoBehaviour
 		}
 
 		// みどりの日
-		if (year > 2007 && month == 5 && day == 4)
+		if (year >= 2007 && month == 5 && day == 4)
 		{
 			return true;
 		}
@@ -398,7 +398,7 @@ public class CalendarDayItem : MonoBehaviour
 		}
 
 		// 山の日
-		if (year > 2016 && month == 8 && day == 11)
+		if (year >= 2016 && month == 8 && day == 11)
 		{
 			return true;
 		}
@@ -416,7 +416,7 @@ public class CalendarDayItem : MonoBehaviour
 		}
 
 		// 天皇誕生日
-		if (month == 12 && day == 23)
+		if ((year < 2019 && month == 12 && day == 23) || (year > 2019 && month == 2 && day == 23))
 		{
 			return true;
 		}

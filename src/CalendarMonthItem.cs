@@ -292,12 +292,13 @@ public class CalendarMonthItem : MonoBehaviour
 				if(autoScrollEndAction != null)
 				{
 					autoScrollEndAction();
+					autoScrollEndAction = null;
 				}
 			}
 			else
 			{
 				float scrollPerSec = OneWeekOffsetY*autoScrollOffsetWeek/AutoScrollTime;
-				rt.anchoredPosition = new Vector2(rt.anchoredPosition.x,rt.anchoredPosition.y+scrollPerSec*Time.fixedDeltaTime);
+				rt.anchoredPosition = new Vector2(rt.anchoredPosition.x,rt.anchoredPosition.y+scrollPerSec*Time.deltaTime);
 			}
 		}
 

@@ -214,7 +214,7 @@ public class CalendarUITweenManager : MonoBehaviour
 			stampListForEdit [index].anchoredPosition = new Vector2 (StampListOffsetX, 0);
 
 			stampList [index].DOAnchorPosX (0, ChangeStampListDurationSec).OnComplete (completedAction);
-			stampListForEdit [index].DOAnchorPosX (0, ChangeStampListDurationSec).OnComplete (completedAction);
+			stampListForEdit [index].DOAnchorPosX (0, ChangeStampListDurationSec);
 		}
 		else
 		{
@@ -225,7 +225,7 @@ public class CalendarUITweenManager : MonoBehaviour
 			stampListForEdit [index].anchoredPosition = new Vector2 (-StampListOffsetX, 0);
 
 			stampList [index].DOAnchorPosX (0, ChangeStampListDurationSec).OnComplete (completedAction);
-			stampListForEdit [index].DOAnchorPosX (0, ChangeStampListDurationSec).OnComplete (completedAction);
+			stampListForEdit [index].DOAnchorPosX (0, ChangeStampListDurationSec);
 		}
 
 		nowStampListIndex = index;

@@ -145,7 +145,7 @@ public class DayItemColorInfo : SkinComponent
 		}
 
 		// テキスト自体の色を更新する
-		if (text != null)
+		if (text != null && dateBackgroundImage == null)
 		{
 			text.color = Singleton<SkinSystem>.Instance.GetColor(colorTagSet.fontColorTag);
 		}

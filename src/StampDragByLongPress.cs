@@ -22,6 +22,7 @@ public class StampDragByLongPress : MonoBehaviour, IPointerDownHandler, IPointer
 	public void OnPointerDown(PointerEventData eventData)
 	{
 		isPressed = true;
+		pressedTime = 0f;
 	}
 
 	public void OnPointerUp(PointerEventData eventData)

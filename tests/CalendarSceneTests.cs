@@ -18,8 +18,9 @@ public class CalendarSceneTests : HomeScreenTest
 
 	// What the scene file holds: the object names the concierge finds, the three pages side by side (the calendar, the
 	// stamp settings, the event form) with their back buttons, the form's four time drums and two switches, a second
-	// stamp viewer for the form, the stamp pages, a day cell's stamps, the calendar grid's size, the stamp settings'
-	// lists and tabs, the calendar's stamp button opening and closing its viewer, the drop area off until a drag.
+	// stamp viewer for the form, the stamp pages, a day cell's stamps and a Sunday's date colour, the calendar grid's size,
+	// the stamp settings' lists and tabs, the calendar's stamp button opening and closing its viewer, the drop area off
+	// until a drag.
 	internal static void Wire(GameObject root)
 	{
 		var scene = root.GetComponent<CalendarScene>();
@@ -47,6 +48,8 @@ public class CalendarSceneTests : HomeScreenTest
 		scene.stampViewer.dropArea.viewerRect.sizeDelta = new Vector2(720f, 600f);
 		var cell = scene.calendarViewer.monthItem.dayItemPrefab.AddComponent<CalendarDayItem>();
 		cell.stampImages = Enumerable.Range(0, 3).Select(i => Add<RawImage>(cell.gameObject, "stamp" + i)).ToArray();
+		cell.colorSet.text = cell.dayNumberText;
+		cell.colorSet.evenColorTagSet.sundayTextColor = new Color(1f, 0f, 0f, 1f);
 		settings.stampEditList = Enumerable.Range(0, 4).Select(i => { var l = Add<StampEditList>(settings.gameObject, "list" + i); l.stampListIndex = i; return l; }).ToArray();
 		settings.stampEditListTab = Enumerable.Range(0, 4).Select(i => Add<StampEditListTab>(settings.gameObject, "tab" + i)).ToArray();
 		var tween = scene.stampViewer.UITweenManager;
@@ -129,6 +132,8 @@ public class CalendarSceneTests : HomeScreenTest
 		Assert.Contains("会議", Showing());
 		Assert.DoesNotContain("ジム", Showing());
 		Assert.True(Day(12, 11).todayRect.activeSelf);
+		Assert.Equal(new Color(1f, 0f, 0f, 1f), Day(12, 13).dayNumberText.color);
+		Assert.False(Day(12, 23).IsHoliday);
 
 		Day(12, 14).OnClick();
 		Player.Frame();
@@ -143,6 +148,11 @@ public class CalendarSceneTests : HomeScreenTest
 		Assert.Contains("2027", Showing());
 		Assert.True(Day(1, 11).IsHoliday);
 		Assert.False(Day(1, 12).IsHoliday);
+		Month.OnDragStart(Pointer(-10f));
+		Month.OnDrag(Pointer(-400f));
+		Month.OnDragEnd(Pointer());
+		Assert.True(Player.RunUntil(() => Showing().Contains("2月"), 3f));
+		Assert.True(Day(2, 23).IsHoliday);
 
 		GameObject.Find("CalendarView").GetComponent<CalendarViewer>().OnPushToday();
 		Assert.True(Player.RunUntil(() => Showing().Contains("12月"), 3f));
