@@ -146,7 +146,7 @@ public class AlbumUITweenManager : MonoBehaviour
         this.isEnableCloseAnimation = true;
 
         originalSize = objectRectTransform.sizeDelta;
-        originalPos = openAnimationObject.transform.position;
+        originalPos = closeAnimationObject.transform.position;
 
         targetSize = targetRect.sizeDelta;
         targetPos = targetRect.position;

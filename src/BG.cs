@@ -38,6 +38,15 @@ public class BG : MonoBehaviour
 	}
 
 	void Update() {
+		// 最初のフレームが届いてから(それまでは16x16の仮の大きさ)、撮影画像と画面のアスペクト比を合わせる
+		if (!isFitBGAspectRatio && webcamTexture != null && webcamTexture.width > 16)
+		{
+			cameraBG.transform.localEulerAngles = new Vector3(0, 0, -webcamTexture.videoRotationAngle);
+			float fitWBGratio = (float)webcamTexture.height / (float)webcamTexture.width;
+			rawImage.uvRect = new Rect((1 - fitWBGratio) * 0.5f, 0, fitWBGratio, 1);
+
+			isFitBGAspectRatio = true;
+		}
 	}
 
 	public void ForceOff()
@@ -98,20 +107,17 @@ public class BG : MonoBehaviour
 		rawImage.texture = webcamTexture;
 		webcamTexture.Play();
 
-		// 撮影画像と画面のアスペクト比を合わせるための処理
+		// 撮影画像と画面のアスペクト比を合わせるための処理(Updateで、最初のフレームが届いてから)
 		isFitBGAspectRatio = false;
-
-		cameraBG.transform.localEulerAngles = new Vector3(0, 0, -webcamTexture.videoRotationAngle);
-		float fitWBGratio = (float)webcamTexture.height / (float)webcamTexture.width;
-		rawImage.uvRect = new Rect((1 - fitWBGratio) * 0.5f, 0, fitWBGratio, 1);
-
-		isFitBGAspectRatio = true;
 
 		button.OnChange(MenuButtonItem.Type.On);
 	}
 
 	private void StopCameraMode()
 	{
+		// 許可ダイアログ表示待ちの再起動を取り消す
+		CancelInvoke("StartupCameraMode");
+
 		if (cameraBG == null)
 		{
 			return;

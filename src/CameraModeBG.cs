@@ -43,12 +43,18 @@ public class CameraModeBG : MonoBehaviour
 
 		webcamTexture = new WebCamTexture(devices[0].name, CameraPreviewSizeW, CameraPreviewSizeH, 15);
 		webcamTexture.filterMode = FilterMode.Bilinear;
-
-		// 撮影画像と画面のアスペクト比を合わせる
-		rawImage.transform.localEulerAngles = new Vector3(0, 0, -webcamTexture.videoRotationAngle);
-		float fitWBGratio = (float)webcamTexture.height / (float)webcamTexture.width;
-		rawImage.uvRect = new Rect((1 - fitWBGratio) * 0.5f, 0, fitWBGratio, 1);
 		StartCamera();
+	}
+
+	private void Update()
+	{
+		// 映像を映している間、最初のフレームが届いてから(それまでは16x16の仮の大きさ)撮影画像と画面のアスペクト比を合わせる
+		if (webcamTexture != null && rawImage.texture == webcamTexture && webcamTexture.width > 16)
+		{
+			rawImage.transform.localEulerAngles = new Vector3(0, 0, -webcamTexture.videoRotationAngle);
+			float fitWBGratio = (float)webcamTexture.height / (float)webcamTexture.width;
+			rawImage.uvRect = new Rect((1 - fitWBGratio) * 0.5f, 0, fitWBGratio, 1);
+		}
 	}
 
 	/// <summary>
@@ -80,6 +86,9 @@ public class CameraModeBG : MonoBehaviour
 	public void OverrideTexture(Texture2D texture)
 	{
 		rawImage.texture = texture;
+		// 写真は画面から撮ったものなので、回さずに全体を映す
+		rawImage.transform.localEulerAngles = Vector3.zero;
+		rawImage.uvRect = new Rect(0, 0, 1, 1);
 	}
 
 	private void OnDestroy()

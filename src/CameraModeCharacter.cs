@@ -88,7 +88,7 @@ public class CameraModeCharacter : MonoBehaviour
         this.lookAt.ForceOff = false;
 
         RectTransform myRectTransform = this.transform as RectTransform;
-        myRectTransform.localPosition = this.savedPosition;
+        myRectTransform.anchoredPosition = this.savedPosition;
 
         this.characterAnimator.speed = 1.0f;
     }

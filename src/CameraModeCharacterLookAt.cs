@@ -58,6 +58,10 @@ public class CameraModeCharacterLookAt : MonoBehaviour
         {
             lookAtRatio = ToTarget(lookAtRatio, startedLookAt ? 1f : 0f);
         }
+        else
+        {
+            lookAtRatio = ToTarget(lookAtRatio, 0f);
+        }
 
         if (parameterX != null)
         {

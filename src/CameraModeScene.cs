@@ -269,6 +269,7 @@ public class CameraModeScene : SceneBase
         flushEffect.Init();
 
 		float offset = ((Screen.height - Screen.width) * 0.5f);
+		Destroy(photoTexture);
 		photoTexture = new Texture2D(Screen.width, Screen.width, TextureFormat.ARGB32, false);
 		photoTexture.ReadPixels(new Rect(0, offset, Screen.width, Screen.width), 0, 0);
 		photoTexture.filterMode = FilterMode.Bilinear;

@@ -48,10 +48,12 @@ public class Confirm : MonoBehaviour
         if (success == false)
         {
             Debug.Log("テクスチャの作成に失敗。ファイルが壊れているかPNG/JPGデータではない可能性あり。");
+            Destroy(texture);
             return false;
         }
 
-        // 読み込みに成功したら適用
+        // 読み込みに成功したら、前の写真を捨てて適用
+        Destroy(photoRawImage.texture);
         photoRawImage.texture = texture;
 
         // 撮影日の表示

@@ -202,6 +202,10 @@ public class DetailView : MonoBehaviour
 
         this.lineUp.DeleteItem(item);
 
+        Destroy(detailViewItem[0].PhotoImage.texture);
+        Destroy(detailViewItem[1].PhotoImage.texture);
+        Destroy(detailViewItem[2].PhotoImage.texture);
+
         this.gameObject.SetActive(false);
 
         this.isOpen = false;

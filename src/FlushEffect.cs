@@ -14,6 +14,7 @@ public class FlushEffect : MonoBehaviour
 
 	public void Init()
 	{
+		image.DOKill();
 		image.gameObject.SetActive(true);
 		image.color = Color.white;
 		image.DOColor(new Color(1f, 1f, 1f, 0f), FlushTimeSec).OnComplete(() => image.gameObject.SetActive(false));

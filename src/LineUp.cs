@@ -97,7 +97,7 @@ public class LineUp : MonoBehaviour
         float nowLine = itemList.IndexOf(item) / 3;
 
         // 画像の段数
-        float sumLine = itemList.Count / 3;
+        float sumLine = (itemList.Count + 2) / 3;
 
         if (sumLine <= 1f) return;
 

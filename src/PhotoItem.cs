@@ -79,6 +79,7 @@ public class PhotoItem : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		Destroy(this.photoRawImage.texture);
 	}
 
 	public IEnumerator AsyncLoadPhoto(string relativePath)

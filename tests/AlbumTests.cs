@@ -159,10 +159,12 @@ public class AlbumTests : PhotoTest
 		detail.PointerUp();
 		Assert.Equal(Red, Shown(pages[1].PhotoImage));
 
-		// Delete the one shown, then select the newest one and delete it.
+		// Delete the one shown (its pages' photos let go), then select the newest one and delete it.
+		var loaded = pages.Select(p => p.PhotoImage.texture).ToArray();
 		Click(detail.transform.Find("deleteButton").gameObject);
 		Tap("はい");
 		Assert.False(detail.gameObject.activeSelf);
+		Assert.All(loaded, t => Assert.True(t == null));
 		Assert.False(File.Exists(DataPath + paths[0]));
 		Assert.Equal(new[] { paths[3], paths[2], paths[1] }, items.Select(i => i.RelativePath));
 		Click(Get<GameObject>(lineUp, "garbage"));
@@ -183,6 +185,20 @@ public class AlbumTests : PhotoTest
 		BackKey();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
+	}
+
+	[Fact]
+	public void SevenPhotosLieInThreeRowsClosingTheOldestScrollsTheListToItsBottom()
+	{
+		Home(12);
+		TakePhotos();
+		TakePhotos();
+		Singleton<PhotoIOSystem>.Instance.SavePhoto(new Texture2D(4, 4).EncodeToJPG(100), true);
+		var lineUp = Get<LineUp>(Open(), "lineUp");
+		lineUp.ItemList[6].OnChosen();
+		Player.Run(0.5f);
+		BackKey();
+		Assert.Equal(0f, Get<ScrollRect>(lineUp, "scrollRect").verticalNormalizedPosition);
 	}
 
 	[Fact]

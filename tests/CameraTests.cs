@@ -135,8 +135,15 @@ public class CameraTests : PhotoTest
 		Player.Run(0.5f);
 		Assert.Equal(-1f, Param(scene, "PARAM_EYE_BALL_X"));
 		Assert.Equal(30f, Param(scene, "PARAM_ANGLE_Y"));
+		// Look mode off, the gaze lets go: her own motion (set here) turns her head again.
+		Press("lookMode");
+		Player.Run(0.5f);
+		scene.characterLoader.Model.Parameters.First(p => p.Id == "PARAM_ANGLE_Y").Value = 0f;
+		Player.Frame();
+		Assert.Equal(0f, Param(scene, "PARAM_ANGLE_Y"));
 
 		// The self-timer counts 3 seconds aloud, then takes the shot, its count gone: the live camera stops on the photo.
+		var at = ((RectTransform)c.transform).anchoredPosition;
 		Click(scene.timerButton.gameObject);
 		Assert.Equal("3", scene.timerButton.text.text);
 		Press("shutterButton");
@@ -151,10 +158,11 @@ public class CameraTests : PhotoTest
 		Assert.False(scene.UIRootGameObject.activeSelf);
 		Assert.IsType<Texture2D>(scene.CameraModeBG.GetComponentInChildren<RawImage>().texture);
 
-		// The back key throws the shot away, then goes home.
+		// The back key throws the shot away (Sei back where she stood), then goes home.
 		BackKey();
 		Assert.False(scene.SaveCheckUIRootGameObject.activeSelf);
 		Assert.True(scene.UIRootGameObject.activeSelf);
+		Assert.Equal(at, ((RectTransform)c.transform).anchoredPosition);
 		BackKey();
 		WaitLoaded();
 		Assert.Equal("Game", Scene);
@@ -167,10 +175,13 @@ public class CameraTests : PhotoTest
 		var scene = OpenCamera();
 		var background = scene.CameraModeBG.GetComponentInChildren<RawImage>();
 		Assert.True(((WebCamTexture)background.texture).isPlaying);
+		// The camera's 4:3 picture is cut to its middle square; the photo, taken from the screen, is shown whole.
+		Assert.Equal(0.75f, background.uvRect.width);
 		int tickets = Save.ItemData.GetItemCount(ItemInfo.Item.ID.Ticket);
 		Press("shutterButton");
 		Player.Run(0.2f);
 		Assert.Single(AndroidPhone.CallsTo("PlayShutterSound"));
+		Assert.Equal(1f, background.uvRect.width);
 		Press("savePhotoButton");
 		Press("savePhotoButton");
 
@@ -185,6 +196,7 @@ public class CameraTests : PhotoTest
 		Assert.False(scene.shareRewardDialog.dialogObject.activeSelf);
 		Assert.True(((WebCamTexture)background.texture).isPlaying);
 		Assert.True(scene.UIRootGameObject.activeSelf);
+		Assert.Equal(0.75f, background.uvRect.width);
 
 		// The reward is kept; a second share the same day gives nothing.
 		DateTimeEx.Now = DateTimeEx.Now.AddSeconds(1);

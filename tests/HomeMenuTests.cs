@@ -67,6 +67,9 @@ public class HomeMenuTests : HomeScreenTest
 		Assert.False(bg.originalBG.activeSelf);
 		Assert.True(((WebCamTexture)bg.rawImage.texture).isPlaying);
 		Assert.True(ButtonOn);
+		// Its first frame come, the camera's 4:3 picture is cut to its middle square.
+		Player.Frame();
+		Assert.Equal(0.75f, bg.rawImage.uvRect.width);
 
 		Load("Calendar");
 		Load("Game");

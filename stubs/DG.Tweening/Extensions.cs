@@ -1,5 +1,5 @@
-// Stand-in for DOTween's extension methods (DG.Tweening): tween control and settings, the shortcuts on Transform and
-// CanvasGroup, and DOTweenModuleUI's shortcuts on RectTransform and Image.
+// Stand-in for DOTween's extension methods (DG.Tweening): tween control and settings, DOKill and the shortcuts on
+// Transform and CanvasGroup, and DOTweenModuleUI's shortcuts on RectTransform and Image.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +21,8 @@ namespace DG.Tweening
 
 	public static class ShortcutExtensions
 	{
+		public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
+
 		public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
 		{
 			return DOTween.To(target, () => target.alpha, v => target.alpha = v, endValue, duration, Mathf.LerpUnclamped);

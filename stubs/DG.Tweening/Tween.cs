@@ -83,6 +83,15 @@ namespace DG.Tweening
 
 		public static Sequence Sequence() { return Add(new Sequence()); }
 
+		// Kills the running tweens of that target; how many.
+		public static int Kill(object targetOrId, bool complete = false)
+		{
+			if (!runner) return 0;
+			var killed = runner.tweens.FindAll(t => t.active && ReferenceEquals(t.target, targetOrId));
+			foreach (var t in killed) t.Kill(complete);
+			return killed.Count;
+		}
+
 		// A tween of a value: read at its start (after the delay), then set each frame until the end value.
 		internal static Tweener To<T>(Object target, Func<T> getter, Action<T> setter, T endValue, float duration, Func<T, T, float, T> lerp)
 		{

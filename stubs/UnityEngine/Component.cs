@@ -48,6 +48,7 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
 
 		public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time); }
+		public void CancelInvoke(string methodName) { Player.CancelInvoke(this, methodName); }
 
 	}
 

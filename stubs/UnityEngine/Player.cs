@@ -357,6 +357,11 @@ namespace UnityEngine
 			invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time });
 		}
 
+		internal static void CancelInvoke(MonoBehaviour owner, string method)
+		{
+			invokes.RemoveAll(i => i.owner == owner && i.method == method);
+		}
+
 		static void RunInvokes()
 		{
 			foreach (var i in invokes.ToArray())

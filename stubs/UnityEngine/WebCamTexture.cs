@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WebCamTexture and WebCamDevice (the phone's cameras are the devices the host sets; none by
-// default).
+// default). As in Unity, the size is a 16x16 placeholder until the first frame has come, a frame after Play.
 namespace UnityEngine
 {
 	public struct WebCamDevice
@@ -14,6 +14,7 @@ namespace UnityEngine
 
 		readonly int requestedWidth, requestedHeight;
 		bool playing;
+		int playFrame = -1;
 
 		public string deviceName;
 		/// <summary>How far the camera image is turned, in degrees clockwise; the host may set it.</summary>
@@ -26,12 +27,13 @@ namespace UnityEngine
 			this.requestedHeight = requestedHeight;
 		}
 
-		// The camera gives the size it was asked for.
-		public new int width { get { return requestedWidth; } }
-		public new int height { get { return requestedHeight; } }
+		// A phone's camera has no square picture: asked for a square, it gives a 4:3 one as wide.
+		public new int width { get { return FrameCame ? requestedWidth : 16; } }
+		public new int height { get { return FrameCame ? requestedHeight * 3 / 4 : 16; } }
 		public bool isPlaying { get { return playing && !destroyed; } }
+		bool FrameCame { get { return playFrame >= 0 && Time.frameCount > playFrame; } }
 
-		public void Play() { playing = true; }
+		public void Play() { playing = true; if (playFrame < 0) playFrame = Time.frameCount; }
 		public void Stop() { playing = false; }
 
 		internal static void Reset() { devices = new WebCamDevice[0]; }
