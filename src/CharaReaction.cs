@@ -284,7 +284,7 @@ public class CharaReaction : MonoBehaviour
 			{
 				int bonus = saveData.CharacterData.CoinBonus;
 				int coin;
-				coin = UnityEngine.Random.Range(talk.talkCoinMin, talk.talkCoinMax);
+				coin = UnityEngine.Random.Range(talk.talkCoinMin, talk.talkCoinMax + 1);
 				coin += (int)(coin * saveData.CharacterData.CoinBonus / 100.0f);
 
 				int sync;

@@ -15,7 +15,7 @@ public class HomeTouchTests : HomeScreenTest
 		Home();
 
 		Touch(Reaction.OnLongTap, "Head", 0.5f);
-		Assert.InRange(Coins, 1, 2);
+		Assert.InRange(Coins, 1, 3);
 		Assert.Contains("+" + Coins, Showing());
 		Player.Run(1);
 		Assert.Equal("頭、ぽんぽんってしてくれるの好き", Says);
