@@ -208,7 +208,7 @@ public class Alarm : MonoBehaviour
 	// アラーム時刻
 	private void CallAlarm()
 	{
-		if (lastAlarmId < 10)
+		if (lastAlarmId < AlarmSettings.StartSituationId)
 		{
 			// スヌーズ設定がOFFになっていたら、会話せずにWakeUpへ
 			if (SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings.Snooze == false || isLateAlarmFromTalk)
@@ -281,7 +281,7 @@ public class Alarm : MonoBehaviour
 			DateTime coltime = SingletonMono<AlarmSystem>.Instance.CalledAlarmTime;
 			if((DateTimeEx.Now - coltime).TotalMinutes < SnoozeMinute)
 			{
-				if (c_id < 10)
+				if (c_id < AlarmSettings.StartSituationId)
 				{
 					// アラームィベント発生（Homeへ）
 					Debug.Log("AlarmG:call delay(" + c_id + ") in Update");
@@ -289,7 +289,7 @@ public class Alarm : MonoBehaviour
 				}
 				else
 				{
-					int situationId = c_id - 10;
+					int situationId = c_id - AlarmSettings.StartSituationId;
 					var category = (AlarmSettings.SituCategory)(SingletonMono<AlarmSystem>.Instance.CalledAlarmMultiple ? (int)AlarmSettings.SituCategory.Free : (int)SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings.Situation[situationId].Category);
 					talkManager.Play(CharaInfo.Talk.Identifier.SituAlarm, (int)category);
 				}
@@ -303,7 +303,7 @@ public class Alarm : MonoBehaviour
 	{
 		onAlarm.Invoke(alarmId);
 
-		if (alarmId < 10)
+		if (alarmId < AlarmSettings.StartSituationId)
 		{
 			if (external || state == State.WaitAlarm)
 			{

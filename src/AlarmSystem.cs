@@ -394,7 +394,7 @@ public class AlarmSystem : SingletonMono<AlarmSystem>
 					callList.Add(true);
 					
 					// シチュエーションアラームはidをそのまま返すと重複起床処理に入るので、起床アラームのID区間とその他切る
-					calledList.Add(i + 10);
+					calledList.Add(i + AlarmSettings.StartSituationId);
 				}
 			}
 		}
@@ -457,7 +457,7 @@ public class AlarmSystem : SingletonMono<AlarmSystem>
 
 		// シチュエーションアラーム設定
 		DateTime situTime = DateTimeEx.Now;
-		int situIdx = 10;	// 起床のIDの先頭10個空けてる
+		int situIdx = AlarmSettings.StartSituationId;	// 起床のIDの先頭10個空けてる
 		foreach (AlarmSettings.SituationAlarm situation in setting.Situation)
 		{
 			if(situation.Enable)
@@ -639,7 +639,7 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 
 
 			// 起床処理をコール
-			if( (callAlarmId < 0) || (callAlarmId >= 10))	// すでに起床してたら2度チャレンジないのでOK
+			if( (callAlarmId < 0) || (callAlarmId >= AlarmSettings.StartSituationId))	// すでに起床してたら2度チャレンジないのでOK
 			{
 				bool execFlg = false;
 				if( alarmCB != null )
@@ -666,7 +666,7 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 	private void ShowAlarmDialog (int alarmId, bool multiple)
 	{
 		string dialogText = string.Empty;
-		if (alarmId < 10)
+		if (alarmId < AlarmSettings.StartSituationId)
 		{
 			dialogText = "起床";
 			dialogText += SingletonMono<SceneSystem> .Instance.mainName == "Game" ?
@@ -675,7 +675,7 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 		}
 		else
 		{
-			int situId = alarmId - 10;
+			int situId = alarmId - AlarmSettings.StartSituationId;
 			if(situId >= 0 && situId < settings.Situation.Count)
 			{
 				AlarmSettings.SituationAlarm situ = settings.Situation[situId];
@@ -708,7 +708,7 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 		// フラグ郡の再設定。この関数がコールバックされたら、フラグを起床コールバック前の状態にする
 		AlarmSettings setting = SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings;
 		DateTime time = DateTimeEx.Now;
-		if(alarmId < 10)
+		if(alarmId < AlarmSettings.StartSituationId)
 		{
 			// 曜日アラーム
 			time = new DateTime(time.Year, time.Month, time.Day
@@ -729,7 +729,7 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 		else
 		{
 			// シチュエーションアラーム
-			int situId = alarmId - 10;
+			int situId = alarmId - AlarmSettings.StartSituationId;
 			if(situId < setting.Situation.Count)
 			{
 				AlarmSettings.SituationAlarm situ = setting.Situation[situId];
@@ -768,12 +768,12 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 	// Alarm元データから設定を得る
 	public int GetSoundId (int alarmId)
 	{
-		if (alarmId < 10)
+		if (alarmId < AlarmSettings.StartSituationId)
 		{
 			return settings.SoundId;
 		} else
 		{
-			int situId = alarmId - 10;
+			int situId = alarmId - AlarmSettings.StartSituationId;
 			if (situId >= 0 && situId < settings.Situation.Count)
 			{
 				return settings.Situation [situId].SoundId;
@@ -785,12 +785,12 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 	// Alarm元データから設定を得る
 	public float GetVolume (int alarmId)
 	{
-		if (alarmId < 10)
+		if (alarmId < AlarmSettings.StartSituationId)
 		{
 			return settings.Volume;
 		} else
 		{
-			int situId = alarmId - 10;
+			int situId = alarmId - AlarmSettings.StartSituationId;
 			if (situId >= 0 && situId < settings.Situation.Count)
 			{
 				return settings.Situation [situId].Volume;
@@ -809,7 +809,7 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 		AlarmSettings setting = SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings;
 		DateTime now    = DateTimeEx.Now;
 		DateTime result;
-		if (alarmId < 10)
+		if (alarmId < AlarmSettings.StartSituationId)
 		{
 			// 曜日アラーム
 			result = new DateTime (now.Year, now.Month, now.Day
@@ -823,7 +823,7 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 		} else
 		{
 			// シチュエーションアラーム
-			int situId = alarmId - 10;
+			int situId = alarmId - AlarmSettings.StartSituationId;
 			AlarmSettings.SituationAlarm situ = setting.Situation [situId];
 			result = new DateTime (now.Year, now.Month, now.Day
 			                    , situ.Hour, situ.Minute, 0);

@@ -35,7 +35,7 @@ public class AndroidAlarm : AndroidAdapter, IAlarm
 
 		// シチュエーションアラームのNotificationをキャンセル
 		NotificationSystem notif = SingletonMono<NotificationSystem>.Instance;
-		for (int i=10, iEnd=22; i<iEnd; ++i)
+		for (int i=AlarmSettings.StartSituationId, iEnd=AlarmSettings.StartSituationId + AlarmSettings.SituationMaxCount; i<iEnd; ++i)
 		{
 			notif.CancelNorification(i);
 		}

@@ -67,7 +67,7 @@ public class CharaStateAlarm : CharaStateBase
     /// </summary>
     private void SetTalk()
     {
-        if (StateData.Alarm.LastAlarmId < 10)
+        if (StateData.Alarm.LastAlarmId < AlarmSettings.StartSituationId)
         {
             StateData.TalkManager.Play(CharaInfo.Talk.Identifier.Alarm, 0, true);
             StateData.Tips.Disable();
