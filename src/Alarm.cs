@@ -290,7 +290,7 @@ public class Alarm : MonoBehaviour
 				else
 				{
 					int situationId = c_id - AlarmSettings.StartSituationId;
-					var category = (AlarmSettings.SituCategory)(SingletonMono<AlarmSystem>.Instance.CalledAlarmMultiple ? (int)AlarmSettings.SituCategory.Free : (int)SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings.Situation[situationId].Category);
+					var category = SingletonMono<AlarmSystem>.Instance.CalledAlarmMultiple ? AlarmSettings.SituCategory.Free : SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings.Situation[situationId].Category;
 					talkManager.Play(CharaInfo.Talk.Identifier.SituAlarm, (int)category);
 				}
 			}

@@ -508,7 +508,7 @@ public class AlarmSystem : SingletonMono<AlarmSystem>
 	// 起きてないと
 	private void CheckRemind(DateTime nowTime)
 	{
-		var nowSituation = (AlarmSettings.SituationAlarm)null;
+		AlarmSettings.SituationAlarm nowSituation = null;
 		var lastTime = new TimeSpan(TimeSpan.MaxValue.Ticks);
 		int multiple = 0;
 		foreach(var situ in settings.Situation)
@@ -813,9 +813,9 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 		{
 			// 曜日アラーム
 			result = new DateTime (now.Year, now.Month, now.Day
-			                    , (int)setting.AlarmHour, (int)setting.AlarmMinute, 0);
+			                    , setting.AlarmHour, setting.AlarmMinute, 0);
 			int dif = alarmId - (int)now.DayOfWeek;
-			result = result.AddDays ((double)dif);
+			result = result.AddDays (dif);
 			if (result > now)
 			{
 				result = result.AddDays (-AlarmSystem.DayOfWeekCount);
