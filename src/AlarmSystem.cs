@@ -716,7 +716,7 @@ private void OnAlarm(int alarmId, bool call, bool external, bool multiple)
 			int dif = alarmId - (int)time.DayOfWeek;
 			if(0 < dif)
 			{
-				dif -= 7;
+				dif -= DayOfWeekCount;
 			}
 
 			calledAlarmId = alarmId;
