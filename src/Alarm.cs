@@ -275,21 +275,21 @@ public class Alarm : MonoBehaviour
 
 	private void CheckCalledAlarm()
 	{
-		int c_id = SingletonMono<AlarmSystem>.Instance.CalledAlarmId;
-		if (c_id >= 0 && !talkManager.IsTalk && !director.IsPlaying && !SingletonMono<AdsSystem>.Instance.IsShowing && state == State.Normal)
+		int calledId = SingletonMono<AlarmSystem>.Instance.CalledAlarmId;
+		if (calledId >= 0 && !talkManager.IsTalk && !director.IsPlaying && !SingletonMono<AdsSystem>.Instance.IsShowing && state == State.Normal)
 		{
-			DateTime coltime = SingletonMono<AlarmSystem>.Instance.CalledAlarmTime;
-			if((DateTimeEx.Now - coltime).TotalMinutes < SnoozeMinute)
+			DateTime calledTime = SingletonMono<AlarmSystem>.Instance.CalledAlarmTime;
+			if((DateTimeEx.Now - calledTime).TotalMinutes < SnoozeMinute)
 			{
-				if (c_id < AlarmSettings.StartSituationId)
+				if (calledId < AlarmSettings.StartSituationId)
 				{
 					// アラームィベント発生（Homeへ）
-					Debug.Log("AlarmG:call delay(" + c_id + ") in Update");
-					GoAlarmState(c_id, /*isSnooz*/false, /*isSound*/false);
+					Debug.Log("AlarmG:call delay(" + calledId + ") in Update");
+					GoAlarmState(calledId, /*isSnooz*/false, /*isSound*/false);
 				}
 				else
 				{
-					int situationId = c_id - AlarmSettings.StartSituationId;
+					int situationId = calledId - AlarmSettings.StartSituationId;
 					var category = SingletonMono<AlarmSystem>.Instance.CalledAlarmMultiple ? AlarmSettings.SituCategory.Free : SingletonMono<SaveSystem>.Instance.SaveData.AlarmSettings.Situation[situationId].Category;
 					talkManager.Play(CharaInfo.Talk.Identifier.SituAlarm, (int)category);
 				}
