@@ -253,19 +253,19 @@ public class SituationAlarmSettingsPage : Page
         else
         {
             //編集
-            var tmp = 0;
+            var selectedCategory = 0;
             for (int i = 0; i < situation.Length; i++)
             {
                 if (situation[i].isOn)
                 {
-                    tmp = i;
+                    selectedCategory = i;
                     break;
                 }
             }
 
             //同じかどうか
             return (
-                ((int)(editSituationAlarm.Category) != tmp)
+                ((int)(editSituationAlarm.Category) != selectedCategory)
                 || (editSituationAlarm.Hour != hour.CurrectContentNo)
                 || (editSituationAlarm.Minute != minute.CurrectContentNo)
                 || (editSituationAlarm.SoundId != soundId)
