@@ -109,8 +109,7 @@ public class SituationNotification : MonoBehaviour
         }
         if(previous != gameObject.activeSelf)
         {
-            var layouBase = transform.parent as RectTransform;
-            LayoutRebuilder.ForceRebuildLayoutImmediate(layouBase);
+            LayoutRebuilder.ForceRebuildLayoutImmediate(transform.parent as RectTransform);
         }
     }
 

@@ -38,7 +38,6 @@ public class TimeScrollItem : MonoBehaviour, IScrollItem
 	}
 	public int GetContentNo(string content)
 	{
-		int _time = int.Parse(content);
-		return _time / interval;
+		return int.Parse(content) / interval;
 	}
 }
