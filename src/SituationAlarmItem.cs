@@ -35,7 +35,7 @@ public class SituationAlarmItem : MonoBehaviour
     /// <summary>
     /// コールバックチェックボタン
     /// </summary>
-    private CheckBoxCallBack callbackCB;
+    private CheckBoxCallBack checkBoxCallback;
 
     private int noInputDelay = 0;
 
@@ -50,10 +50,10 @@ public class SituationAlarmItem : MonoBehaviour
     /// <summary>
     /// アイテムを初期化する処理
     /// </summary>
-    public void Init(TapCallBack callback, CheckBoxCallBack callbackCB, AlarmSettingsScene scene, SituationAlarmPage.ChangeCallback changeCallback)
+    public void Init(TapCallBack callback, CheckBoxCallBack checkBoxCallback, AlarmSettingsScene scene, SituationAlarmPage.ChangeCallback changeCallback)
     {
         this.callback = callback;
-        this.callbackCB = callbackCB;
+        this.checkBoxCallback = checkBoxCallback;
         this.scene = scene;
         this.changeCallback = changeCallback;
     }
@@ -137,7 +137,7 @@ public class SituationAlarmItem : MonoBehaviour
         var image = check.GetComponent<Image>();
         if (image) {
             image.gameObject.SetActive(!image.gameObject.activeSelf);
-            callbackCB(!image.gameObject.activeSelf);
+            checkBoxCallback(!image.gameObject.activeSelf);
         }
     }
 
