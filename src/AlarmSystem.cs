@@ -321,18 +321,18 @@ public class AlarmSystem : SingletonMono<AlarmSystem>
 		DateTime wakeTime = GetNextAlarmTimeExe(DateTimeEx.Now);
 
 		// スケジュール開始時刻
-		var turgingTime = new DateTime(wakeTime.Year, wakeTime.Month, wakeTime.Day
+		var scheduleStartTime = new DateTime(wakeTime.Year, wakeTime.Month, wakeTime.Day
 			, settings.ScheduleHour, settings.ScheduleMinute, 0);
 
 		// 次の起床時間が早かったら、remindは前日になる
-		DateTime turgingDay = wakeTime;
-		if ( wakeTime <= turgingTime)
+		DateTime scheduleEndTime = wakeTime;
+		if ( wakeTime <= scheduleStartTime)
 		{
-			turgingTime = turgingTime.AddDays(-1);
+			scheduleStartTime = scheduleStartTime.AddDays(-1);
 		}
 		
 		// 時間内か(起床準備時間内か)
-		if ( (turgingTime <= nowTime) && (nowTime < turgingDay) )
+		if ( (scheduleStartTime <= nowTime) && (nowTime < scheduleEndTime) )
 		{
 			// 時刻内で現在の起床時間で、まだ起床していなければ表示
 			newSchedule = SingletonMono<SaveSystem> .Instance.SaveData.UserData.LastAlarmTime != wakeTime;
