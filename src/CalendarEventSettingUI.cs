@@ -134,13 +134,13 @@ public class CalendarEventSettingUI : MonoBehaviour
 		{
 			this.OnBack();
 		}
-		bool flag = false;
-		int num = int.Parse(this.startTimeHour.CurrectContentNo.ToString("00") + this.startTimeMinute.CurrectContentNo.ToString("00"));
-		int num2 = int.Parse(this.endTimeHour.CurrectContentNo.ToString("00") + this.endTimeMinute.CurrectContentNo.ToString("00"));
-		flag = (num > num2 && !this.endDateButton.IsYes);
-		this.warningObject.SetActive(flag);
-		this.endTimeHour.CurrentItem.GetComponent<StartEndTimeScrollItem>().IsWarning = flag;
-		this.endTimeMinute.CurrentItem.GetComponent<StartEndTimeScrollItem>().IsWarning = flag;
+		bool isWarning = false;
+		int startTime = int.Parse(this.startTimeHour.CurrectContentNo.ToString("00") + this.startTimeMinute.CurrectContentNo.ToString("00"));
+		int endTime = int.Parse(this.endTimeHour.CurrectContentNo.ToString("00") + this.endTimeMinute.CurrectContentNo.ToString("00"));
+		isWarning = (startTime > endTime && !this.endDateButton.IsYes);
+		this.warningObject.SetActive(isWarning);
+		this.endTimeHour.CurrentItem.GetComponent<StartEndTimeScrollItem>().IsWarning = isWarning;
+		this.endTimeMinute.CurrentItem.GetComponent<StartEndTimeScrollItem>().IsWarning = isWarning;
 	}
 
 	public void CheckCancel()
@@ -226,9 +226,9 @@ public class CalendarEventSettingUI : MonoBehaviour
 	{
 		if (!this.endDateButton.IsYes)
 		{
-			int num = int.Parse(this.startTimeHour.CurrectContentNo.ToString("00") + this.startTimeMinute.CurrectContentNo.ToString("00"));
-			int num2 = int.Parse(this.endTimeHour.CurrectContentNo.ToString("00") + this.endTimeMinute.CurrectContentNo.ToString("00"));
-			if (num > num2)
+			int startTime = int.Parse(this.startTimeHour.CurrectContentNo.ToString("00") + this.startTimeMinute.CurrectContentNo.ToString("00"));
+			int endTime = int.Parse(this.endTimeHour.CurrectContentNo.ToString("00") + this.endTimeMinute.CurrectContentNo.ToString("00"));
+			if (startTime > endTime)
 			{
 				SingletonMono<DialogSystem>.Instance.Show("終了時間が開始時間より前に\n設定されています", "OK", null, DialogSystem.Layout.Title, 0);
 				return;

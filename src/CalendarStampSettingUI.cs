@@ -62,12 +62,12 @@ public class CalendarStampSettingUI : MonoBehaviour
 
 	public void OnBack()
 	{
-		bool flag = false;
+		bool isChanged = false;
 		foreach (StampEditList stampEditList in this.stampEditList)
 		{
-			flag |= stampEditList.CheckChanged();
+			isChanged |= stampEditList.CheckChanged();
 		}
-		if (flag)
+		if (isChanged)
 		{
 			SingletonMono<DialogSystem>.Instance.Show("編集内容を破棄して\n前の画面に戻ります\n本当によろしいですか？", this.YesNoButtons, delegate(int i)
 			{
@@ -85,12 +85,12 @@ public class CalendarStampSettingUI : MonoBehaviour
 
 	public void OnSave()
 	{
-		bool flag = false;
+		bool isChanged = false;
 		foreach (StampEditList stampEditList in this.stampEditList)
 		{
-			flag |= stampEditList.CheckChanged();
+			isChanged |= stampEditList.CheckChanged();
 		}
-		if (flag)
+		if (isChanged)
 		{
 			for (int i = 0; i < this.stampEditList[0].stampEditListItemList.Count; i++)
 			{
