@@ -269,7 +269,7 @@ public class CalendarDayItem : MonoBehaviour
 		DateTime now = DateTimeEx.Now;
 		CalendarEventStoreData.EventData eventData = CalendarEventStoreData.EventData.Create (
 			stampItem.GetEventName (),	// 予定の名前はスタンプの名前と同じにする
-			24 * stampItem.StampListIndex + stampItem.MyIndex,	// IconIDは同じものが存在しないように計算して設定する
+			StampViewer.StampCountPerList * stampItem.StampListIndex + stampItem.MyIndex,	// IconIDは同じものが存在しないように計算して設定する
 			true, 	// 表示状態の初期値はtrueにする
 			year, month, day, Mathf.Min(now.Hour + 1, 23), 0, Mathf.Min(now.Hour + 1, 23), 0, false);
 

@@ -288,8 +288,8 @@ public class CalendarEventSettingUI : MonoBehaviour
 	{
 		if (this.iconID != -1)
 		{
-			this.iconImage.texture = this.stampInfo.StampListInfo[this.iconID / 24].StampItemInfo[this.iconID % 24].texture;
-			this.iconImage.color = Singleton<SkinSystem>.Instance.GetColor(this.stampInfo.StampListInfo[this.iconID / 24].ColorTag);
+			this.iconImage.texture = this.stampInfo.StampListInfo[this.iconID / StampViewer.StampCountPerList].StampItemInfo[this.iconID % StampViewer.StampCountPerList].texture;
+			this.iconImage.color = Singleton<SkinSystem>.Instance.GetColor(this.stampInfo.StampListInfo[this.iconID / StampViewer.StampCountPerList].ColorTag);
 		}
 		else
 		{
@@ -304,7 +304,7 @@ public class CalendarEventSettingUI : MonoBehaviour
 		{
 			this.selectedSE.Play();
 		}, 0.5f);
-		this.iconID = stampItem.StampListIndex * 3 * 8 + stampItem.MyIndex;
+		this.iconID = stampItem.StampListIndex * StampViewer.StampCountPerList + stampItem.MyIndex;
 		this.UpdateStampIcon();
 	}
 
