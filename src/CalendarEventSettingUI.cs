@@ -281,7 +281,7 @@ public class CalendarEventSettingUI : MonoBehaviour
 
 	public void OnClickOutOfStampViewer()
 	{
-		this.stampViewer.Close(true, false, null, 0.5f);
+		this.stampViewer.Close(true, false, null, CalendarUITweenManager.OpenCloseStampViewDurationSec);
 	}
 
 	public void UpdateStampIcon()
@@ -303,7 +303,7 @@ public class CalendarEventSettingUI : MonoBehaviour
 		this.stampViewer.Close(true, true, delegate
 		{
 			this.selectedSE.Play();
-		}, 0.5f);
+		}, CalendarUITweenManager.OpenCloseStampViewDurationSec);
 		this.iconID = stampItem.StampListIndex * StampViewer.StampCountPerList + stampItem.MyIndex;
 		this.UpdateStampIcon();
 	}
