@@ -105,7 +105,7 @@ public class CalendarMonthItem : MonoBehaviour
 		DateTime firstDay = new DateTime(thisYear,thisMonth,1);
 		DateTime saturday = firstDay.AddDays(-(int)firstDay.DayOfWeek);
 		DateTime saturdayFit = saturday.AddDays(7*offsetWeekFromAhead);
-		for(int i=0; i<7; i++)
+		for(int i=0; i<WeekCount; i++)
 		{
 			DateTime create = saturdayFit.AddDays(7*(i-1));
 			weekItems[i].Init(this,stampViewer,create.Year,create.Month,create.Day,i);
@@ -425,7 +425,7 @@ public class CalendarMonthItem : MonoBehaviour
 
 	public void UpdatedEvent()
 	{
-		for(int i=0; i<7; i++)
+		for(int i=0; i<WeekCount; i++)
 		{
 			weekItems[i].UpdatedEvent();
 		}
@@ -512,11 +512,11 @@ public class CalendarMonthItem : MonoBehaviour
 		DateTime lastMonthDt = nowDt.AddMonths(-1);
 		DateTime lastMonthFirstDay = new DateTime(lastMonthDt.Year,lastMonthDt.Month,1);
 		lastMonthFirstDay = lastMonthFirstDay.AddDays(6-(int)lastMonthFirstDay.DayOfWeek);
-		while(lastMonthFirstDay.Year < 2000)
+		while(lastMonthFirstDay.Year < MinYear)
 		{
 			lastMonthFirstDay = lastMonthFirstDay.AddDays(7);
 		}
-		while(lastMonthFirstDay.Year >= 2100)
+		while(lastMonthFirstDay.Year >= MaxYear)
 		{
 			lastMonthFirstDay = lastMonthFirstDay.AddDays(-7);
 		}
@@ -532,11 +532,11 @@ public class CalendarMonthItem : MonoBehaviour
 		DateTime lastMonthDt = nowDt.AddMonths(1);
 		DateTime lastMonthFirstDay = new DateTime(lastMonthDt.Year,lastMonthDt.Month,1);
 		lastMonthFirstDay = lastMonthFirstDay.AddDays(6-(int)lastMonthFirstDay.DayOfWeek);
-		while(lastMonthFirstDay.Year < 2000)
+		while(lastMonthFirstDay.Year < MinYear)
 		{
 			lastMonthFirstDay = lastMonthFirstDay.AddDays(7);
 		}
-		while(lastMonthFirstDay.Year >= 2100)
+		while(lastMonthFirstDay.Year >= MaxYear)
 		{
 			lastMonthFirstDay = lastMonthFirstDay.AddDays(-7);
 		}
@@ -555,7 +555,7 @@ public class CalendarMonthItem : MonoBehaviour
 			DateTime firstDay = new DateTime(dateTime.Year,dateTime.Month,1);
 			DateTime saturday = firstDay.AddDays(-(int)firstDay.DayOfWeek);
 			DateTime saturdayFit = saturday.AddDays(7*offsetWeekFromAhead);
-			for(int i=0; i<7; i++)
+			for(int i=0; i<WeekCount; i++)
 			{
 				DateTime create = saturdayFit.AddDays(7*(i-1));
 				weekItems[i].Init(this,stampViewer,create.Year,create.Month,create.Day,i);
@@ -576,7 +576,7 @@ public class CalendarMonthItem : MonoBehaviour
 	//NOTE:指定した日付までスクロールし、終了時に指定した日付と同じアイテムが一番上の週を担当するまで移動する
 	public void JumpMonthDay(DateTime dateTime, Action autoScrollEndAction=null)
 	{
-		DateTime nowDt = weekItems[1].GetDateTimeAtSaturday();
+		DateTime nowDt = weekItems[TopWeekIndex].GetDateTimeAtSaturday();
 		DateTime viewDt = new DateTime(dateTime.Year,dateTime.Month,1);
 		viewDt = viewDt.AddDays(6-(int)viewDt.DayOfWeek);
 		TimeSpan timeSpan = viewDt - nowDt;
@@ -630,7 +630,7 @@ public class CalendarMonthItem : MonoBehaviour
 
 	public CalendarDayItem GetDayItem(int weekIndex, int dayIndex)
 	{
-		if(weekIndex >= 7) return null;
+		if(weekIndex >= WeekCount) return null;
 		return weekItems[weekIndex].GetDayItem(dayIndex);
 	}
 
