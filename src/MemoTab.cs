@@ -12,7 +12,7 @@ public class MemoTab : MonoBehaviour
 	{
 		for (int i = 0; i < tabs.Length; i++)
 		{
-			textColors[i].Change((SkinInfo.Types.Color)(tabs[i].isOn ? 0 : 2));
+			textColors[i].Change(tabs[i].isOn ? SkinInfo.Types.Color.Normal : SkinInfo.Types.Color.Main);
 		}
 	}
 }
