@@ -437,38 +437,38 @@ public class CalendarMonthItem : MonoBehaviour
 		RectTransform rt = GetComponent<RectTransform>();
 		if(rt.anchoredPosition.y < -OneWeekOffsetY*0.5f)
 		{
-			float square = -1f*OneWeekOffsetY - rt.anchoredPosition.y;
-			if(square*square < 0.1f)
+			float distance = -1f*OneWeekOffsetY - rt.anchoredPosition.y;
+			if(distance*distance < 0.1f)
 			{
 				rt.anchoredPosition = new Vector2(rt.anchoredPosition.x,-1f*OneWeekOffsetY);
 			}
 			else
 			{
-				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, square*0.5f);
+				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, distance*0.5f);
 			}
 		}
 		else if(rt.anchoredPosition.y > OneWeekOffsetY*0.5f)
 		{
-			float square = OneWeekOffsetY - rt.anchoredPosition.y;
-			if(square*square < 0.1f)
+			float distance = OneWeekOffsetY - rt.anchoredPosition.y;
+			if(distance*distance < 0.1f)
 			{
 				rt.anchoredPosition = new Vector2(rt.anchoredPosition.x,OneWeekOffsetY);
 			}
 			else
 			{
-				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, square*0.5f);
+				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, distance*0.5f);
 			}
 		}
 		else
 		{
-			float square = -rt.anchoredPosition.y;
-			if(square*square < 0.1f)
+			float distance = -rt.anchoredPosition.y;
+			if(distance*distance < 0.1f)
 			{
 				rt.anchoredPosition = new Vector2(rt.anchoredPosition.x,0f);
 			}
 			else
 			{
-				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, square*0.5f);
+				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, distance*0.5f);
 			}
 		}
 	}
@@ -529,18 +529,18 @@ public class CalendarMonthItem : MonoBehaviour
 	private void LoadNextMonth()
 	{
 		DateTime nowDt = weekItems[TopWeekIndex].GetDateTimeAtSaturday();
-		DateTime lastMonthDt = nowDt.AddMonths(1);
-		DateTime lastMonthFirstDay = new DateTime(lastMonthDt.Year,lastMonthDt.Month,1);
-		lastMonthFirstDay = lastMonthFirstDay.AddDays(6-(int)lastMonthFirstDay.DayOfWeek);
-		while(lastMonthFirstDay.Year < MinYear)
+		DateTime nextMonthDt = nowDt.AddMonths(1);
+		DateTime nextMonthFirstDay = new DateTime(nextMonthDt.Year,nextMonthDt.Month,1);
+		nextMonthFirstDay = nextMonthFirstDay.AddDays(6-(int)nextMonthFirstDay.DayOfWeek);
+		while(nextMonthFirstDay.Year < MinYear)
 		{
-			lastMonthFirstDay = lastMonthFirstDay.AddDays(7);
+			nextMonthFirstDay = nextMonthFirstDay.AddDays(7);
 		}
-		while(lastMonthFirstDay.Year >= MaxYear)
+		while(nextMonthFirstDay.Year >= MaxYear)
 		{
-			lastMonthFirstDay = lastMonthFirstDay.AddDays(-7);
+			nextMonthFirstDay = nextMonthFirstDay.AddDays(-7);
 		}
-		TimeSpan timeSpan = lastMonthFirstDay - nowDt;
+		TimeSpan timeSpan = nextMonthFirstDay - nowDt;
 
 		autoScrollOffsetWeek = (int)timeSpan.TotalDays/7;
 	}
