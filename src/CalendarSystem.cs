@@ -358,15 +358,15 @@ public class CalendarSystem : Singleton<CalendarSystem>
 
 		double minGap = -1;
 		// メインループ(曜日ごとに8日先まで探索)
-		for (int tempDayOfWeek = 0; tempDayOfWeek < 8;tempDayOfWeek++)
+		for (int daysAhead = 0; daysAhead < 8;daysAhead++)
 		{
-			List<CalendarEventStoreData.EventData> eventDataList = GetRepeatEvent((DayOfWeek)(((int)theDateTime.DayOfWeek + tempDayOfWeek) % 7));
+			List<CalendarEventStoreData.EventData> eventDataList = GetRepeatEvent((DayOfWeek)(((int)theDateTime.DayOfWeek + daysAhead) % 7));
 			if (eventDataList != null)
 			{
 				// 曜日ループ
 				foreach (var eventData in eventDataList)
 				{
-					DateTime nearestDatetime = new DateTime(theDateTime.Year, theDateTime.Month, theDateTime.Day).AddDays(tempDayOfWeek);
+					DateTime nearestDatetime = new DateTime(theDateTime.Year, theDateTime.Month, theDateTime.Day).AddDays(daysAhead);
 					if (!eventData.isEndDate)
 					{
 						nearestDatetime = nearestDatetime.AddHours(eventData.startDateTimeHour).AddMinutes(eventData.startDateTimeMinute);

@@ -184,9 +184,9 @@ public class DayItemColorInfo : SkinComponent
 			selectedBorderImage.color = Singleton<SkinSystem>.Instance.GetColor(colorTagSet.selectedBorderColorTag);
 
 			// アルファ設定
-			Color todayRectColor = selectedBorderImage.color;
-			todayRectColor.a = selectedBorderColorAlpha;
-			selectedBorderImage.color = todayRectColor;
+			Color selectedBorderColor = selectedBorderImage.color;
+			selectedBorderColor.a = selectedBorderColorAlpha;
+			selectedBorderImage.color = selectedBorderColor;
 		}
 	}
 }
