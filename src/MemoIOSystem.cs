@@ -108,9 +108,9 @@ public class MemoIOSystem : Singleton<MemoIOSystem>
                 return null;
             }
 
-            DateTime writeTime = File.GetCreationTime(filePath);
+            DateTime creationTime = File.GetCreationTime(filePath);
             string readData = File.ReadAllText(filePath);
-            MemoData memoData = MemoData.Deserialize(readData, writeTime);
+            MemoData memoData = MemoData.Deserialize(readData, creationTime);
             string uniqueId = fileName.Substring(0, fileName.Length - ".memo".Length);
             Guid id = new Guid(uniqueId);
             memoData.SetID(id);

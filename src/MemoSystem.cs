@@ -20,10 +20,10 @@ public class MemoSystem : Singleton<MemoSystem>
 
         DateTime today = DateTimeEx.Today;
 
-        string[] filePaths = Singleton<MemoIOSystem>.Instance.GetAllMemoFileName();
-        foreach (string path in filePaths)
+        string[] fileNames = Singleton<MemoIOSystem>.Instance.GetAllMemoFileName();
+        foreach (string fileName in fileNames)
         {
-            MemoData data = Singleton<MemoIOSystem>.Instance.ReadMemo(path);
+            MemoData data = Singleton<MemoIOSystem>.Instance.ReadMemo(fileName);
             if (data != null)
             {
                 if (data.tabIndex == tabIndex)
@@ -53,10 +53,10 @@ public class MemoSystem : Singleton<MemoSystem>
 
         DateTime tomorrow = DateTimeEx.Today.AddDays(1);
 
-        string[] filePaths = Singleton<MemoIOSystem>.Instance.GetAllMemoFileName();
-        foreach (string path in filePaths)
+        string[] fileNames = Singleton<MemoIOSystem>.Instance.GetAllMemoFileName();
+        foreach (string fileName in fileNames)
         {
-            MemoData data = Singleton<MemoIOSystem>.Instance.ReadMemo(path);
+            MemoData data = Singleton<MemoIOSystem>.Instance.ReadMemo(fileName);
             if (data != null)
             {
                 if (data.tabIndex == tabIndex)
@@ -86,10 +86,10 @@ public class MemoSystem : Singleton<MemoSystem>
 
         DateTime today = DateTimeEx.Today;
 
-        string[] filePaths = Singleton<MemoIOSystem>.Instance.GetAllMemoFileName();
-        foreach (string path in filePaths)
+        string[] fileNames = Singleton<MemoIOSystem>.Instance.GetAllMemoFileName();
+        foreach (string fileName in fileNames)
         {
-            MemoData data = Singleton<MemoIOSystem>.Instance.ReadMemo(path);
+            MemoData data = Singleton<MemoIOSystem>.Instance.ReadMemo(fileName);
             if (data != null)
             {
                 DateTime endDate = new DateTime(data.endYear, data.endMonth, data.endDay);
@@ -121,10 +121,10 @@ public class MemoSystem : Singleton<MemoSystem>
 
         DateTime today = DateTimeEx.Today;
 
-        string[] filePaths = Singleton<MemoIOSystem>.Instance.GetAllMemoFileName();
-        foreach (string path in filePaths)
+        string[] fileNames = Singleton<MemoIOSystem>.Instance.GetAllMemoFileName();
+        foreach (string fileName in fileNames)
         {
-            MemoData data = Singleton<MemoIOSystem>.Instance.ReadMemo(path);
+            MemoData data = Singleton<MemoIOSystem>.Instance.ReadMemo(fileName);
             if (data != null)
             {
                 DateTime endDate = new DateTime(data.endYear, data.endMonth, data.endDay);
