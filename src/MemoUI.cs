@@ -381,7 +381,7 @@ public class MemoUI : MonoBehaviour
 		GameObject thisWeekListRoot = null;
 		GameObject futureListRoot = null;
 		GameObject anyTimeListRoot = null;
-		GameObject anyTimeLabel = null;
+		GameObject label = null;
 		switch (tabIndex)
 		{
 			case 0:
@@ -390,7 +390,7 @@ public class MemoUI : MonoBehaviour
 				thisWeekListRoot = tab1Group.memoThisWeekListRoot;
 				futureListRoot = tab1Group.memoFutureListRoot;
 				anyTimeListRoot = tab1Group.memoAnyTimeListRoot;
-				anyTimeLabel = tab1Group.memoAnyTimeLabel;
+				label = tab1Group.memoAnyTimeLabel;
 				break;
 			case 1:
 				pastListRoot = tab2Group.memoPastListRoot;
@@ -398,7 +398,7 @@ public class MemoUI : MonoBehaviour
 				thisWeekListRoot = tab2Group.memoThisWeekListRoot;
 				futureListRoot = tab2Group.memoFutureListRoot;
 				anyTimeListRoot = tab2Group.memoAnyTimeListRoot;
-				anyTimeLabel = tab2Group.memoAnyTimeLabel;
+				label = tab2Group.memoAnyTimeLabel;
 				break;
 			case 2:
 				pastListRoot = tab3Group.memoPastListRoot;
@@ -406,7 +406,7 @@ public class MemoUI : MonoBehaviour
 				thisWeekListRoot = tab3Group.memoThisWeekListRoot;
 				futureListRoot = tab3Group.memoFutureListRoot;
 				anyTimeListRoot = tab3Group.memoAnyTimeListRoot;
-				anyTimeLabel = tab3Group.memoAnyTimeLabel;
+				label = tab3Group.memoAnyTimeLabel;
 				break;
 		}
 		GameObject parentGameObject = anyTimeListRoot;
@@ -422,47 +422,47 @@ public class MemoUI : MonoBehaviour
 				{
 					parentGameObject = pastListRoot;
 					if (tabIndex == 0)
-						anyTimeLabel = tab1Group.memoPastLabel;
+						label = tab1Group.memoPastLabel;
 					if (tabIndex == 1)
-						anyTimeLabel = tab2Group.memoPastLabel;
+						label = tab2Group.memoPastLabel;
 					if (tabIndex == 2)
-						anyTimeLabel = tab3Group.memoPastLabel;
+						label = tab3Group.memoPastLabel;
 				}
 				else if (daysBetween == 0d)
 				{
 					parentGameObject = todayListRoot;
 					if (tabIndex == 0)
-						anyTimeLabel = tab1Group.memoTodayLabel;
+						label = tab1Group.memoTodayLabel;
 					if (tabIndex == 1)
-						anyTimeLabel = tab2Group.memoTodayLabel;
+						label = tab2Group.memoTodayLabel;
 					if (tabIndex == 2)
-						anyTimeLabel = tab3Group.memoTodayLabel;
+						label = tab3Group.memoTodayLabel;
 				}
 				else
 				{
 					parentGameObject = thisWeekListRoot;
 					if (tabIndex == 0)
-						anyTimeLabel = tab1Group.memoThisWeekLabel;
+						label = tab1Group.memoThisWeekLabel;
 					if (tabIndex == 1)
-						anyTimeLabel = tab2Group.memoThisWeekLabel;
+						label = tab2Group.memoThisWeekLabel;
 					if (tabIndex == 2)
-						anyTimeLabel = tab3Group.memoThisWeekLabel;
+						label = tab3Group.memoThisWeekLabel;
 				}
 			}
 			else
 			{
 				parentGameObject = futureListRoot;
 				if (tabIndex == 0)
-					anyTimeLabel = tab1Group.memoFutureLabel;
+					label = tab1Group.memoFutureLabel;
 				if (tabIndex == 1)
-					anyTimeLabel = tab2Group.memoFutureLabel;
+					label = tab2Group.memoFutureLabel;
 				if (tabIndex == 2)
-					anyTimeLabel = tab3Group.memoFutureLabel;
+					label = tab3Group.memoFutureLabel;
 			}
 		}
 
 		parentGameObject.SetActive(true);
-		anyTimeLabel.SetActive(true);
+		label.SetActive(true);
 
 		// メモのリストの要素を動的生成
 		GameObject memo = Instantiate(memoItemPrefab, parentGameObject.transform);
