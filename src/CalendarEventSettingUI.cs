@@ -134,13 +134,13 @@ public class CalendarEventSettingUI : MonoBehaviour
 		{
 			this.OnBack();
 		}
-		bool flag = false;
-		int num = int.Parse(this.startTimeHour.CurrectContentNo.ToString("00") + this.startTimeMinute.CurrectContentNo.ToString("00"));
-		int num2 = int.Parse(this.endTimeHour.CurrectContentNo.ToString("00") + this.endTimeMinute.CurrectContentNo.ToString("00"));
-		flag = (num > num2 && !this.endDateButton.IsYes);
-		this.warningObject.SetActive(flag);
-		this.endTimeHour.CurrentItem.GetComponent<StartEndTimeScrollItem>().IsWarning = flag;
-		this.endTimeMinute.CurrentItem.GetComponent<StartEndTimeScrollItem>().IsWarning = flag;
+		bool isWarning = false;
+		int startTime = int.Parse(this.startTimeHour.CurrectContentNo.ToString("00") + this.startTimeMinute.CurrectContentNo.ToString("00"));
+		int endTime = int.Parse(this.endTimeHour.CurrectContentNo.ToString("00") + this.endTimeMinute.CurrectContentNo.ToString("00"));
+		isWarning = (startTime > endTime && !this.endDateButton.IsYes);
+		this.warningObject.SetActive(isWarning);
+		this.endTimeHour.CurrentItem.GetComponent<StartEndTimeScrollItem>().IsWarning = isWarning;
+		this.endTimeMinute.CurrentItem.GetComponent<StartEndTimeScrollItem>().IsWarning = isWarning;
 	}
 
 	public void CheckCancel()
@@ -226,9 +226,9 @@ public class CalendarEventSettingUI : MonoBehaviour
 	{
 		if (!this.endDateButton.IsYes)
 		{
-			int num = int.Parse(this.startTimeHour.CurrectContentNo.ToString("00") + this.startTimeMinute.CurrectContentNo.ToString("00"));
-			int num2 = int.Parse(this.endTimeHour.CurrectContentNo.ToString("00") + this.endTimeMinute.CurrectContentNo.ToString("00"));
-			if (num > num2)
+			int startTime = int.Parse(this.startTimeHour.CurrectContentNo.ToString("00") + this.startTimeMinute.CurrectContentNo.ToString("00"));
+			int endTime = int.Parse(this.endTimeHour.CurrectContentNo.ToString("00") + this.endTimeMinute.CurrectContentNo.ToString("00"));
+			if (startTime > endTime)
 			{
 				SingletonMono<DialogSystem>.Instance.Show("終了時間が開始時間より前に\n設定されています", "OK", null, DialogSystem.Layout.Title, 0);
 				return;
@@ -281,15 +281,15 @@ public class CalendarEventSettingUI : MonoBehaviour
 
 	public void OnClickOutOfStampViewer()
 	{
-		this.stampViewer.Close(true, false, null, 0.5f);
+		this.stampViewer.Close(true, false, null, CalendarUITweenManager.OpenCloseStampViewDurationSec);
 	}
 
 	public void UpdateStampIcon()
 	{
 		if (this.iconID != -1)
 		{
-			this.iconImage.texture = this.stampInfo.StampListInfo[this.iconID / 24].StampItemInfo[this.iconID % 24].texture;
-			this.iconImage.color = Singleton<SkinSystem>.Instance.GetColor(this.stampInfo.StampListInfo[this.iconID / 24].ColorTag);
+			this.iconImage.texture = this.stampInfo.StampListInfo[this.iconID / StampViewer.StampCountPerList].StampItemInfo[this.iconID % StampViewer.StampCountPerList].texture;
+			this.iconImage.color = Singleton<SkinSystem>.Instance.GetColor(this.stampInfo.StampListInfo[this.iconID / StampViewer.StampCountPerList].ColorTag);
 		}
 		else
 		{
@@ -303,8 +303,8 @@ public class CalendarEventSettingUI : MonoBehaviour
 		this.stampViewer.Close(true, true, delegate
 		{
 			this.selectedSE.Play();
-		}, 0.5f);
-		this.iconID = stampItem.StampListIndex * 3 * 8 + stampItem.MyIndex;
+		}, CalendarUITweenManager.OpenCloseStampViewDurationSec);
+		this.iconID = stampItem.StampListIndex * StampViewer.StampCountPerList + stampItem.MyIndex;
 		this.UpdateStampIcon();
 	}
 

@@ -105,7 +105,7 @@ public class CalendarMonthItem : MonoBehaviour
 		DateTime firstDay = new DateTime(thisYear,thisMonth,1);
 		DateTime saturday = firstDay.AddDays(-(int)firstDay.DayOfWeek);
 		DateTime saturdayFit = saturday.AddDays(7*offsetWeekFromAhead);
-		for(int i=0; i<7; i++)
+		for(int i=0; i<WeekCount; i++)
 		{
 			DateTime create = saturdayFit.AddDays(7*(i-1));
 			weekItems[i].Init(this,stampViewer,create.Year,create.Month,create.Day,i);
@@ -425,7 +425,7 @@ public class CalendarMonthItem : MonoBehaviour
 
 	public void UpdatedEvent()
 	{
-		for(int i=0; i<7; i++)
+		for(int i=0; i<WeekCount; i++)
 		{
 			weekItems[i].UpdatedEvent();
 		}
@@ -437,38 +437,38 @@ public class CalendarMonthItem : MonoBehaviour
 		RectTransform rt = GetComponent<RectTransform>();
 		if(rt.anchoredPosition.y < -OneWeekOffsetY*0.5f)
 		{
-			float square = -1f*OneWeekOffsetY - rt.anchoredPosition.y;
-			if(square*square < 0.1f)
+			float distance = -1f*OneWeekOffsetY - rt.anchoredPosition.y;
+			if(distance*distance < 0.1f)
 			{
 				rt.anchoredPosition = new Vector2(rt.anchoredPosition.x,-1f*OneWeekOffsetY);
 			}
 			else
 			{
-				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, square*0.5f);
+				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, distance*0.5f);
 			}
 		}
 		else if(rt.anchoredPosition.y > OneWeekOffsetY*0.5f)
 		{
-			float square = OneWeekOffsetY - rt.anchoredPosition.y;
-			if(square*square < 0.1f)
+			float distance = OneWeekOffsetY - rt.anchoredPosition.y;
+			if(distance*distance < 0.1f)
 			{
 				rt.anchoredPosition = new Vector2(rt.anchoredPosition.x,OneWeekOffsetY);
 			}
 			else
 			{
-				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, square*0.5f);
+				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, distance*0.5f);
 			}
 		}
 		else
 		{
-			float square = -rt.anchoredPosition.y;
-			if(square*square < 0.1f)
+			float distance = -rt.anchoredPosition.y;
+			if(distance*distance < 0.1f)
 			{
 				rt.anchoredPosition = new Vector2(rt.anchoredPosition.x,0f);
 			}
 			else
 			{
-				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, square*0.5f);
+				rt.anchoredPosition = rt.anchoredPosition + new Vector2(0f, distance*0.5f);
 			}
 		}
 	}
@@ -512,11 +512,11 @@ public class CalendarMonthItem : MonoBehaviour
 		DateTime lastMonthDt = nowDt.AddMonths(-1);
 		DateTime lastMonthFirstDay = new DateTime(lastMonthDt.Year,lastMonthDt.Month,1);
 		lastMonthFirstDay = lastMonthFirstDay.AddDays(6-(int)lastMonthFirstDay.DayOfWeek);
-		while(lastMonthFirstDay.Year < 2000)
+		while(lastMonthFirstDay.Year < MinYear)
 		{
 			lastMonthFirstDay = lastMonthFirstDay.AddDays(7);
 		}
-		while(lastMonthFirstDay.Year >= 2100)
+		while(lastMonthFirstDay.Year >= MaxYear)
 		{
 			lastMonthFirstDay = lastMonthFirstDay.AddDays(-7);
 		}
@@ -529,18 +529,18 @@ public class CalendarMonthItem : MonoBehaviour
 	private void LoadNextMonth()
 	{
 		DateTime nowDt = weekItems[TopWeekIndex].GetDateTimeAtSaturday();
-		DateTime lastMonthDt = nowDt.AddMonths(1);
-		DateTime lastMonthFirstDay = new DateTime(lastMonthDt.Year,lastMonthDt.Month,1);
-		lastMonthFirstDay = lastMonthFirstDay.AddDays(6-(int)lastMonthFirstDay.DayOfWeek);
-		while(lastMonthFirstDay.Year < 2000)
+		DateTime nextMonthDt = nowDt.AddMonths(1);
+		DateTime nextMonthFirstDay = new DateTime(nextMonthDt.Year,nextMonthDt.Month,1);
+		nextMonthFirstDay = nextMonthFirstDay.AddDays(6-(int)nextMonthFirstDay.DayOfWeek);
+		while(nextMonthFirstDay.Year < MinYear)
 		{
-			lastMonthFirstDay = lastMonthFirstDay.AddDays(7);
+			nextMonthFirstDay = nextMonthFirstDay.AddDays(7);
 		}
-		while(lastMonthFirstDay.Year >= 2100)
+		while(nextMonthFirstDay.Year >= MaxYear)
 		{
-			lastMonthFirstDay = lastMonthFirstDay.AddDays(-7);
+			nextMonthFirstDay = nextMonthFirstDay.AddDays(-7);
 		}
-		TimeSpan timeSpan = lastMonthFirstDay - nowDt;
+		TimeSpan timeSpan = nextMonthFirstDay - nowDt;
 
 		autoScrollOffsetWeek = (int)timeSpan.TotalDays/7;
 	}
@@ -555,7 +555,7 @@ public class CalendarMonthItem : MonoBehaviour
 			DateTime firstDay = new DateTime(dateTime.Year,dateTime.Month,1);
 			DateTime saturday = firstDay.AddDays(-(int)firstDay.DayOfWeek);
 			DateTime saturdayFit = saturday.AddDays(7*offsetWeekFromAhead);
-			for(int i=0; i<7; i++)
+			for(int i=0; i<WeekCount; i++)
 			{
 				DateTime create = saturdayFit.AddDays(7*(i-1));
 				weekItems[i].Init(this,stampViewer,create.Year,create.Month,create.Day,i);
@@ -576,7 +576,7 @@ public class CalendarMonthItem : MonoBehaviour
 	//NOTE:指定した日付までスクロールし、終了時に指定した日付と同じアイテムが一番上の週を担当するまで移動する
 	public void JumpMonthDay(DateTime dateTime, Action autoScrollEndAction=null)
 	{
-		DateTime nowDt = weekItems[1].GetDateTimeAtSaturday();
+		DateTime nowDt = weekItems[TopWeekIndex].GetDateTimeAtSaturday();
 		DateTime viewDt = new DateTime(dateTime.Year,dateTime.Month,1);
 		viewDt = viewDt.AddDays(6-(int)viewDt.DayOfWeek);
 		TimeSpan timeSpan = viewDt - nowDt;
@@ -630,7 +630,7 @@ public class CalendarMonthItem : MonoBehaviour
 
 	public CalendarDayItem GetDayItem(int weekIndex, int dayIndex)
 	{
-		if(weekIndex >= 7) return null;
+		if(weekIndex >= WeekCount) return null;
 		return weekItems[weekIndex].GetDayItem(dayIndex);
 	}
 
