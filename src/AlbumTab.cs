@@ -44,7 +44,7 @@ public class AlbumTab : MonoBehaviour
 		}
 		else
 		{
-			this.letterTabSkinColor.Change((SkinInfo.Types.Color)((!this.letterTab.isOn) ? 2 : 0));
+			this.letterTabSkinColor.Change(this.letterTab.isOn ? SkinInfo.Types.Color.Normal : SkinInfo.Types.Color.Main);
 			foreach (LetterItem letterItem in this.letterItems)
 			{
 				if (letterItem.HasNew)
@@ -54,8 +54,8 @@ public class AlbumTab : MonoBehaviour
 				}
 			}
 		}
-		this.albumTabSkinColor.Change((SkinInfo.Types.Color)((!this.albumTab.isOn) ? 2 : 0));
-		this.reminiscenceTabSkinColor.Change((SkinInfo.Types.Color)((!this.reminiscenceTab.isOn) ? 2 : 0));
+		this.albumTabSkinColor.Change(this.albumTab.isOn ? SkinInfo.Types.Color.Normal : SkinInfo.Types.Color.Main);
+		this.reminiscenceTabSkinColor.Change(this.reminiscenceTab.isOn ? SkinInfo.Types.Color.Normal : SkinInfo.Types.Color.Main);
 	}
 
 	public void SetSelectDeleteVisibility(bool isVisible)
