@@ -83,27 +83,27 @@ public class AlbumUITweenManager : MonoBehaviour
     {
         this.soundSE[0].Play();
 
-        this.albumListUI.DOAnchorPosX(-this.UIPageOffsetX * index, 0f);
+        this.albumListUI.DOAnchorPosX(-this.UIPageOffsetX * index, ChangeTabDurationSec);
 
-        this.reminiscenceListUI.DOAnchorPosX(-this.UIPageOffsetX * index + this.UIPageOffsetX, 0f);
+        this.reminiscenceListUI.DOAnchorPosX(-this.UIPageOffsetX * index + this.UIPageOffsetX, ChangeTabDurationSec);
 
-        this.letterListUI.DOAnchorPosX(-this.UIPageOffsetX * index + this.UIPageOffsetX * 2f, 0f);
+        this.letterListUI.DOAnchorPosX(-this.UIPageOffsetX * index + this.UIPageOffsetX * 2f, ChangeTabDurationSec);
     }
 
     // お手紙ページオープン
     public void OpenLetterUI()
     {
-        this.mainUI.DOAnchorPosX(-this.UIPageOffsetX, 0.25f);
+        this.mainUI.DOAnchorPosX(-this.UIPageOffsetX, ChangeUIPageDurationSec);
 
-        this.letterUI.DOAnchorPosX(0f, 0.25f);
+        this.letterUI.DOAnchorPosX(0f, ChangeUIPageDurationSec);
     }
 
     // お手紙ページクローズ
     public void CloseLetterUI()
     {
-        this.mainUI.DOAnchorPosX(0f, 0.25f);
+        this.mainUI.DOAnchorPosX(0f, ChangeUIPageDurationSec);
 
-        this.letterUI.DOAnchorPosX(this.UIPageOffsetX, 0.25f);
+        this.letterUI.DOAnchorPosX(this.UIPageOffsetX, ChangeUIPageDurationSec);
     }
 
     // オープン開始
