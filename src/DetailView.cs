@@ -87,11 +87,11 @@ public class DetailView : MonoBehaviour
             rightFileName = list[index - 1];
             if (rightFileName != null)
             {
-                StartCoroutine(AsyncLoadPhoto(detailViewItem[2].PhotoImage, rightFileName));
+                StartCoroutine(AsyncLoadPhoto(detailViewItem[ItemRight].PhotoImage, rightFileName));
             }
         } else
         {
-            detailViewItem[2].Indicate(null);
+            detailViewItem[ItemRight].Indicate(null);
         }
 
         if (index + 1 < list.Count)
@@ -99,16 +99,16 @@ public class DetailView : MonoBehaviour
             leftFileName = list[index + 1];
             if (leftFileName != null)
             {
-                StartCoroutine(AsyncLoadPhoto(detailViewItem[0].PhotoImage, leftFileName));
+                StartCoroutine(AsyncLoadPhoto(detailViewItem[ItemLeft].PhotoImage, leftFileName));
             }
         } else
         {
-            detailViewItem[0].Indicate(null);
+            detailViewItem[ItemLeft].Indicate(null);
         }
 
         if (relativePath != null)
         {
-            StartCoroutine(AsyncLoadPhoto(detailViewItem[1].PhotoImage, relativePath));
+            StartCoroutine(AsyncLoadPhoto(detailViewItem[ItemCenter].PhotoImage, relativePath));
         }
 
         this.dateText.text = "撮影日:";
@@ -177,10 +177,10 @@ public class DetailView : MonoBehaviour
 
         lineUp.AdjustScrollRect(targetItem);
 
-        UITweenManager.StartCloseAnimation(detailViewItem[1].GetComponent<RectTransform>(), targetItem.gameObject.GetComponent<RectTransform>(), detailViewItem[1].PhotoImage.texture, () => {
-            Destroy(detailViewItem[0].PhotoImage.texture);
-            Destroy(detailViewItem[1].PhotoImage.texture);
-            Destroy(detailViewItem[2].PhotoImage.texture);
+        UITweenManager.StartCloseAnimation(detailViewItem[ItemCenter].GetComponent<RectTransform>(), targetItem.gameObject.GetComponent<RectTransform>(), detailViewItem[ItemCenter].PhotoImage.texture, () => {
+            Destroy(detailViewItem[ItemLeft].PhotoImage.texture);
+            Destroy(detailViewItem[ItemCenter].PhotoImage.texture);
+            Destroy(detailViewItem[ItemRight].PhotoImage.texture);
             System.GC.Collect();
         });
 
@@ -202,9 +202,9 @@ public class DetailView : MonoBehaviour
 
         this.lineUp.DeleteItem(item);
 
-        Destroy(detailViewItem[0].PhotoImage.texture);
-        Destroy(detailViewItem[1].PhotoImage.texture);
-        Destroy(detailViewItem[2].PhotoImage.texture);
+        Destroy(detailViewItem[ItemLeft].PhotoImage.texture);
+        Destroy(detailViewItem[ItemCenter].PhotoImage.texture);
+        Destroy(detailViewItem[ItemRight].PhotoImage.texture);
 
         this.gameObject.SetActive(false);
 
