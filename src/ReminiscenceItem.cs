@@ -26,12 +26,12 @@ public class ReminiscenceItem : MonoBehaviour
 
 	public void Start()
 	{
-		bool flag = true;
+		bool isLock = true;
 		if (SingletonMono<SaveSystem>.Instance.SaveData.CharacterData.RelationLevel >= this.needRelationLevel)
 		{
-			flag = false;
+			isLock = false;
 		}
-		if (flag)
+		if (isLock)
 		{
 			this.nameText.text = "？？？？？";
 			base.GetComponent<Button>().interactable = false;
@@ -56,10 +56,10 @@ public class ReminiscenceItem : MonoBehaviour
 				SingletonMono<SaveSystem>.Instance.SaveData.CharacterData.NowRelationLevel = this.relationLevelAtTheTime;
 				SingletonMono<LoadSystem>.Instance.AddLoadEndCallBack(delegate()
 				{
-					ReminiscenceScene component = GameObject.Find("Reminiscence").GetComponent<ReminiscenceScene>();
-					component.SetTitle(this.nameText.text);
-					component.SetReminiscenceIndex(this.myIndex);
-					component.SetNowRelationLevel(originalRelationLevel);
+					ReminiscenceScene reminiscenceScene = GameObject.Find("Reminiscence").GetComponent<ReminiscenceScene>();
+					reminiscenceScene.SetTitle(this.nameText.text);
+					reminiscenceScene.SetReminiscenceIndex(this.myIndex);
+					reminiscenceScene.SetNowRelationLevel(originalRelationLevel);
 				}, -1);
 				SingletonMono<SceneSystem>.Instance.Load(SceneSystem.Type.SCENE, "Reminiscence");
 			}
