@@ -26,7 +26,7 @@ public class PhotoItem : MonoBehaviour
 
 	private string relativePath;
 
-	private LineUp.ToActiveDelegate cancelCB;
+	private LineUp.ToActiveDelegate checkChangedCB;
 
 	[SerializeField]
 	private SoundSe[] soundSE;
@@ -55,11 +55,11 @@ public class PhotoItem : MonoBehaviour
 		}
 	}
 
-	public bool Init(string relativePath, DetailView.EnableDelegate enableCB, LineUp.ToActiveDelegate cancelCB)
+	public bool Init(string relativePath, DetailView.EnableDelegate enableCB, LineUp.ToActiveDelegate checkChangedCB)
 	{
 		this.relativePath = relativePath;
 		this.enableCB = enableCB;
-		this.cancelCB = cancelCB;
+		this.checkChangedCB = checkChangedCB;
 		this.dateText.text = "0000/00/00";
 		try
 		{
@@ -111,8 +111,8 @@ public class PhotoItem : MonoBehaviour
 
 	public void DeletePhoto()
 	{
-		bool flag = Singleton<PhotoIOSystem>.Instance.DeletePhoto(this.relativePath);
-		if (!flag)
+		bool isSuccess = Singleton<PhotoIOSystem>.Instance.DeletePhoto(this.relativePath);
+		if (!isSuccess)
 		{
 			Singleton<PopupMessageSystem>.Instance.PopupMessage("写真の削除に失敗しました", string.Empty);
 			return;
@@ -157,7 +157,7 @@ public class PhotoItem : MonoBehaviour
 			this.soundSE[1].Play();
 		}
 		this.check.SetActive(!this.check.activeSelf);
-		this.cancelCB();
+		this.checkChangedCB();
 	}
 
 	public enum Mode
