@@ -63,8 +63,7 @@ public class PhotoItem : MonoBehaviour
 		this.dateText.text = "0000/00/00";
 		try
 		{
-			string text = LoadPhoto.PhotoDate(relativePath);
-			this.dateText.text = text;
+			this.dateText.text = LoadPhoto.PhotoDate(relativePath);
 			if (relativePath != null)
 			{
 				base.StartCoroutine(this.AsyncLoadPhoto(relativePath));
@@ -106,7 +105,6 @@ public class PhotoItem : MonoBehaviour
 		TextureScale.Bilinear(texture, 256, 256);
 		this.photoRawImage.texture = texture;
 		www.Dispose();
-		yield break;
 	}
 
 	public void DeletePhoto()
