@@ -47,7 +47,7 @@ public class CameraModeScene : SceneBase
     private string fileName;
     private bool selfTimerActive;
     private float elapsedSecond = 0f;
-    private int playSelfTimerSoundFlag = 0;
+    private int nextVoiceSecond = 0;
     private bool saidCheeseFlag;
     private bool isSavingPicture;
 
@@ -131,7 +131,7 @@ public class CameraModeScene : SceneBase
 
         selfTimerActive = !selfTimerActive;
         elapsedSecond = 0;
-        playSelfTimerSoundFlag = timerButton.GetTimer();
+        nextVoiceSecond = timerButton.GetTimer();
         saidCheeseFlag = false;
 
         // 「せるふたいま～」の再生を止める
@@ -147,7 +147,7 @@ public class CameraModeScene : SceneBase
             defaultFooter.SetActive(false);
             selfTimerFooter.SetActive(true);
 
-            selfTimerText.text = playSelfTimerSoundFlag.ToString();
+            selfTimerText.text = nextVoiceSecond.ToString();
         }
         // カウントダウンストップ
         else
@@ -201,19 +201,19 @@ public class CameraModeScene : SceneBase
                 int secondInt = timerButton.GetTimer() - (int)elapsedSecond;
                 selfTimerText.text = secondInt.ToString();
 
-                if (secondInt == playSelfTimerSoundFlag)
+                if (secondInt == nextVoiceSecond)
                 {
                     string _voicePath = string.Empty;
                     // 絆レベルが0,1(ロボ)の場合
                     if (SingletonMono<SaveSystem>.Instance.SaveData.CharacterData.RelationLevel < 2)
                     {
-                        _voicePath = "s_0_" + SelfTimerVoiceIndex + "_" + playSelfTimerSoundFlag.ToString();
+                        _voicePath = "s_0_" + SelfTimerVoiceIndex + "_" + nextVoiceSecond.ToString();
                         TalkManager.PlayVoice(selfTimerVoice,SelfTimerVoicePath + _voicePath);
                     }
                     // 絆レベルが2～5の場合
                     else if (SingletonMono<SaveSystem>.Instance.SaveData.CharacterData.RelationLevel < 6)
                     {
-                        _voicePath = "s_3_" + SelfTimerVoiceIndex + "_" + playSelfTimerSoundFlag.ToString();
+                        _voicePath = "s_3_" + SelfTimerVoiceIndex + "_" + nextVoiceSecond.ToString();
                         TalkManager.PlayVoice(selfTimerVoice,SelfTimerVoicePath + _voicePath);
                     }
                     // 絆レベルが6以上の場合
@@ -245,11 +245,11 @@ public class CameraModeScene : SceneBase
                         }
                         else if (timerButton.GetTimer() != 3)
                         {
-                            _voicePath = "s_3_" + SelfTimerVoiceIndex + "_" + playSelfTimerSoundFlag.ToString();
+                            _voicePath = "s_3_" + SelfTimerVoiceIndex + "_" + nextVoiceSecond.ToString();
                             TalkManager.PlayVoice(selfTimerVoice, SelfTimerVoicePath + _voicePath);
                         }
                     }
-                    playSelfTimerSoundFlag--;
+                    nextVoiceSecond--;
                 }
             }
         }
