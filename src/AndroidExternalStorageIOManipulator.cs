@@ -56,9 +56,9 @@ public class AndroidExternalStorageIOManipulator : AndroidAdapter, IExternalStor
 	/// <param name="fileName">File name.</param>
 	public byte[] ReadJpegImageFile(string fileName)
 	{
-        byte[] array = null;
-        CallMethod("ReadJpegImageFile", ref array, fileName);
-        return array;
+        byte[] jpegData = null;
+        CallMethod("ReadJpegImageFile", ref jpegData, fileName);
+        return jpegData;
     }
 
 

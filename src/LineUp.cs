@@ -60,8 +60,8 @@ public class LineUp : MonoBehaviour
     {
         for (int i = list.Count - 1; i > -1; --i)
         {
-            GameObject obj = Instantiate(photoPrefab, photoParent.transform);
-            PhotoItem item = obj.GetComponent<PhotoItem>();
+            GameObject photoObject = Instantiate(photoPrefab, photoParent.transform);
+            PhotoItem item = photoObject.GetComponent<PhotoItem>();
 
             item.Init(list[i], OpenDetail, ToButtonActiveMode);
 
