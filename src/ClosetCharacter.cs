@@ -53,12 +53,12 @@ public class ClosetCharacter : MonoBehaviour
         this.parser = parser;
         // セーブデータに記入されてたアイテムのデータからモデルを作成
         CharacterData characterData = SingletonMono<SaveSystem>.Instance.SaveData.CharacterData;
-        for ( int loop1 = 0; loop1 < characterData.ClothesIds.Count; loop1++ )
+        for ( int i = 0; i < characterData.ClothesIds.Count; i++ )
         {
-            int id = characterData.ClothesIds[loop1];
+            int id = characterData.ClothesIds[i];
             ClothesInfo.Table.TableParam param = parser.GetCloth(id);
-            modelDic.Add(param.innerType, new ModelInfo(id, loader.SubModel[loop1].gameObject));
-            loader.SubModel[loop1] = null;
+            modelDic.Add(param.innerType, new ModelInfo(id, loader.SubModel[i].gameObject));
+            loader.SubModel[i] = null;
         }
     }
 

@@ -92,13 +92,13 @@ public class ClosetParser : ClosetParserBase
                 !saveData.ProductData.HasItemUnlockKey(ProductInfo.Item.Contains.Clothes, param.id))
                 continue;
 
-            var val = param.type;
-            if (!canClothesByType.ContainsKey(val))
+            var type = param.type;
+            if (!canClothesByType.ContainsKey(type))
             {
-                canClothesByType.Add(val, new List<ClothesInfo.Table.TableParam>());
+                canClothesByType.Add(type, new List<ClothesInfo.Table.TableParam>());
             }
 
-            canClothesByType[val].Add(param);
+            canClothesByType[type].Add(param);
         }
     }
 
@@ -161,9 +161,9 @@ public class ClosetParser : ClosetParserBase
     public override int GetClothesCount()
     {
         var count = 0;
-        foreach (var CanClothesByType in canClothesByType)
+        foreach (var clothesOfType in canClothesByType)
         {
-            count += CanClothesByType.Value.Count;
+            count += clothesOfType.Value.Count;
         }
 
         return count;

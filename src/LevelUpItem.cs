@@ -67,16 +67,16 @@ public class LevelUpItem : MonoBehaviour
                         Destroy(item.gameObject);
                     }
 
-                    ClothesInfo.Table.TableParam item1 = parser.GetCloth(info.getId[0]);
+                    ClothesInfo.Table.TableParam cloth = parser.GetCloth(info.getId[0]);
                     //下から出てくる演出向けに画像指定前に置いておく
                     ClosetSubSelectorItem subSelectorItem = Instantiate(itemSubTemplate, itemParent).GetComponent<ClosetSubSelectorItem>();
 
                     subSelectorItem.gameObject.SetActive(true);
-                    subSelectorItem.Init(0, item1.icon, null, item1.coinBonus, item1.syncBonus, item1.expBonus);
+                    subSelectorItem.Init(0, cloth.icon, null, cloth.coinBonus, cloth.syncBonus, cloth.expBonus);
                     subSelectorItem.Enable();
 
                     //名称を配置
-                    itemName.text = item1.name;
+                    itemName.text = cloth.name;
                 }
                 else
                 {
