@@ -72,7 +72,7 @@ public class ShopCharacter : MonoBehaviour
         {
             if (!modelDic.ContainsKey(id) || force)
             {
-                bool flag = true;
+                bool canLoad = true;
                 ClothesInfo.InnerTypes.InnerType innerType = parser.GetClothesInnerType(id);
 
                 foreach (KeyValuePair<int, ModelInfo> data in modelDic)
@@ -85,12 +85,12 @@ public class ShopCharacter : MonoBehaviour
                         }
                         else
                         {
-                            flag = false;
+                            canLoad = false;
                         }
                         break;
                     }
                 }
-                if (flag)
+                if (canLoad)
                 {
                     ModelInfo info = new ModelInfo(id, null);
                     modelDic.Add(id, info);
@@ -113,7 +113,7 @@ public class ShopCharacter : MonoBehaviour
     {
         CharacterData charaData = SaveSystem.Instance.SaveData.CharacterData;
 
-        HashSet<ClothesInfo.InnerTypes.InnerType> usingIds = new HashSet<ClothesInfo.InnerTypes.InnerType>();
+        HashSet<ClothesInfo.InnerTypes.InnerType> usingInnerTypes = new HashSet<ClothesInfo.InnerTypes.InnerType>();
 
         for (int i = 0; i < charaData.ClothesIds.Count; ++i)
         {
@@ -125,7 +125,7 @@ public class ShopCharacter : MonoBehaviour
             }
 
 
-            usingIds.Add(parser.GetClothesInnerType(id));
+            usingInnerTypes.Add(parser.GetClothesInnerType(id));
         }
 
         Dictionary<int, ModelInfo> tmpDic = new Dictionary<int, ModelInfo>(modelDic);
@@ -135,8 +135,8 @@ public class ShopCharacter : MonoBehaviour
             if (data.Value.Model)
             {
                 int id = data.Key;
-                ClothesInfo.InnerTypes.InnerType innerId = parser.GetClothesInnerType(id);
-                if (!usingIds.Contains(innerId))
+                ClothesInfo.InnerTypes.InnerType innerType = parser.GetClothesInnerType(id);
+                if (!usingInnerTypes.Contains(innerType))
                 {
                     AddUnload(id);
                 }
@@ -189,8 +189,8 @@ public class ShopCharacter : MonoBehaviour
 
     public void OnLoadEnd(ModelInfo model, Texture2D texture, Color color, UnityEngine.Object prefab)
     {
-        GameObject obj = Instantiate(prefab, modelParent) as GameObject;
-        CubismModel cubModel = obj.GetComponent<CubismModel>();
+        GameObject newCloth = Instantiate(prefab, modelParent) as GameObject;
+        CubismModel cubModel = newCloth.GetComponent<CubismModel>();
 
         L2DSubLinker linker = cubModel.GetComponent<L2DSubLinker>();
         if (linker)
@@ -199,7 +199,7 @@ public class ShopCharacter : MonoBehaviour
             linker.ChangeDraw(texture, color);
         }
 
-        model.Set(obj);
+        model.Set(newCloth);
     }
 
     interface IExexuter

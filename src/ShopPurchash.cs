@@ -129,11 +129,11 @@ public class ShopPurchash : MonoBehaviour
 			if( containProducts.Count > 1)
 			{
 				string		productNames = string.Empty;
-				foreach( var seVtProduct in containProducts)
+				foreach( var setProduct in containProducts)
 				{
-					if( product != seVtProduct)
+					if( product != setProduct)
 					{
-						productNames += $"\n「{seVtProduct.name}」";
+						productNames += $"\n「{setProduct.name}」";
 					}
 				}
 
