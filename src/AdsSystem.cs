@@ -58,11 +58,11 @@ public class AdsSystem : SingletonMono<AdsSystem>
 			{
 				Singleton<AndroidSystem>.Instance.ActivityAdapter.SetShowAds(false);
 				
-				var tmp = endCallback;
+				var callback = endCallback;
 				endCallback = null;
 
 				isShowing = false;
-				tmp(isDone);
+				callback(isDone);
 				SingletonMono<SoundSystem>.Instance.UnPauseBgm();
 			}
 		}

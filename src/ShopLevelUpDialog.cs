@@ -39,9 +39,9 @@ public class ShopLevelUpDialog : MonoBehaviour
 
         if (endCallback != null)
         {
-            Action tmp = endCallback;
+            Action callback = endCallback;
             endCallback = null;
-            tmp();
+            callback();
         }
     }
 
