@@ -22,7 +22,7 @@ public class AdsSystem : SingletonMono<AdsSystem>
 	private IAdsService[] services;
 
 	private bool isShowing;
-	private int isEndCallback;
+	private int pendingEndResult;
 
 	//-----------------------------------------------------------------------------
 	// MonobBehaviour
@@ -50,10 +50,10 @@ public class AdsSystem : SingletonMono<AdsSystem>
 
 	private void Update()
 	{
-		int cb = Interlocked.Exchange(ref isEndCallback, 0);
-		if(0 < cb)
+		int result = Interlocked.Exchange(ref pendingEndResult, 0);
+		if(0 < result)
 		{
-			bool isDone = 1 == cb;
+			bool isDone = 1 == result;
 			if(endCallback != null)
 			{
 				Singleton<AndroidSystem>.Instance.ActivityAdapter.SetShowAds(false);
@@ -129,7 +129,7 @@ public class AdsSystem : SingletonMono<AdsSystem>
 
 	private void OnShowEnd(bool isDone)
 	{
-		Interlocked.Exchange(ref isEndCallback, isDone ? 1 : 2);
+		Interlocked.Exchange(ref pendingEndResult, isDone ? 1 : 2);
 	}
 
 	//-----------------------------------------------------------------------------
