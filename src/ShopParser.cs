@@ -359,13 +359,13 @@ public class ShopParser :ClosetParserBase
 		}
 		else if( contains == ProductInfo.Item.Contains.Skin)
 		{
-			containsName = $"【{this.clothesInfo.TypesSheet.Param[9].name}】";
+			containsName = $"【{this.clothesInfo.TypesSheet.Param[(int)ClothesInfo.Types.Type.Skin].name}】";
 			containsName = containsName.Replace( '\n', '/');
 			containsName += this.GetSkin( id).name;
 		}
 		else if( contains == ProductInfo.Item.Contains.Function)
 		{
-			containsName = $"【{this.clothesInfo.TypesSheet.Param[10].name}】";
+			containsName = $"【{this.clothesInfo.TypesSheet.Param[(int)ClothesInfo.Types.Type.Voice].name}】";
 			containsName = containsName.Replace( '\n', '/');
 			containsName += this.GetFunction( id).name;
 		}
