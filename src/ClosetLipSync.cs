@@ -35,19 +35,19 @@ public class ClosetLipSync : MonoBehaviour
             {
                 var paramList = talkInfo.VoiceSheet.Param;
 
-                var startIndex = 0;
+                var voiceId = 0;
                 foreach (var param in paramList)
                 {
-                    if (soundList.ContainsKey(startIndex))
+                    if (soundList.ContainsKey(voiceId))
                     {
-                        soundList[startIndex] = param.fileName;
+                        soundList[voiceId] = param.fileName;
                     }
                     else
                     {
-                        soundList.Add(startIndex, param.fileName);
+                        soundList.Add(voiceId, param.fileName);
                     }
 
-                    startIndex++;
+                    voiceId++;
                 }
             }
         }
