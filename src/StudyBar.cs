@@ -105,10 +105,10 @@ public class StudyBar : GameBarBase
         {
             var myUserData = SingletonMono<SaveSystem>.Instance.SaveData.UserData;
             var remainTime = myUserData.StudyChangeTime.AddHours(3) - DateTimeEx.Now;
-            bool isLockServerTime = remainTime.Ticks <= 0;
+            bool canStudy = remainTime.Ticks <= 0;
 
             //すでに経過時間を過ぎている
-            if (isLockServerTime)
+            if (canStudy)
             {
                 //時間をロックして表示
 
@@ -155,7 +155,7 @@ public class StudyBar : GameBarBase
             }
 
             //RayCasetの設定
-            rayreciever.raycastTarget = isLockServerTime;
+            rayreciever.raycastTarget = canStudy;
         }
     }
 
