@@ -415,8 +415,8 @@ public class StudyExecute : Page
 
         if (rate < 100)
         {
-            var ad = UnityEngine.Random.Range(1, 101);
-            if (ad > rate)
+            var random = UnityEngine.Random.Range(1, 101);
+            if (random > rate)
             {
                 return 0;
             }
