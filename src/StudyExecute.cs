@@ -188,7 +188,6 @@ public class StudyExecute : Page
         var charaData = SaveSystem.Instance.SaveData.CharacterData;
 
         // ボイス情報取得
-        var tag = loader.CharaInfo.tag;
         var talkNo = loader.CharaInfo.talk[charaData.NowRelationLevel];
         string[] talkNos = talkNo.Split(',');
         foreach (var talk in talkNos)
@@ -380,9 +379,7 @@ public class StudyExecute : Page
             inc.Add(v, new ItemResult.ResultValue(-1));
         }
 
-        var result = new ItemResult(text, coin, exp, ticket, 0, inc);
-
-        return result;
+        return new ItemResult(text, coin, exp, ticket, 0, inc);
     }
 
     private ItemResult OnGreat()
