@@ -510,7 +510,7 @@ public class StudyExecute : Page
                 dialog.InputEnable();
             }
 
-            SingletonMono<DialogSystem>.Instance.Show(AdsSystem.DialogNoAds, "OK", (DialogSystem.SelectCallback)null, DialogSystem.Layout.TitleContent, 0);
+            SingletonMono<DialogSystem>.Instance.Show(AdsSystem.DialogNoAds, AdsSystem.DialogNoAdsButton, null, DialogSystem.Layout.TitleContent, 0);
         }
     }
 
