@@ -163,10 +163,10 @@ public class StudyExecute : Page
     private ItemResult lotteryResult;
     private StudyInfo.Study.StudyParam param;
     private int nowSync;
-    private System.Collections.Generic.HashSet<ItemInfo.Item.ID> useItems;
+    private HashSet<ItemInfo.Item.ID> useItems;
     private Fsm<Phase> fsm = new Fsm<Phase>();
 
-    private System.Collections.Generic.Dictionary<int, string> soundList = new System.Collections.Generic.Dictionary<int, string>();
+    private Dictionary<int, string> soundList = new Dictionary<int, string>();
 
     private void Awake()
     {
@@ -217,7 +217,7 @@ public class StudyExecute : Page
         }
     }
 
-    public void Initialize(StudyInfo.Study.StudyParam param, int nowSync, System.Collections.Generic.HashSet<ItemInfo.Item.ID> useItems)
+    public void Initialize(StudyInfo.Study.StudyParam param, int nowSync, HashSet<ItemInfo.Item.ID> useItems)
     {
         this.param = param;
         this.nowSync = nowSync;
