@@ -163,10 +163,10 @@ public class StudyExecute : Page
     private ItemResult lotteryResult;
     private StudyInfo.Study.StudyParam param;
     private int nowSync;
-    private System.Collections.Generic.HashSet<ItemInfo.Item.ID> useItems;
+    private HashSet<ItemInfo.Item.ID> useItems;
     private Fsm<Phase> fsm = new Fsm<Phase>();
 
-    private System.Collections.Generic.Dictionary<int, string> soundList = new System.Collections.Generic.Dictionary<int, string>();
+    private Dictionary<int, string> soundList = new Dictionary<int, string>();
 
     private void Awake()
     {
@@ -188,7 +188,6 @@ public class StudyExecute : Page
         var charaData = SaveSystem.Instance.SaveData.CharacterData;
 
         // ボイス情報取得
-        var tag = loader.CharaInfo.tag;
         var talkNo = loader.CharaInfo.talk[charaData.NowRelationLevel];
         string[] talkNos = talkNo.Split(',');
         foreach (var talk in talkNos)
@@ -218,7 +217,7 @@ public class StudyExecute : Page
         }
     }
 
-    public void Initialize(StudyInfo.Study.StudyParam param, int nowSync, System.Collections.Generic.HashSet<ItemInfo.Item.ID> useItems)
+    public void Initialize(StudyInfo.Study.StudyParam param, int nowSync, HashSet<ItemInfo.Item.ID> useItems)
     {
         this.param = param;
         this.nowSync = nowSync;
@@ -380,9 +379,7 @@ public class StudyExecute : Page
             inc.Add(v, new ItemResult.ResultValue(-1));
         }
 
-        var result = new ItemResult(text, coin, exp, ticket, 0, inc);
-
-        return result;
+        return new ItemResult(text, coin, exp, ticket, 0, inc);
     }
 
     private ItemResult OnGreat()
@@ -415,8 +412,8 @@ public class StudyExecute : Page
 
         if (rate < 100)
         {
-            var ad = UnityEngine.Random.Range(1, 101);
-            if (ad > rate)
+            var random = UnityEngine.Random.Range(1, 101);
+            if (random > rate)
             {
                 return 0;
             }
@@ -513,7 +510,7 @@ public class StudyExecute : Page
                 dialog.InputEnable();
             }
 
-            SingletonMono<DialogSystem>.Instance.Show(AdsSystem.DialogNoAds, "OK", (DialogSystem.SelectCallback)null, DialogSystem.Layout.TitleContent, 0);
+            SingletonMono<DialogSystem>.Instance.Show(AdsSystem.DialogNoAds, AdsSystem.DialogNoAdsButton, null, DialogSystem.Layout.TitleContent, 0);
         }
     }
 
