@@ -154,7 +154,7 @@ public class CharaReaction : MonoBehaviour
 		this.checkerList = new CheckTalkMethod[]{
 			talkChecker.CheckMain,
 			talkChecker.CheckTapNormal,
-			this.eg,
+			this.CheckTap,
 			talkChecker.CheckTime,
 			talkChecker.CheckMonth,
 			talkChecker.CheckEvent,
@@ -173,7 +173,7 @@ public class CharaReaction : MonoBehaviour
 		OnLaunch();
 	}
 
-	private void eg(out CharaInfo.Talk.Identifier ident, out int no, out object[] argument) {argument = null;
+	private void CheckTap(out CharaInfo.Talk.Identifier ident, out int no, out object[] argument) {argument = null;
 		ident = this.tapIdent;
 		no = this.tapNo;
 	}
