@@ -185,8 +185,8 @@ public class RelationManager : HomeUIBase {
 						if (param.presentId[i] == 4)
 							rewardInfo.item3Count = param.presentNum[i];
 						// アイテム取得処理
-						var m_ID = (ItemInfo.Item.ID)param.presentId[i];
-						saveData.ItemData.AddItem(m_ID, param.presentNum[i]);
+						var itemId = (ItemInfo.Item.ID)param.presentId[i];
+						saveData.ItemData.AddItem(itemId, param.presentNum[i]);
 
 					} else if (param.presentType[i] == RelationInfo.Relation.PresentType.Function) {
 						// 機能取得処理
@@ -400,10 +400,10 @@ public class RelationManager : HomeUIBase {
 	/// アイテム
 	/// </summary>
 	private string GetItem(int id, int value) {
-		var id2 = (ItemInfo.Item.ID)id;
+		var itemId = (ItemInfo.Item.ID)id;
 		var itemData = SaveSystem.Instance.SaveData.ItemData;
-		itemData.AddItem(id2, value);
-		return string.Format(RewardItem, itemData.GetItemName(id2), value);
+		itemData.AddItem(itemId, value);
+		return string.Format(RewardItem, itemData.GetItemName(itemId), value);
 	}
 
 	/// <summary>
