@@ -112,7 +112,7 @@ public class TalkController : MonoBehaviour {
 
                         if (talkWait <= 0 && !IgnoreChar.Contains(letters.text[charCount - 1])) {
                             charaLip.Talk(CharaLip.OpenType.Text, UnityEngine.Random.Range(0.5f, 1.0f));
-                            talkWait = 3;
+                            talkWait = TalkWait;
                         }
                     }
                 } else {
