@@ -63,7 +63,7 @@ public class CharaTouchObj : MonoBehaviour
 
 	public void Init(Live2D.Cubism.Core.CubismModel model)
 	{
-		parameter = Array.Find(model.Parameters, v => (v as UnityEngine.Object).name == parameterName);
+		parameter = Array.Find(model.Parameters, v => v.name == parameterName);
 	}
 
 	private void LateUpdate()

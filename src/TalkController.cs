@@ -105,7 +105,7 @@ public class TalkController : MonoBehaviour {
 
                     // 文字カウントをCharLipにTalk
                     int charCount = Mathf.CeilToInt(escapement.NowCharCount);
-                    int diffCount = charCount - Mathf.CeilToInt(lastCharCount);
+                    int diffCount = charCount - lastCharCount;
                     if ((diffCount > 0) && ((charCount - 1) < letters.text.Length)) {
                         talkWait -= diffCount;
                         talkWait = Mathf.Max(talkWait, 0);
