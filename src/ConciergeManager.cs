@@ -251,8 +251,8 @@ public class ConciergeManager : MonoBehaviour {
 				delegate(){ 
 					GoScene("AlarmSettings"); 
 					Singleton<ActionStoreSystem>.Instance.PushAction(SetAlarmKeyString, delegate(){
-						GameObject objectMemo = GameObject.Find ("AlarmSettings");
-						AlarmPageController page = objectMemo.GetComponent<AlarmPageController> ();
+						GameObject objectAlarmSettings = GameObject.Find ("AlarmSettings");
+						AlarmPageController page = objectAlarmSettings.GetComponent<AlarmPageController> ();
 						page.ForceChangeTab (1);
 					});
 				});
