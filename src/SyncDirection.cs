@@ -12,7 +12,7 @@ public class SyncDirection : HomeDirectionBase
 
     int addSync;
     int startSync;
-    float duration;
+    float elapsedTime;
 
     Fsm<State> fsm = new Fsm<State>();
 
@@ -38,7 +38,7 @@ public class SyncDirection : HomeDirectionBase
 
     void InitCountDown()
     {
-        duration    = 0f;
+        elapsedTime = 0f;
 
         Data.HomeDirector.AddCallbackToLastDirection(() =>
         {
@@ -50,13 +50,13 @@ public class SyncDirection : HomeDirectionBase
 
     void UpdateCountDown()
     {
-        duration += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
 
-        float progress  = Mathf.Clamp01(duration / Duration);
+        float progress  = Mathf.Clamp01(elapsedTime / Duration);
 
         Data.HomeSync.SetShowSync(startSync + (int)(addSync * progress));
 
-        if (duration / (Duration + WaitTime) >= 1f)
+        if (elapsedTime / (Duration + WaitTime) >= 1f)
         {
             fsm.NextState = State.End;
         }
