@@ -108,10 +108,10 @@ public class CharacterData
 			this.relationLevel = this.nowRelationLevel;
 		}
 		this.relation = 0;
-		UserData UserData = SingletonMono<SaveSystem>.Instance.SaveData.UserData;
-		UserData.ReactionMaxtime = DateTime.MinValue;
-		UserData.ReactionLimit = 0;
-		UserData.MainStory = 0;
+		UserData userData = SingletonMono<SaveSystem>.Instance.SaveData.UserData;
+		userData.ReactionMaxtime = DateTime.MinValue;
+		userData.ReactionLimit = 0;
+		userData.MainStory = 0;
 
         ProductData productData = SingletonMono<SaveSystem>.Instance.SaveData.ProductData;
 
