@@ -64,11 +64,11 @@ public class L2DSubLinker : MonoBehaviour
             }
             for (int i = 0; i < overrideModel.Parts.Length; i++)
             {
-                CubismPart overParam = System.Array.Find(model.Parts, (v) => v.name == overrideModel.Parts[i].name);
-                if (overParam != null)
+                CubismPart overPart = System.Array.Find(model.Parts, (v) => v.name == overrideModel.Parts[i].name);
+                if (overPart != null)
                 {
                     srcParts.Add(overrideModel.Parts[i]);
-                    dstParts.Add(overParam);
+                    dstParts.Add(overPart);
                 }
             }
         }
