@@ -57,7 +57,7 @@ public class TalkChoice : MonoBehaviour {
         }
 		var rectTransform = GetComponent<RectTransform>();
 		var position = initialPosition;
-		if (texts.Length == 5) {
+		if (texts.Length == ChoiceMax) {
 			position.y += 100f;
 		}
 		if (adjustByText) {
