@@ -105,14 +105,14 @@ public class TalkController : MonoBehaviour {
 
                     // 文字カウントをCharLipにTalk
                     int charCount = Mathf.CeilToInt(escapement.NowCharCount);
-                    int diffCount = charCount - Mathf.CeilToInt(lastCharCount);
+                    int diffCount = charCount - lastCharCount;
                     if ((diffCount > 0) && ((charCount - 1) < letters.text.Length)) {
                         talkWait -= diffCount;
                         talkWait = Mathf.Max(talkWait, 0);
 
                         if (talkWait <= 0 && !IgnoreChar.Contains(letters.text[charCount - 1])) {
                             charaLip.Talk(CharaLip.OpenType.Text, UnityEngine.Random.Range(0.5f, 1.0f));
-                            talkWait = 3;
+                            talkWait = TalkWait;
                         }
                     }
                 } else {
