@@ -40,7 +40,7 @@ public class BGMItem : MonoBehaviour {
 
 		this.param = param;
 
-        skinText.Change((SkinInfo.Types.Color)(toggleOn ? 0 : 11));
+        skinText.Change(toggleOn ? SkinInfo.Types.Color.Normal : SkinInfo.Types.Color.Deactive_sub);
 	}
 
 	public void Disable() {
@@ -55,7 +55,7 @@ public class BGMItem : MonoBehaviour {
 			val = toggle.isOn;
 		}
 
-        skinText.Change((SkinInfo.Types.Color)(val ? 0 : 11));
+        skinText.Change(val ? SkinInfo.Types.Color.Normal : SkinInfo.Types.Color.Deactive_sub);
 
         if ( val && gameObject.activeInHierarchy && this.param != null ) {
 			itemSelected.Invoke( param.id );

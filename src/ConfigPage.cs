@@ -238,20 +238,20 @@ public class ConfigPage : OptionPage
     private void SetBGMToggle(bool enable)
     {
         bgmCover.SetActive(!enable);
-        bgmSkinText.Change(enable ? 0 : SkinInfo.Types.Color.No_main);
+        bgmSkinText.Change(enable ? SkinInfo.Types.Color.Normal : SkinInfo.Types.Color.No_main);
     }
 
     public void SEOnValueChanged(bool enable)
     {
         SoundSe.EnableGlobal(enable);
         seCover.SetActive(!enable);
-        seSkinText.Change(enable ? 0 : SkinInfo.Types.Color.No_main);
+        seSkinText.Change(enable ? SkinInfo.Types.Color.Normal : SkinInfo.Types.Color.No_main);
     }
 
     public void VoiceOnValueChanged(bool enable)
     {
         voiceCover.SetActive(!enable);
-        voiceSkinText.Change(enable ? 0 : SkinInfo.Types.Color.No_main);
+        voiceSkinText.Change(enable ? SkinInfo.Types.Color.Normal : SkinInfo.Types.Color.No_main);
     }
 
     public void TextOnValueChanged(float value)
