@@ -79,7 +79,7 @@ public class LicenseDialog : MonoBehaviour
                 var vec = termsOfServiceTMPro.anchoredPosition;
                 termsOfServiceTMPro.anchoredPosition = new Vector3(vec.x, 0);
             }
-            GetComponentInChildren<Animator>().SetInteger("IsType", isShow ? 3 : 4);
+            GetComponentInChildren<Animator>().SetInteger("IsType", (int)(isShow ? PageAnimator.FadeType.SlideUp : PageAnimator.FadeType.SlideDown));
             GetComponentInChildren<Animator>().SetBool("IsEnable", isShow);
             return;
         }

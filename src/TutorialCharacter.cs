@@ -43,7 +43,7 @@ public class TutorialCharacter : MonoBehaviour
 	{
 		var saveData = SingletonMono<SaveSystem>.Instance.SaveData;
 
-		if( saveData.TutorialState == 0 || saveData.TutorialState == TutorialSystem.TutoState.Restart )
+		if( saveData.TutorialState == TutorialSystem.TutoState.Begin || saveData.TutorialState == TutorialSystem.TutoState.Restart )
 		{
 			// キャラクターのAnimatorのステートを設定する
 			loader.Linker.Animator.SetInteger( "State", 1 );
