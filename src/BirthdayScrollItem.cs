@@ -12,7 +12,7 @@ public class BirthdayScrollItem : MonoBehaviour, IScrollItem
 
     public void OnChange(int no)
     {
-        tex.text = ((int)(no += 1)).ToString();
+        tex.text = (no + 1).ToString();
     }
 
     public string GetContent()

@@ -244,7 +244,7 @@ public class TutorialTalk : MonoBehaviour
     public void Start()
     {
         this.fsm.NextState = TutorialSystem.TutoState.End;
-        TutorialSystem.TutoState nowTuto = (TutorialSystem.TutoState)SingletonMono<SaveSystem>.Instance.SaveData.TutorialState;
+        TutorialSystem.TutoState nowTuto = SingletonMono<SaveSystem>.Instance.SaveData.TutorialState;
 
         // チュートリアル再びのため
         if (nowTuto == TutorialSystem.TutoState.Begin || nowTuto == TutorialSystem.TutoState.Restart)
@@ -275,7 +275,7 @@ public class TutorialTalk : MonoBehaviour
     /// </summary>
     public void TalkStart()
     {
-        TutorialSystem.TutoState stageState = (TutorialSystem.TutoState)SingletonMono<SaveSystem>.Instance.SaveData.TutorialState;
+        TutorialSystem.TutoState stageState = SingletonMono<SaveSystem>.Instance.SaveData.TutorialState;
         if (this.fsm.State == stageState || this.fsm.NextState == stageState)
         {
             if(stageState == TutorialSystem.TutoState.Extention)
