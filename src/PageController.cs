@@ -44,20 +44,20 @@ public class PageController : MonoBehaviour
     {
         if (!raycaster.enabled)
         {
-            bool Loop = false;
+            bool isAnimating = false;
             foreach (var anim in fadeAnimators)
             {
                 if (anim != null)
                 {
                     if (!anim.GetCurrentAnimatorStateInfo(0).IsTag(AnimLoopTag))
                     {
-                        Loop = true;
+                        isAnimating = true;
                         break;
                     }
                 }
             }
 
-            if (!Loop) raycaster.enabled = true;
+            if (!isAnimating) raycaster.enabled = true;
         }
     }
 
