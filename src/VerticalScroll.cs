@@ -241,33 +241,33 @@ public class VerticalScroll : MonoBehaviour, IDragHandler, IPointerDownHandler, 
         int centerIdx = heightPer.Length / 2;
         centerItemIdx = centerIdx - 1;
 
-        float tmp = 0;
+        float heightToCenter = 0;
         for (int i = 1; i <= centerIdx; i++)
         {
             if (i == centerIdx)
             {
-                tmp += items[i].rect.height * 0.5f;
+                heightToCenter += items[i].rect.height * 0.5f;
             }
             else
             {
-                tmp += items[i].rect.height;
+                heightToCenter += items[i].rect.height;
             }
         }
-        centerY = tmp - areaHeight * 0.5f;
+        centerY = heightToCenter - areaHeight * 0.5f;
 
-        tmp = 0;
+        heightToCenter = 0;
         for (int i = 0; i <= centerIdx; i++)
         {
             if (i == centerIdx)
             {
-                tmp += items[i].rect.height * 0.5f;
+                heightToCenter += items[i].rect.height * 0.5f;
             }
             else
             {
-                tmp += items[i].rect.height;
+                heightToCenter += items[i].rect.height;
             }
         }
-        nextCenterY = tmp - areaHeight * 0.5f;
+        nextCenterY = heightToCenter - areaHeight * 0.5f;
         centerDiffY = nextCenterY - centerY;
 
         UpdateExe(true);
