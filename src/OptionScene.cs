@@ -11,8 +11,6 @@ public class OptionScene : SceneBase
 
     public void OnChangeScene()
     {
-        AboutPage about = GetComponentInChildren<AboutPage>();
-
         soundCancelSe.Play();
         SingletonMono<SceneSystem>.Instance.Load(SceneSystem.Type.SCENE, "Game");
     }

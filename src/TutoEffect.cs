@@ -128,10 +128,6 @@ public class TutoEffect : MonoBehaviour
 	// エラー演出のエフェクトを再生
 	public void ErrorEffectPlay()
 	{
-		Vector3 worldPos;
-		
-		worldPos.z = 0;
-
 		// エフェクト再生
 		GameObject errorEffectObj = errorEffect.gameObject;
 		
@@ -148,13 +144,7 @@ public class TutoEffect : MonoBehaviour
 	// エフェクトのストップ
 	public void ErrorEffectStop()
 	{
-		Vector3 worldPos;
-
-		worldPos.z = 0;
-
 		// 終了トリガーを送る
 		errorEffect.SetTrigger("StateEnd");
-
-		GameObject errorEffectObj = errorEffect.gameObject;
 	}
 }

@@ -11,7 +11,6 @@ public class TutorialReactionGage : ReactionGage
 	protected override void UpdateGageValue( ref float percent )
 	{
 		var userData = SingletonMono<SaveSystem>.Instance.SaveData.UserData;
-		bool isCoolTime = Manager.IsCooltime;
 
 		percent = UnityEngine.Mathf.Clamp01( (float)userData.ReactionLimit / (float)Manager.Limit );
 	}

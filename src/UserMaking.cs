@@ -18,8 +18,6 @@ public class UserMaking : OptionPage
 
     public void OnBack()
     {
-        SaveData save = SingletonMono<SaveSystem>.Instance.SaveData;
-
         foreach(InputSave input in inputSaves)
         {
             if (input.Save() == false)

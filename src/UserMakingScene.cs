@@ -10,7 +10,6 @@ public class UserMakingScene : SceneBase
 
     public void OnDecide()
     {
-        SaveData saveData = SingletonMono<SaveSystem>.Instance.SaveData;
         foreach (var inputSave in this.inputSaves)
         {
             if (!inputSave.Save())
@@ -22,7 +21,6 @@ public class UserMakingScene : SceneBase
 
         SingletonMono<SaveSystem>.Instance.Save();
 
-        SceneSystem sceneSystem = SingletonMono<SceneSystem>.Instance;
         if (SingletonMono<TutorialSystem>.Instance.IsTutorial)
         {
             SingletonMono<TutorialSystem>.Instance.GoTutorial(TutorialSystem.TutoState.Name);

@@ -312,9 +312,8 @@ public class VerticalScroll : MonoBehaviour, IDragHandler, IPointerDownHandler, 
 
     private void UpdateCurrentItem()
     {
-        RectTransform tmp = lastCurrentItem;
         RectTransform now = CurrentItem;
-        if (tmp != now)
+        if (lastCurrentItem != now)
         {
             onValueChanged.Invoke(NameToNowNo(now.name));
         }
