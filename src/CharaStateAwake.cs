@@ -101,7 +101,7 @@ public class CharaStateAwake : CharaStateBase
         fsm.Add(Fase.ScheduleTalk, new FsmFuncData(ScheduleTalkInit, null, null));
         fsm.Add(Fase.End, new FsmFuncData(EndInit, null, null));
 
-        if (0 <= StateData.Alarm.LastAlarmId && StateData.Alarm.LastAlarmId < 10)
+        if (0 <= StateData.Alarm.LastAlarmId && StateData.Alarm.LastAlarmId < AlarmSettings.StartSituationId)
         {
             highTouchTime = AlarmSystem.GetBeforeAlarmTime(StateData.Alarm.LastAlarmId);
         }
